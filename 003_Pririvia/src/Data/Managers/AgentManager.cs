@@ -1,0 +1,250 @@
+namespace Pririvia.Data.Managers
+{
+	using System;
+	using System.Collections;
+	using System.Data;
+
+	using Pririvia.Framework;
+	using Pririvia.Framework.Logging;
+	using Pririvia.Business;
+	using Pririvia.Data.Services;
+
+
+	public class AgentManager : UserManager
+	{
+        #region Fields
+
+        #region Flags
+        public Boolean IncludeActiveAgentsOnly=false;
+        public Boolean IncludeActiveLicensesOnly=false;
+        #endregion
+
+        #endregion
+		#region Constructors
+		public AgentManager(ServiceTypeEnumeration serviceType) : base(serviceType)
+		{		
+		}
+
+		public AgentManager(string strApplicationName,ServiceTypeEnumeration serviceType) : base(strApplicationName,serviceType)
+		{		
+		}
+
+		public AgentManager(ServiceTypeEnumeration serviceType,string databaseFile) : base(serviceType,databaseFile)
+		{		
+		}
+
+		public AgentManager(string strApplicationName,ServiceTypeEnumeration serviceType,string databaseFile) : base(strApplicationName,serviceType,databaseFile)
+		{		
+		}
+		#endregion
+
+		protected override IDataService GetService()
+		{
+			LogMethod ("GetService() : begin");
+			IDataService service=null;
+			switch (this.ServiceType)
+			{
+				case ServiceTypeEnumeration.Sql:
+					service = new SqlAgentService();
+					break;
+				case ServiceTypeEnumeration.Db4o:
+					service = new Db4oAgentService(this.DatabaseFile);
+					break;
+				case ServiceTypeEnumeration.Web:
+					service=new WebAgentService();
+					break;
+			}
+			
+			HookUpHandler(service);
+			
+			LogMethod ("GetService() : end");
+			
+			return service;
+		}//GetService
+
+        public DataTable GetAgentLinkListByHierarchy(int userProfileId, string companyCode)
+        {
+            return ((SqlAgentService)this.Service).GetAgentLinkListByHierarchy(userProfileId, companyCode);
+        }
+
+        
+
+        
+        protected void LoadAgentInformation(Pririvia.Business.AgentUser agentUser, string companyCode)
+		{
+			LogMethod("LoadAgentInformation() : begin");
+
+			if(agentUser!=null)
+			{
+                DataSet ds = ((IAgentService)Service).GetAgentInformation(agentUser.Id, companyCode, this.IncludeActiveAgentsOnly);
+               
+                if (ds!=null && ds.Tables.Count>1)
+				{
+					ds.Tables[0].TableName="AgentNumbers";
+					ds.Tables[1].TableName="Licenses";
+					DataColumn parentCol= ds.Tables["AgentNumbers"].Columns["agent_Number"];
+					DataColumn childCol = ds.Tables["Licenses"].Columns["ab_agtNum"];
+	
+					DataRelation dr=new DataRelation("AgentNumbersToLicenses",
+													parentCol,
+													childCol,
+													false);
+					ds.Relations.Add(dr);
+
+					foreach (DataRow dr0 in ds.Tables["AgentNumbers"].Rows)
+					{
+						PririviaAgent agent = new PririviaAgent();
+						agent.Number=((string)dr0[1]).Trim();
+						agent.LastName=((string)dr0[2]).Trim();
+                        agent.FirstName = ((string)dr0[3]).Trim();
+                        agent.MiddleName = ((string)dr0[4]).Trim();
+                        agent.Address1 = ((string)dr0[5]).Trim();
+                        agent.City = ((string)dr0[6]).Trim();
+						agent.State = ((string)dr0[7]).Trim();
+                        agent.Zip= ((string)dr0[8]).Trim();
+						agent.ActiveSituation.Code=((string)dr0[9]).Trim();
+						agent.ActiveSituation.ContractType=((string)dr0[10]).Trim();
+                        
+                        object val=dr0[11];
+						agent.ActiveSituation.StartDate=val==DBNull.Value?DateTime.MaxValue:(DateTime)val;
+						val=dr0[12];
+						agent.ActiveSituation.EndDate=val==DBNull.Value?DateTime.MaxValue:(DateTime)val;
+
+						DataRow[] results=dr0.GetChildRows(ds.Relations["AgentNumbersToLicenses"]);
+						foreach (DataRow dr1 in results)
+						{
+							License lic=new License();
+							lic.Type=((string)dr1[1]).Trim();
+							
+							val=dr1[2];
+							lic.StartDate=val==DBNull.Value?DateTime.MinValue:(DateTime)val;
+							val=dr1[3];
+							lic.EndDate=val==DBNull.Value?DateTime.MaxValue:(DateTime)val;
+							lic.State=((string)dr1[4]).Trim();
+							agent.LicenseCollection.Add(lic);
+						}
+
+						agentUser.AgentCollection.Add(agent);
+					}
+				}
+			}
+			LogMethod("LoadAgentInformation() : end");
+		}//LoadAgentInformation
+
+		protected void LoadLicenseInformation(PririviaAgent agent)
+		{
+			LogMethod("LoadLicenseInformation() : begin");
+
+			if(agent!=null)
+			{
+                DataSet ds = ((IAgentService)this.Service).GetLicenseInformation(agent.Number, this.IncludeActiveLicensesOnly);
+				
+                int i=0;
+				while(ds!=null && i<ds.Tables[0].Rows.Count)
+				{
+					//two tables, index by position not name
+					License license=new License();
+					license.Type=((string)ds.Tables[0].Rows[i][0]).Trim();
+					
+					object dateValue=ds.Tables[0].Rows[i][1];
+					license.StartDate=dateValue==DBNull.Value?DateTime.MinValue:(DateTime)dateValue;
+					dateValue=ds.Tables[0].Rows[i][2];
+					license.EndDate=dateValue==DBNull.Value?DateTime.MaxValue:(DateTime)dateValue;
+					license.State=((string)ds.Tables[0].Rows[i][3]).Trim();
+					i++;
+					agent.LicenseCollection.Add(license);
+				}
+			}
+			LogMethod("LoadLicenseInformation() : end");
+		}//LoadLicenseInformation
+
+
+
+        public Pririvia.Business.AgentUser GetAgentUser(string username, string password)
+        {
+            LogMethod("GetAgentUser(1) : begin");
+
+            AgentUser agentUser = null;
+
+            switch (this.ServiceType)
+            {
+                case ServiceTypeEnumeration.Sql:
+                case ServiceTypeEnumeration.Web:
+                    agentUser = GetAgentUser(username, password, "A");
+                    LoadAgentInformation(agentUser, "N");
+                    LoadAgentInformation(agentUser, "E");
+                    break;
+                case ServiceTypeEnumeration.Db4o:
+                    agentUser = ((Db4oAgentService)this.Service).GetAgentUser(username, password);
+                    break;
+            }
+            LogMethod("GetAgentUser(1) : end");
+            return agentUser;
+        }//GetAgentUser
+
+        public Pririvia.Business.AgentUser GetAgentUser(string username, string password, string companyCode)
+        {
+            LogMethod("GetAgentUser(2) : begin");
+            
+            AgentUser agentUser = null;
+            if(this.ServiceType==ServiceTypeEnumeration.Db4o)
+            {
+                agentUser = ((Db4oAgentService)this.Service).GetAgentUser(username, password);
+            }
+            else
+            {
+                User user = GetUser(username, password);
+                if (user != null)
+                {
+                    agentUser = new AgentUser(user);
+                    LoadAgentInformation(agentUser, companyCode);
+                }
+            }
+
+            LogMethod("GetAgentUser(2) : end");
+            return agentUser;
+
+        }//GetAgentUser
+
+		
+		public string GetAgentTaxId(string agentNumber, string ssnLast4)
+		{
+			LogMethod	("GetAgentTaxId() : begin");
+
+			string taxId= ((IAgentService)this.Service).GetAgentTaxId(agentNumber,ssnLast4);
+
+			LogMethod			("GetAgentTaxId() : end");
+
+			return taxId;
+		}//GetAgentTaxId
+
+		
+		public ArrayList GetAgentUserHierarchy(int userId)
+		{
+			LogMethod("GetAgentUserHierarchy() : begin");
+
+			ArrayList ul=new ArrayList();
+			
+			if(this.ServiceType==ServiceTypeEnumeration.Db4o)
+			{
+				ul=((Db4oAgentService)this.Service).GetUserList();
+			}
+		
+			else
+			{
+                DataSet ds = ((IAgentService)this.Service).GetUserListByHierarchy(userId);
+				
+				if(ds!=null)
+				{
+					for (int i=0;i<ds.Tables[0].Rows.Count;i++)
+					{
+						ul.Add(LoadUserProfile(ds,i,false));
+					}
+				}
+			}
+			
+			LogMethod("GetAgentUserHierarchy() : end");
+			return ul;
+		}//GetAgentUserHierarchy
+	}
+}//eof Pririvia.Data.Managers
