@@ -36,7 +36,7 @@ namespace Pririvia.Eapp.Pdf
       catch (OleDbException e)
       {
         // The provider message is logged so the caller needs only the boolean result.
-        Log("Failed to connect to database." + Environment.NewLine + e.Message, PriorityEnumeration.Critical);
+        Log("Failed to connect to database." + System.Environment.NewLine + e.Message, PriorityEnumeration.Critical);
         connected = false;
       }
 

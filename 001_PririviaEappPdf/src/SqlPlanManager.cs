@@ -77,7 +77,7 @@ namespace Pririvia.Eapp.Pdf
 			}
 			catch (SqlException sex)
 			{
-				Log("Failed to connect to database." + Environment.NewLine + sex.Message, PriorityEnumeration.Critical);
+				Log("Failed to connect to database." + System.Environment.NewLine + sex.Message, PriorityEnumeration.Critical);
 				ret = false;
 			}
 

@@ -3,7 +3,7 @@ using Pririvia.Framework;
 using Pririvia.Framework.Logging;
 using Pririvia.Framework.Security;
 using Pririvia.Framework.Settings;
-using Pririvia.Framework.Environment;
+
 
     namespace Pririvia
     {

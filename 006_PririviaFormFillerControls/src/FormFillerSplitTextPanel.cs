@@ -123,7 +123,7 @@ namespace Pririvia.FormFillerControls
 				}
                 else if (_BreakOnEnter)
                 {
-                    ret += Environment.NewLine;
+                    ret += System.Environment.NewLine;
                 }
 				curItem++;
 			}
@@ -146,7 +146,7 @@ namespace Pririvia.FormFillerControls
                 {
                     // Splitting on CR and LF separately leaves empty pieces between them. Those
                     // are skipped, so blank lines are dropped too.
-                    foreach (string s in groupValue.Split(Environment.NewLine.ToCharArray()))
+                    foreach (string s in groupValue.Split(System.Environment.NewLine.ToCharArray()))
                     {
                         if (s != String.Empty) a.Add(s);
                     }

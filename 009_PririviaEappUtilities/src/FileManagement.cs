@@ -289,9 +289,9 @@ namespace Pririvia.Eapp.Utilities
 
                 // Major above 5 means NT 6.x or later. Earlier NT versions and non-NT platforms
                 // use the executable's folder instead.
-                if (Environment.OSVersion.Platform.Equals(PlatformID.Win32NT) && Environment.OSVersion.Version.Major > 5)
+                if (System.Environment.OSVersion.Platform.Equals(PlatformID.Win32NT) && System.Environment.OSVersion.Version.Major > 5)
                 {
-                    returnValue = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+                    returnValue = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
 
                     // Builds CommonApplicationData\eApp\<company, upper-cased>\<build environment
                     // abbreviation>, so each company and build gets its own tree.

@@ -976,7 +976,7 @@ namespace Pririvia.Eapp.BusinessObjects
 						// empty, skips the base handler.
 						if (HasCoverages() && e.OldValue != null && !String.IsNullOrEmpty(((EappPerson) e.OldValue).FullName)) 
 						{
-							e.Description = "Changing the " + e.Description + " may result in changes to plans or premiums." + Environment.NewLine + "Do you wish to continue?";
+							e.Description = "Changing the " + e.Description + " may result in changes to plans or premiums." + System.Environment.NewLine + "Do you wish to continue?";
 							base.Handle_MayObjectChange(sender, e);
 						}
 					}
@@ -996,7 +996,7 @@ namespace Pririvia.Eapp.BusinessObjects
 						if(newBillType.BillingForm == BillFormEnumeration.CreditCard && oldBillType.BillingForm != BillFormEnumeration.CreditCard) desc += "The ACH discount will not be applied to card transactions.";
 						else if(newBillType.BillingForm == BillFormEnumeration.EFT && oldBillType.BillingForm != BillFormEnumeration.EFT) desc += "The ACH discount will now be applied to this transaction.";
 
-						desc = desc + Environment.NewLine + Environment.NewLine + "Is this OK?";
+						desc = desc + System.Environment.NewLine + System.Environment.NewLine + "Is this OK?";
 						e.Description = desc;
 						base.Handle_MayObjectChange(sender, e);
 					}
@@ -1008,7 +1008,7 @@ namespace Pririvia.Eapp.BusinessObjects
 					// other bank detail changes skip the base handler.
 					if (oldEappMoney != null && newEappMoney != null && !oldEappMoney.BillType.Equals(newEappMoney.BillType) && HasCoverages()) 
 					{
-						e.Description = "Changing the Bank information may result in new premiums." + Environment.NewLine + "Is this OK?";
+						e.Description = "Changing the Bank information may result in new premiums." + System.Environment.NewLine + "Is this OK?";
 						base.Handle_MayObjectChange(sender, e);
 					}
 					break;
@@ -1016,7 +1016,7 @@ namespace Pririvia.Eapp.BusinessObjects
 					//check to see if any coverage exists on the file -- otherwise dont prompt user
 					if(HasCoverages())
 					{
-						e.Description = "Changing the smoking status may result in new premiums." + Environment.NewLine + "Is this OK?";
+						e.Description = "Changing the smoking status may result in new premiums." + System.Environment.NewLine + "Is this OK?";
 						base.Handle_MayObjectChange(sender, e);
 					}
 					break;
@@ -1036,7 +1036,7 @@ namespace Pririvia.Eapp.BusinessObjects
 						{
 							if (CalculateAge(oldDate) <= 20)
 							{
-								e.Description = "Changing the insured's date of birth may result in new premiums and/or a change in plans." + Environment.NewLine + "Is this OK?";
+								e.Description = "Changing the insured's date of birth may result in new premiums and/or a change in plans." + System.Environment.NewLine + "Is this OK?";
 								base.Handle_MayObjectChange(sender, e);
 							}
 						}
@@ -1046,7 +1046,7 @@ namespace Pririvia.Eapp.BusinessObjects
 					//check to see if any coverage exists on the file that is riskclass impactive
 					if(HasCoverages())
 					{
-						e.Description = "Changing the insured's gender may result in new premiums and/or a change in plans." + Environment.NewLine + "Is this OK?";
+						e.Description = "Changing the insured's gender may result in new premiums and/or a change in plans." + System.Environment.NewLine + "Is this OK?";
 						base.Handle_MayObjectChange(sender, e);
 					}
 					break;

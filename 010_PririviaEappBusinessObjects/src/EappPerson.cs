@@ -205,7 +205,7 @@ namespace Pririvia.Eapp.BusinessObjects
                     if (p.Length < 2 || string.IsNullOrEmpty(p[0]) || string.IsNullOrEmpty(p[1]))
                     {
                         // Don't throw exception.
-                        Log("Name [" + value + "] is not formated correctly.  The format is:" + Environment.NewLine + GetHelpText("FullName"), PriorityEnumeration.Information | PriorityEnumeration.Hidden);
+                        Log("Name [" + value + "] is not formated correctly.  The format is:" + System.Environment.NewLine + GetHelpText("FullName"), PriorityEnumeration.Information | PriorityEnumeration.Hidden);
                     }
                     else
                     {

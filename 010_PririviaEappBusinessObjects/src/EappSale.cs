@@ -1528,7 +1528,7 @@ namespace Pririvia.Eapp.BusinessObjects
             }
             catch (Exception ex)
             {
-                string msg = "EventLog Error: " + ex.Message + Environment.NewLine + ex.StackTrace;
+                string msg = "EventLog Error: " + ex.Message + System.Environment.NewLine + ex.StackTrace;
                 Log(msg, Pririvia.Framework.Logging.PriorityEnumeration.High);
             }
            
@@ -1574,14 +1574,14 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             // One line per event, and the message gets a trailing newline. Two events A and B give
             // "A", newline, "B", newline.
-            string message = string.Join(Environment.NewLine, logCollection.Select(o=>o.ToString()));
+            string message = string.Join(System.Environment.NewLine, logCollection.Select(o=>o.ToString()));
             EAppSaleEventLog log = new EAppSaleEventLog();
             log.UserId = this.UserId.ToString();
             log.SID = EappUtilities.GetSID();
             log.ExecPath = Directory.GetCurrentDirectory();
             log.Program = Process.GetCurrentProcess().MainModule.ModuleName;
             log.Method = "GetEventTrackingLogXml";
-            log.Message = message + Environment.NewLine;
+            log.Message = message + System.Environment.NewLine;
             return log.ToString();
         }
 

@@ -160,16 +160,16 @@ using Pririvia.Framework.Logging;
 			{
 				
 				int indexOfNewLine;
-				int newLineLength=Environment.NewLine.Length;
+				int newLineLength=System.Environment.NewLine.Length;
 				string newtext=this.txtMessage.Text;
 
-				indexOfNewLine=newtext.LastIndexOf(Environment.NewLine);
+				indexOfNewLine=newtext.LastIndexOf(System.Environment.NewLine);
 				if(indexOfNewLine>=0  && newtext[newtext.Length-1]=='\r')
 				{
 					newtext=newtext.Remove(indexOfNewLine+newLineLength,newtext.Length-(indexOfNewLine+newLineLength));
 				}
 				
-				txtMessage.Text=newtext+e.Message + (e.Message[e.Message.Length-1]=='\r'? "" : Environment.NewLine) ;
+				txtMessage.Text=newtext+e.Message + (e.Message[e.Message.Length-1]=='\r'? "" : System.Environment.NewLine) ;
 
 				
 				txtMessage.SelectionStart = txtMessage.Text.Length;
@@ -186,12 +186,12 @@ using Pririvia.Framework.Logging;
 			if(e.Level>=this._minimumErrorPriority)
 			{
 				MessageBox.Show  ("----------------------------------"
-									  +Environment.NewLine
+									  +System.Environment.NewLine
 									  +e.Level.ToString()+ ": " + sender.GetType().ToString()
 									  +" :: "+e.Message
-									  +Environment.NewLine
+									  +System.Environment.NewLine
 									  +"----------------------------------"
-									  +Environment.NewLine
+									  +System.Environment.NewLine
 									  ,GetMessageTitle(e.Level));
 
 			}

@@ -10,7 +10,6 @@ namespace Pririvia.Utilities
     using Pririvia.Framework;
     using Pririvia.Data.Services;
     using Pririvia.Data.Managers;
-    using Pririvia.Exceptions;
 
     /// <summary>
     /// Summary description for TopController.

@@ -41,7 +41,7 @@ namespace Pririvia.Data.Services
             }
             catch (Exception e)
             {
-                Log("Failed to connect to server." + Environment.NewLine + e.Message, Framework.Logging.PriorityEnumeration.ERROR);
+                Log("Failed to connect to server." + System.Environment.NewLine + e.Message, Framework.Logging.PriorityEnumeration.ERROR);
                 response = false;
             }
             return response;

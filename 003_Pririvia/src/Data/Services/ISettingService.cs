@@ -1,13 +1,10 @@
-using com.db4o;
-using com.db4o.query;
-
 using Pririvia;
 using Pririvia.Framework;
 using Pririvia.Business;
 
 namespace Pririvia.Data.Services
 {
-	public interface ISettingService
+	public interface ISettingService : IDataService
 	{
 
         string GetSetting(string group, string section, string key, string defaultValue);

@@ -113,7 +113,7 @@ namespace Pririvia.Data.Services
                     {
                         // Consecutive comment lines are joined with new lines and attached to the
                         // next header or key.
-                        comments += (String.IsNullOrEmpty(comments) ? "" : Environment.NewLine)
+                        comments += (String.IsNullOrEmpty(comments) ? "" : System.Environment.NewLine)
                             + line.Trim();
                     }
                     else

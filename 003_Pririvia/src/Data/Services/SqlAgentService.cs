@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using Pririvia.Framework.Logging;
-using Pririvia.eSubmit.Library.DataServices;
 using Pririvia.Framework.Settings;
 
 namespace Pririvia.Data.Services
@@ -66,7 +65,7 @@ namespace Pririvia.Data.Services
             }
             catch (Exception e)
             {
-                this.Log("Failed to get agent data." + Environment.NewLine + e.Message, PriorityEnumeration.ERROR);
+                this.Log("Failed to get agent data." + System.Environment.NewLine + e.Message, PriorityEnumeration.ERROR);
             }
 
             LogMethod("GetAgentTaxId() : end");
@@ -109,7 +108,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception e)
 			{
-				Log("Failed to get agent information." + Environment.NewLine + e.Message, PriorityEnumeration.ERROR);
+				Log("Failed to get agent information." + System.Environment.NewLine + e.Message, PriorityEnumeration.ERROR);
 				ds = null;
 			}
 
@@ -185,7 +184,7 @@ namespace Pririvia.Data.Services
 			}
 			catch (Exception e)
 			{
-				Log("Failed to get user list." + Environment.NewLine + e.Message,PriorityEnumeration.ERROR);
+				Log("Failed to get user list." + System.Environment.NewLine + e.Message,PriorityEnumeration.ERROR);
 				ds = null;
 			}
 
@@ -227,7 +226,7 @@ namespace Pririvia.Data.Services
             }
             catch (Exception e)
             {
-                Log("Failed to get Agent link list." + Environment.NewLine + e.Message, PriorityEnumeration.ERROR);
+                Log("Failed to get Agent link list." + System.Environment.NewLine + e.Message, PriorityEnumeration.ERROR);
                 dt = null;
             }
             LogMethod("GetAgentLinkListByHierarchy : end");

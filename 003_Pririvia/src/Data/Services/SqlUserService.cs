@@ -80,7 +80,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed to save the key ring." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed to save the key ring." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 			}
 			
 			LogMethod("SaveKeyRing() : end");
@@ -134,7 +134,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed get user profile." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed get user profile." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 				ds = null;
 			}
 
@@ -194,7 +194,7 @@ namespace Pririvia.Data.Services
             }
             catch (Exception ex)
             {
-                Log("Failed get user profile." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+                Log("Failed get user profile." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
                 ds = null;
             }
 
@@ -263,7 +263,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed update user profile." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed update user profile." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 			}
 			
 			LogMethod("UpdateUser() : end");
@@ -335,7 +335,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed add user." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed add user." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 				id = -1;
 			}		
 			
@@ -378,7 +378,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed to get user list." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed to get user list." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 				ds = null;
 			}
 
@@ -425,7 +425,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed to get user list." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed to get user list." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 				ds = null;
 			}
 
@@ -474,7 +474,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed to delete user." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed to delete user." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 			}
 			
 			LogMethod("DeleteUser() : end");
@@ -534,7 +534,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed to add ring." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed to add ring." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 				id = -1;
 			}		
 			
@@ -583,7 +583,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed to delete ring." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed to delete ring." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 			}
 			
 			LogMethod("DeleteRing() : end");
@@ -628,7 +628,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed to get user ring list." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed to get user ring list." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 				ds = null;
 			}
 
@@ -675,7 +675,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed to get user system ring list." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed to get user system ring list." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 				ds = null;
 			}
 
@@ -718,7 +718,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed to get ring list." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed to get ring list." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 				ds = null;
 			}
 
@@ -775,7 +775,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed to add user ring." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed to add user ring." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 			}
 			
 			LogMethod("AddUserRing() : end");
@@ -830,7 +830,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed to remove user ring." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed to remove user ring." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 			}
 			
 			LogMethod("RemoveUserRing() : end");
@@ -885,7 +885,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed to update security ring." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed to update security ring." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 			}
 			
 			LogMethod("UpdateRing() : end");
@@ -938,7 +938,7 @@ namespace Pririvia.Data.Services
 			}
 			catch(Exception ex)
 			{
-				Log("Failed get user profile." + Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
+				Log("Failed get user profile." + System.Environment.NewLine + ex.Message, PriorityEnumeration.ERROR);
 				ds = null;
 			}
 

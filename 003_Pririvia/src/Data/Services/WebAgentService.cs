@@ -24,7 +24,7 @@ namespace Pririvia.Data.Services
 		}
 		catch (Exception e)
 		{
-			Log ("Failed to get agent data."+Environment.NewLine+e.Message,PriorityEnumeration.ERROR);
+			Log ("Failed to get agent data."+System.Environment.NewLine+e.Message,PriorityEnumeration.ERROR);
 		}
 		LogMethod ("GetAgentTaxId() : end");
 		return strTaxId;

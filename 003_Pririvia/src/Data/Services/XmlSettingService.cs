@@ -67,6 +67,7 @@ namespace Pririvia.Data.Services {
                 // rewritten in the new one.
                 if (node == null) {
                     ConvertFile();
+                    return GetSetting(group, section, key, defaultValue);
                 }
                 // Group, section and key names must not contain an apostrophe, because they are
                 // placed inside single-quoted XPath literals.

@@ -27,6 +27,11 @@ namespace Pririvia.Framework.Logging
 		INFO,
     WARN,
 		ERROR,
-    FATAL
+    FATAL,
+		// The names other parts use, mapped onto the levels above so that ">= ERROR" keeps its meaning.
+		Debug = DEBUG, Finest = DEBUG, LOG_PRIORITY_DEBUG_XML_UNIT_TEST = DEBUG, Hidden = DEBUG,
+		Low = LOW, Medium = NORMAL, Information = INFO, Notice = INFO,
+		Warning = WARN, High = WARN, Four = WARN,
+		Error = ERROR, Fatal = FATAL, Critical = FATAL, LOG_PRIORITY_FATAL = FATAL
 	}
 }

@@ -169,7 +169,7 @@ namespace Pririvia.Framework.Logging
                     try
                     {
                         // rename old generations
-                        string[] files = Directory.GetFiles(System.IO.Path.GetDirectoryName(this._logFile), System.IO.Path.GetFileName(this._logFile) + ".*");
+                        string[] files = Directory.GetFiles(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(this._logFile)), System.IO.Path.GetFileName(this._logFile) + ".*");
 
                         int ext;
                         for (int i = 0; i < files.Length; i++)

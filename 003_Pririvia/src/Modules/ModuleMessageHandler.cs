@@ -1,0 +1,4 @@
+namespace Pririvia.Modules
+{
+	public delegate void ModuleMessageHandler(object sender, ModuleMessageArgs e);
+}
