@@ -466,12 +466,12 @@ namespace EAppUpdaterCloud
             {
                 DataSet dataLicense = new DataSet();
                 bool awsDevFlag = false;
-                // In Model, an Options.xml beside the executable switches to AwsDev when a Setting
+                // In Model, the options.xml beside the executable switches to AwsDev when a Setting
                 // row has name "AWSDEV" and value exactly "true". Both comparisons are
                 // case-sensitive.
-                if (File.Exists(Path.Combine(System.Windows.Forms.Application.StartupPath, "Options.xml")))
+                if (File.Exists(Path.Combine(System.Windows.Forms.Application.StartupPath, "options.xml")))
                 {
-                    dataLicense.ReadXml(Path.Combine(System.Windows.Forms.Application.StartupPath, "Options.xml"));
+                    dataLicense.ReadXml(Path.Combine(System.Windows.Forms.Application.StartupPath, "options.xml"));
                 }
                 if (dataLicense.Tables["Setting"] != null)
                 {
@@ -531,6 +531,13 @@ namespace EAppUpdaterCloud
             {
                 url = "https://awsdev-api.example/AppUpdaterAPI/agentlogin";
             }
+            // A Setting row "CLOUDAPI" in the options.xml beside the program gives the API's address.
+            DataSet options = new DataSet();
+            if (File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "options.xml")))
+                options.ReadXml(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "options.xml"));
+            if (options.Tables["Setting"] != null)
+                foreach (DataRow option in options.Tables["Setting"].Select("name = 'CLOUDAPI'"))
+                    url = option["value"].ToString() + "/AppUpdaterAPI/agentlogin";
             Logger.Info("SetUpCloudEnviornments: Current Enviornment: " + S3Environment + " ApiURI: " + url);
             return url;
         }
