@@ -1,4 +1,3 @@
-using Telvalia.AppUpdaterCore.Extentions;
 using System.ServiceModel.Description;
 using System.Security.Cryptography;
 using System.ServiceModel;

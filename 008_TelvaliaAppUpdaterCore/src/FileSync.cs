@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Security.Cryptography;
-using Telvalia.LogService;
+using ClientBase = Telvalia.AppUpdaterCore; // FileSync names ClientFileProperties as ClientBase.ClientFileProperties
 
 namespace Telvalia.AppUpdaterCore
 {
@@ -473,7 +473,7 @@ namespace Telvalia.AppUpdaterCore
                                 }
                                 else
                                 {
-                                    FileProperties fprop = AppUpdaterHelper.GetFileProperties(string.Empty, objCFP.TempDownloadFilePath);
+                                    FileProperties fprop = AppUpdaterHelper.GetFileProperties(Path.GetDirectoryName(objCFP.TempDownloadFilePath), Path.GetFileName(objCFP.TempDownloadFilePath));
                                     strManifestDetails = "Server=" + objCFP.ServerFileProperties.LastModified + "~" + objCFP.ServerFileProperties.Size + "~" + objCFP.ServerFileProperties.CheckSum + ";" +
                                         "Client=" + fprop.LastModified + "~" + fprop.Size + "~" + fprop.CheckSum + ";";
                                 }

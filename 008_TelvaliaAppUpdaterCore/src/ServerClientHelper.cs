@@ -255,7 +255,7 @@
                 if (_TempDownloadFilePath == null) { return false; }
                 if (File.Exists(_TempDownloadFilePath) == false) { return false; }
 
-                FileProperties objFileProperties = AppUpdaterHelper.GetFileProperties(string.Empty, _TempDownloadFilePath);
+                FileProperties objFileProperties = AppUpdaterHelper.GetFileProperties(Path.GetDirectoryName(_TempDownloadFilePath), Path.GetFileName(_TempDownloadFilePath));
                 return objFileProperties.Size == _ServerFileProperties.Size && objFileProperties.CheckSum == _ServerFileProperties.CheckSum;
             }
         }
