@@ -1,5 +1,4 @@
 using Pririvia.Utilities;
-using Pririvia.Common.Configuration;
 
 namespace Pririvia.Eapp.Utilities
 {

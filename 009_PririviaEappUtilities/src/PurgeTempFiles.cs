@@ -1,7 +1,6 @@
 using System.IO;
 
 using Pririvia.Framework;
-using Pririvia.Common.Configuration;
 
 namespace Pririvia.Eapp.Utilities
 {
