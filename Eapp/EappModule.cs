@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Pririvia.Modules;
+using Pririvia.Eapp.Utilities;
 
 namespace Pririvia.Eapp
 {
@@ -24,6 +25,9 @@ namespace Pririvia.Eapp
 			ToolStripMenuItem view = new ToolStripMenuItem("&View");
 			view.DropDownItems.Add("&Log", null, new EventHandler(ShowLog));
 			_Menu.Items.Add(view);
+			ToolStripMenuItem tools = new ToolStripMenuItem("&Tools");
+			tools.DropDownItems.Add("Purge temporary files", null, new EventHandler(PurgeTemporaryFiles));
+			_Menu.Items.Add(tools);
 		}
 
 		public override void Unload()
@@ -56,6 +60,15 @@ namespace Pririvia.Eapp
 			form.Controls.Add(Program.LogBox);
 			form.FormClosing += delegate { form.Controls.Remove(Program.LogBox); };
 			form.Show();
+		}
+
+		/// <summary>
+		/// Tools > Purge temporary files: wipes the temporary files past their retention.
+		/// </summary>
+		private void PurgeTemporaryFiles(object sender, EventArgs e)
+		{
+			PurgeTempFiles.PurgeAllTempFiles();
+			MessageBox.Show("Temporary files purged.", "Purge temporary files");
 		}
 	}
 }

@@ -58,9 +58,9 @@ namespace Pririvia.Eapp.Utilities
         }
 
         /// <summary>
-        /// Visits files, then subfolders depth-first. Files are passed as type none, which has no
-        /// retention entry, so under validate each file is kept. The folder Delete succeeds only on
-        /// a folder that is already empty; its failure is swallowed and the folder stays.
+        /// Visits files, then subfolders depth-first. Files are passed as type none under supersede,
+        /// so each file is wiped whatever its age. The folder Delete succeeds only on a folder that
+        /// is already empty; its failure is swallowed and the folder stays.
         /// </summary>
         public static void Wipe(DirectoryInfo folder, Int32 timesToWrite) // force the entire folder to be disposed of all files considering each file is being disposed of individually
         {
@@ -71,7 +71,7 @@ namespace Pririvia.Eapp.Utilities
             {
                 foreach (FileInfo file in folder.GetFiles("*" + dir, SearchOption.TopDirectoryOnly))
                 {
-                    Wipe(file, FileManagement.TempFileTypes.none, timesToWrite, FileManagement.TempFileRetentionCheck.validate);
+                    Wipe(file, FileManagement.TempFileTypes.none, timesToWrite, FileManagement.TempFileRetentionCheck.supersede);
                 }
 
                 // Children are handled before the parent because Delete() without recursion needs
