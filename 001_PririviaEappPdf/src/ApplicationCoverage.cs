@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Pririvia.Framework;
 using Pririvia.Framework.Logging;
-using Pririvia.Framework.Configuration;
 using Pririvia.Business;
 using System.Collections.Generic;
 

@@ -1,8 +1,5 @@
 using System;
-using Pririvia.Framework.Stream;
-using Pririvia.Framework.Expression;
 using Pririvia.Framework.Logging;
-using Pririvia.Framework.Extensions;
 
 namespace Pririvia.Eapp.Pdf
 {
@@ -46,29 +43,29 @@ namespace Pririvia.Eapp.Pdf
                     // plan units 100 and Limits.Max 0.5 gives max 50.
                     switch(Limits.MinUse)
                     {
-                        case Limits.MinUseSitus.NoMinimum:
+                        case "0": // NoMinimum
                             break;
-                        case Limits.MinUseSitus.MinOfBenefit:
+                        case "1": // MinOfBenefit
                             min = Limits.Min;
                             break;
-                        case Limits.MinUseSitus.MinOfPlanFaceAmount:
+                        case "2": // MinOfPlanFaceAmount
                             min = _BasePlanUnits * Limits.Min;
                             break;
-                        case Limits.MinUseSitus.MinPlanFaceAmountFormula:
+                        case "3": // MinPlanFaceAmountFormula
                             max = Math.Min(_BasePlanUnits,Limits.Max);
                             break;
                     }
                     switch (Limits.MaxUse)
                     {
-                        case Limits.MaxUseSitus.NoMaximum:
+                        case "0": // NoMaximum
                             break;
-                        case Limits.MaxUseSitus.MaxOfBenefit:
+                        case "1": // MaxOfBenefit
                             max = Limits.Max;
                             break;
-                        case Limits.MaxUseSitus.MaxOfPlanFaceAmount:
+                        case "2": // MaxOfPlanFaceAmount
                             max = _BasePlanUnits * Limits.Max;
                             break;
-                        case Limits.MaxUseSitus.MaxPlanFaceAmountFormula:
+                        case "3": // MaxPlanFaceAmountFormula
                             max = Math.Max(_BasePlanUnits, Limits.Max);
                             break;
                     }
@@ -131,14 +128,14 @@ namespace Pririvia.Eapp.Pdf
                     {
                         switch(data.VaryCode)
                         {
-                            case HealthRateData.VariationEnum.Undefined:
+                            case "0": // Undefined
                                 newRate = (double)data.Rate;
                                 break;
-                            case HealthRateData.VariationEnum.ByOccupationClassCode://Occupation Class sw
+                            case "1": // ByOccupationClassCode, Occupation Class sw
                                 // An occupation-class row always throws, so such plans cannot be
                                 // rated here.
                                 throw new Exception("Variations by occupational code are not handled at this time.");
-                            case HealthRateData.VariationEnum.ByPremiumCode://premium variation
+                            case "5": // ByPremiumCode, premium variation
                                 switch (data.PremiumKey)
                                 {
                                     case "X":

@@ -11,7 +11,7 @@ namespace Pririvia.Eapp.Pdf
 	/// </summary>
 	[Serializable]
 	public class BenefitCoverage : IPlan,
-                                   Framework.Logging.ILog
+                                   Framework.ILog
 	{
         [Pririvia.Framework.Delegate]
         public event System.EventHandler CalculationChanged;
@@ -363,7 +363,7 @@ namespace Pririvia.Eapp.Pdf
         }
         #region ILog Members
         [Pririvia.Framework.Delegate]
-        public event LogEvent logged;
+        public event Framework.LogEvent logged;
 
         #endregion
         #endregion

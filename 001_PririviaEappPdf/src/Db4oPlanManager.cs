@@ -146,7 +146,7 @@ namespace Pririvia.Eapp.Pdf
 				pcd = (PlanCodeData) result.Next();
 			}
 			else	// log a message because the planCodeData should exist
-				if (Log("Failed to find plancode [" + planCode + "].",PriorityEnumeration.Error)){}
+				Log("Failed to find plancode [" + planCode + "].",PriorityEnumeration.Error);
 
 			return pcd;
 		}
@@ -279,7 +279,7 @@ namespace Pririvia.Eapp.Pdf
 				fid = (FormInformationData) result.Next();
 			}
 			else
-				if (Log("Failed to find form [" + className + "].",PriorityEnumeration.Error)){}
+				Log("Failed to find form [" + className + "].",PriorityEnumeration.Error);
 
 			return fid;
 		}
@@ -299,7 +299,7 @@ namespace Pririvia.Eapp.Pdf
 				fid = (FormInformationData) result.Next();
 			}
 			else
-				if (Log("Failed to find form [" + groupId + "] for state [" + state + "].",PriorityEnumeration.Error)){}
+				Log("Failed to find form [" + groupId + "] for state [" + state + "].",PriorityEnumeration.Error);
 			return fid;
 		}
 		public FormInformationData GetFormVariation(string groupId, string state, string criteria, DateTime appDate)
@@ -318,7 +318,7 @@ namespace Pririvia.Eapp.Pdf
 				fid = (FormInformationData) result.Next();
 			}
 			else
-				if (Log("Failed to find form [" + groupId + "] for state [" + state + "].",PriorityEnumeration.Error)){}
+				Log("Failed to find form [" + groupId + "] for state [" + state + "].",PriorityEnumeration.Error);
 			return fid;
 		}
 
@@ -409,13 +409,13 @@ namespace Pririvia.Eapp.Pdf
 				// Each rule is taken as the first character of its string.
 				p.CalculationRules.AssembleRule = mode.AssembleRule[0];
 				p.CalculationRules.BenefitRule = mode.BenefitRule[0];
-				p.CalculationRules.CollectionFee = mode.CollectionFee;
+				p.CalculationRules.CollectionFee = (double) mode.CollectionFee;
 				p.CalculationRules.DirectFormRule = mode.DirectFormRule[0];
-				p.CalculationRules.MonthlyFactor = mode.MonthlyFactor;
+				p.CalculationRules.MonthlyFactor = (double) mode.MonthlyFactor;
 				p.CalculationRules.OtherFormRule = mode.OtherFormRule[0];
-				p.CalculationRules.QuarterlyFactor = mode.QuarterlyFactor;
+				p.CalculationRules.QuarterlyFactor = (double) mode.QuarterlyFactor;
 				p.CalculationRules.RoundingRule = new Rounding((RoundingRuleEnumeration)mode.RoundingRule[0]);
-				p.CalculationRules.SemiAnnualFactor = mode.SemiannualFactor;
+				p.CalculationRules.SemiAnnualFactor = (double) mode.SemiannualFactor;
 				p.CalculationRules.ValidAges = new AgeRange(mode.AgeLow,mode.AgeHigh,p.AgeRule);
 				p.CollectionFee = p.CalculationRules.CollectionFee;
 				// CalculationRules must be fully filled in before this call and before the rider

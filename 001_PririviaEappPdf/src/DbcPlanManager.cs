@@ -2,8 +2,6 @@ using System;
 using System.Data.OleDb;
 using System.Collections;
 using Pririvia.Framework.Logging;
-using Pririvia.Framework.Exceptions;
-using Pririvia.Framework.Data.Access;
 
 
 namespace Pririvia.Eapp.Pdf

@@ -27,7 +27,7 @@ namespace Pririvia.Eapp.Pdf
 		PlanCodeData GetPlanCodeData(string planCode);
 	}
 
-	public interface IPlan : ILog
+	public interface IPlan : Framework.ILog
 	{
 		event EventHandler CalculationChanged;
 		string Id{get;set;}

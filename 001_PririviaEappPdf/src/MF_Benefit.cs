@@ -1,6 +1,5 @@
 using System;
 
-using Pririvia.Eapp.Pdf.MF;
 
 
 namespace Pririvia.Eapp.Pdf

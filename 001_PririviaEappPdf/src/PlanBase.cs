@@ -195,13 +195,13 @@ namespace Pririvia.Eapp.Pdf
 							break;
 
 						default:							
-							Log("Direct Form  Rule [" + rules.DirectFormRule.ToString() + "] not supported.", Logging.PriorityEnumeration.Fatal);
+							Log("Direct Form  Rule [" + rules.DirectFormRule.ToString() + "] not supported.", Framework.Logging.PriorityEnumeration.Fatal);
 							throw new Exception("Direct Form Rule not supported.");
 					}
 				}
 				break;
 			default:
-				Log("Assemble Rule [" + rules.AssembleRule.ToString() + "] not supported.", Logging.PriorityEnumeration.Fatal);
+				Log("Assemble Rule [" + rules.AssembleRule.ToString() + "] not supported.", Framework.Logging.PriorityEnumeration.Fatal);
 				throw new Exception("Assemble Rule not supported.");
 			}
 

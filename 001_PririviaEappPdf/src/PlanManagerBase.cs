@@ -287,7 +287,7 @@ namespace Pririvia.Eapp.Pdf
 					p.SetModeFactor(criteria, p.CalculationRules);
 					p.SetInsuredsCovered(criteria);
 
-					Log("PlanCode: "  + pcd.Code + System.Environment.NewLine + "Number of riders: " + pcd.RiderDataCollection.Count.ToString(), Logging.PriorityEnumeration.Debug);
+					Log("PlanCode: "  + pcd.Code + System.Environment.NewLine + "Number of riders: " + pcd.RiderDataCollection.Count.ToString(), Framework.Logging.PriorityEnumeration.Debug);
 					
 					#region Screen Unit Collection
 					foreach(ScreenUnitData scd in pcd.ScreenUnitCollection)

@@ -7,12 +7,12 @@ using System.Linq;
 
 namespace Pririvia.Eapp.Pdf
 {
-	internal class SqlDataReaderHelper
+	internal static class SqlDataReaderHelper
 	{
 		/// <summary>
 		/// A null or DBNull column comes back as an empty string, never null.
 		/// </summary>
-		public static string GetStringValueByIndex(SqlDataReader reader, int columnIndex)
+		public static string GetStringValueByIndex(this SqlDataReader reader, int columnIndex)
 		{
 			string result = GetValueByIndex<string>(reader, columnIndex);
 
@@ -24,7 +24,7 @@ namespace Pririvia.Eapp.Pdf
 			return result;
 		}
 
-		public static T GetValueByIndex<T>(SqlDataReader reader, int columnIndex)
+		public static T GetValueByIndex<T>(this SqlDataReader reader, int columnIndex)
 		{
 			T result = default(T);
 
@@ -40,7 +40,7 @@ namespace Pririvia.Eapp.Pdf
 		/// Matches the column name ignoring case. A missing column or DBNull yields default(T)
 		/// rather than throwing, but a type mismatch still throws in GetFieldValue.
 		/// </summary>
-		public static T GetValueByName<T>(SqlDataReader reader, string colName)
+		public static T GetValueByName<T>(this SqlDataReader reader, string colName)
 		{
 			T result = default(T);
 
