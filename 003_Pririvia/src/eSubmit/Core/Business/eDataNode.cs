@@ -1,4 +1,3 @@
-using Pririvia.Collections;
 using Pririvia.Framework;
 using Pririvia.Framework.Logging;
 using Pririvia.Framework.Security;

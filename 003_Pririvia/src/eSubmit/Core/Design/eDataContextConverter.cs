@@ -2,7 +2,6 @@ namespace Pririvia.eSubmit.Core.Design
 {
 	using System;
 	using System.ComponentModel;
-	using System.Web;
 	using System.Reflection;
 	using Pririvia.Utilities;
 	using Pririvia.eSubmit.Core.Business;

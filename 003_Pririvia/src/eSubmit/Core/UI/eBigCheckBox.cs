@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using Pririvia.eSubmit.Core.Business;
 using Pririvia.eSubmit.Core.Controller;
-using Pririvia.eSubmit.Framework.Error;
 using Pririvia.Framework;
 
 namespace Pririvia.eSubmit.Core.UI

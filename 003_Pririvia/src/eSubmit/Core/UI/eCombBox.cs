@@ -8,7 +8,6 @@ using System.ComponentModel.Design;
 using System.Linq;
 
 using Pririvia.eSubmit.Core.Business;
-using Pririvia.eSubmit.Core.Util;
 
 namespace Pririvia.eSubmit.Core.UI
 {

@@ -4,11 +4,9 @@ using System.Windows.Forms;
 using Pririvia.eSubmit.Core.Business;
 using Pririvia.eSubmit.Core.UI;
 using Pririvia.eSubmit.Core.Controller;
-using Pririvia.eSubmit.Core.Common.Common;
 using System.ComponentModel;
 using System.Linq;
 using System.Drawing;
-using Pririvia.eSubmit.Core.Common.DataStructure;
 
 namespace Pririvia.eSubmit.Core.UI
 {

@@ -5,8 +5,6 @@ using System.Drawing;
 
 using Pririvia.eSubmit.Core.Controller;
 using Pririvia.eSubmit.Core.Business;
-using Pririvia.eSubmit.Core.Persistence;
-using Pririvia.eSubmit.Framework.Error;
 using Pririvia.Framework;
 using Pririvia.Framework.Security;
 using Pririvia.Framework.Logging;
