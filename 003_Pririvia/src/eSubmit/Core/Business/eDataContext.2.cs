@@ -167,9 +167,9 @@ namespace Pririvia.eSubmit.Core.Business
 			{
 				return null;
 			}
-			// A leading lhs is removed and ParseKeys drops the leftover dot. Otherwise the same
-			// rhs instance is returned.
-			if (rhs.Key.StartsWith(lhs))
+			// A leading lhs (whole segments) is removed and ParseKeys drops the leftover dot.
+			// Otherwise the same rhs instance is returned.
+			if (rhs.Key == lhs || rhs.Key.StartsWith(lhs + "."))
 			{
 				return new eDataContext(rhs.Key.Remove(rhs.Key.IndexOf(lhs), lhs.Length));
 			}

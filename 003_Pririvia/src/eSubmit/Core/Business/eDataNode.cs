@@ -523,12 +523,8 @@ namespace Pririvia.eSubmit.Core.Business
                             if (newContext.Count == 0 && !_ChildNodes[firstKey].IsLeafNode)
                             {
                                 Add(firstKey, new eDataNode());
-                                result = true;
                             }
-                            else
-                            {
-                                result = _ChildNodes[firstKey].SetData(newContext, data);
-                            }
+                            result = _ChildNodes[firstKey].SetData(newContext, data);
                         }
                         else
                         {

@@ -256,7 +256,7 @@ namespace Pririvia.eSubmit.Core.Controller
 		}//ApplyRules
 
 
-		public virtual void SaveData()
+		public virtual void SaveData(string filename)
 		{
 			StringBuilder sb=new StringBuilder();
 
@@ -264,7 +264,7 @@ namespace Pririvia.eSubmit.Core.Controller
 			XmlTextWriter xtr=new XmlTextWriter((TextWriter)sw);
 			this._Model.WriteXml(xtr);
 
-				StreamWriter sww=new StreamWriter(@"c:\work\test.xml",false);
+				StreamWriter sww=new StreamWriter(filename,false);
 				sww.Write(sb.ToString());
 				sww.Flush();
 				sww.Close();
@@ -276,8 +276,6 @@ namespace Pririvia.eSubmit.Core.Controller
 			XmlTextReader xtr=new XmlTextReader(filename);
 			xtr.XmlResolver=null;
 			this._Model.ReadXml(xtr);
-
-			this.HookUpHandler(_Model);
 			_View.SetData(null,_Model);
 
 		}

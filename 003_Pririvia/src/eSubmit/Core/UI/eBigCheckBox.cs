@@ -72,6 +72,8 @@ namespace Pririvia.eSubmit.Core.UI
         public eBigCheckBox()
         {
             InitializeComponent();
+            // The inner box's changes are this control's CheckedChanged (ePlanControl listens).
+            chkBox.CheckedChanged += delegate(object sender, EventArgs e) { if (CheckedChanged != null) CheckedChanged(this, e); };
         }
         /// <summary>
         /// passthru - see eCheckBox.MatchValue

@@ -35,6 +35,7 @@ namespace Pririvia.eSubmit.Core.UI
 		public eCombBox()
 		{
 			InitializeComponent();
+			Length = _Length;
 		}
 
 		protected override void Dispose(bool disposing)
@@ -143,7 +144,7 @@ namespace Pririvia.eSubmit.Core.UI
 		{
 			get
 			{
-				return txtBox.Text;
+				return GetText();
 			}
 			set
 			{
@@ -524,7 +525,7 @@ namespace Pririvia.eSubmit.Core.UI
 		public override void DrawControl(Graphics g, int LeftOffSet, int TopOffSet, float XScale, float YScale)
 		{
 			//draw text
-			if (DrawText && !String.IsNullOrEmpty(txtBox.Text) && IsUsedInInherited)
+			if (DrawText && !String.IsNullOrEmpty(GetText()) && IsUsedInInherited)
 			{
 				StringFormat nFormat = new StringFormat();
 				nFormat.LineAlignment = StringAlignment.Near;
@@ -536,7 +537,7 @@ namespace Pririvia.eSubmit.Core.UI
 				RectangleF recF = new RectangleF(Convert.ToInt16((Bounds.Left + LeftOffSet) * XScale), Convert.ToInt16((this.Bounds.Top + TopOffSet) * YScale),
 					 Convert.ToInt16(this.Bounds.Width * XScale), (float)Convert.ToInt16(this.Bounds.Height * YScale));
 
-				g.DrawString(txtBox.Text, nFont, Brushes.Black, recF, nFormat);
+				g.DrawString(GetText(), nFont, Brushes.Black, recF, nFormat);
 
 				nFont.Dispose();
 			}
