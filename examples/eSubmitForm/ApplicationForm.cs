@@ -44,6 +44,7 @@ namespace Pririvia.Examples.eSubmitForm
             Life.MatchValue = "Y";
             Life.Location = new Point(120, 417);
             LifePlan.ScreenCode = "LIFE";
+            LifePlan.Visible = false; // it only shows and hides the plan's fields
             LifePlan.ActivationControl = Life;
             LifePlan.FaceControl = Face;
 
