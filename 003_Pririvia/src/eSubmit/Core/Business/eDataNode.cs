@@ -1,4 +1,3 @@
-using Pririvia.Collections;
 using Pririvia.Framework;
 using Pririvia.Framework.Logging;
 using Pririvia.Framework.Security;
@@ -524,12 +523,8 @@ namespace Pririvia.eSubmit.Core.Business
                             if (newContext.Count == 0 && !_ChildNodes[firstKey].IsLeafNode)
                             {
                                 Add(firstKey, new eDataNode());
-                                result = true;
                             }
-                            else
-                            {
-                                result = _ChildNodes[firstKey].SetData(newContext, data);
-                            }
+                            result = _ChildNodes[firstKey].SetData(newContext, data);
                         }
                         else
                         {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using Pririvia.eSubmit.Core.Business;
 using Pririvia.eSubmit.Core.Controller;
-using Pririvia.eSubmit.Framework.Error;
 using Pririvia.Framework;
 
 namespace Pririvia.eSubmit.Core.UI
@@ -73,6 +72,8 @@ namespace Pririvia.eSubmit.Core.UI
         public eBigCheckBox()
         {
             InitializeComponent();
+            // The inner box's changes are this control's CheckedChanged (ePlanControl listens).
+            chkBox.CheckedChanged += delegate(object sender, EventArgs e) { if (CheckedChanged != null) CheckedChanged(this, e); };
         }
         /// <summary>
         /// passthru - see eCheckBox.MatchValue
