@@ -64,7 +64,7 @@ namespace Pririvia.Data.Managers
 
         public DataTable GetAgentLinkListByHierarchy(int userProfileId, string companyCode)
         {
-            return ((SqlAgentService)this.Service).GetAgentLinkListByHierarchy(userProfileId, companyCode);
+            return ((IAgentService)this.Service).GetAgentLinkListByHierarchy(userProfileId, companyCode);
         }
 
         

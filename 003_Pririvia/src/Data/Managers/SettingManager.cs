@@ -30,6 +30,9 @@ namespace Pririvia.Data.Managers
 				case ServiceTypeEnumeration.Ini:
 					service = new IniSettingService(this.DatabaseFile);
 					break;
+				case ServiceTypeEnumeration.Db4o:
+					service = new Db4oSettingService(this.DatabaseFile);
+					break;
 			}
 			HookUpHandler(service);
 			return service;

@@ -42,6 +42,9 @@ namespace Pririvia.Data.Managers
 				case ServiceTypeEnumeration.Web:
 					service = new WebUserService();
 					break;
+				case ServiceTypeEnumeration.Db4o:
+					service = new Db4oUserService(this.DatabaseFile);
+					break;
 			}
 			HookUpHandler(service);
 			return service;
@@ -53,6 +56,10 @@ namespace Pririvia.Data.Managers
 		public User GetUser(string username, string password)
 		{
 			LogMethod("GetUser() : begin");
+			if (this.ServiceType == ServiceTypeEnumeration.Db4o)
+			{
+				return ((Db4oUserService)this.Service).GetUser(username, password);
+			}
 			User user = null;
 			DataSet ds = ((IUserService)this.Service).GetUserProfile(username, password);
 			if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)

@@ -49,5 +49,6 @@ namespace Pririvia.Data.Services
 		DataSet GetAgentInformation(int userId, string companyCode, bool activeOnly);
 		DataSet GetLicenseInformation(string agentNumber, bool activeOnly);
 		DataSet GetUserListByHierarchy(int userId);
+		DataTable GetAgentLinkListByHierarchy(int userId, string companyCode);
 	}
 }

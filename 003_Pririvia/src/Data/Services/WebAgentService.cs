@@ -72,6 +72,11 @@ namespace Pririvia.Data.Services
         throw new Exception("The method or operation is not implemented.");
     }
 
+    public DataTable GetAgentLinkListByHierarchy(int userId, string companyCode)
+    {
+        throw new Exception("The method or operation is not implemented.");
+    }
+
 
     public Pririvia.Business.AgentUser GetAgentUser(string username, string password)
 	{
