@@ -2,6 +2,8 @@ using System;
 using System.Windows.Forms;
 using Pririvia.Modules;
 using Pririvia.Eapp.Utilities;
+using Pririvia.Controls;
+using Telvalia.AppUpdaterCore;
 
 namespace Pririvia.Eapp
 {
@@ -27,6 +29,7 @@ namespace Pririvia.Eapp
 			_Menu.Items.Add(view);
 			ToolStripMenuItem tools = new ToolStripMenuItem("&Tools");
 			tools.DropDownItems.Add("Purge temporary files", null, new EventHandler(PurgeTemporaryFiles));
+			tools.DropDownItems.Add("&Synchronize", null, new EventHandler(Synchronize));
 			_Menu.Items.Add(tools);
 		}
 
@@ -69,6 +72,54 @@ namespace Pririvia.Eapp
 		{
 			PurgeTempFiles.PurgeAllTempFiles();
 			MessageBox.Show("Temporary files purged.", "Purge temporary files");
+		}
+	
+		/// <summary>
+		/// Tools > Synchronize: brings the program's file libraries in step with the updater
+		/// service of the environment, showing each file's activity meanwhile.
+		/// </summary>
+		private void Synchronize(object sender, EventArgs e)
+		{
+			Gear busy = new Gear();
+			busy.Show();
+			string result;
+			try
+			{
+				AppUpdaterHelper.Init(Pririvia.Framework.Environment.AppUpdaterHost + ":" + Pririvia.Framework.Environment.AppUpdaterPort, AppUpdaterHelper.GenerateAgentID);
+				Manifest manifest = AppUpdaterHelper.GetManifest("Eapp");
+				FileSync sync = new FileSync();
+				sync.FileActivityChanged += delegate(int index, int max, FileActivityTypes type, ClientFileProperties file, string extra)
+				{
+					busy.Message = FileActivityStrings.GenerateFileActivityString(file, type, extra);
+					System.Windows.Forms.Application.DoEvents();
+				};
+				int synchronized = 0;
+				foreach (FileLibrary library in manifest.FileLibraryList)
+				{
+					if (sync.Sync(manifest, library, false, true, false))
+					{
+						synchronized++;
+					}
+				}
+				result = "Synchronized " + synchronized + " of " + manifest.FileLibraryList.Count + " file libraries.";
+			}
+			catch (System.ServiceModel.FaultException ex)
+			{
+				result = ex.Code.Name == "AppUpdaterMaintenanceException"
+					? "The update service is under maintenance: " + ex.Message
+					: "Synchronization failed: " + ex.Message;
+			}
+			catch (Exception ex)
+			{
+				result = "Synchronization failed: " + ex.Message;
+			}
+			finally
+			{
+				AppUpdaterHelper.CloseWCFClient();
+				busy.Close();
+			}
+			Log(result, Pririvia.Framework.Logging.PriorityEnumeration.INFO);
+			MessageBox.Show(result, "Synchronize");
 		}
 	}
 }

@@ -157,5 +157,13 @@ namespace Eapp.Tests
 			Assert.Equal("sales.db", parser.ArgumentCollection["file"].Data);
 			Assert.False(parser.ArgumentCollection.ContainsKey("quiet"));
 		}
+
+		[Fact]
+		public void BusyFormsLoadTheirPictures()
+		{
+			// Each reads its picture from its own resources, which throws when they are missing.
+			new Pririvia.Controls.Gear().Dispose();
+			new PRIRIVIA.Controls.Connect().Dispose();
+		}
 	}
 }
