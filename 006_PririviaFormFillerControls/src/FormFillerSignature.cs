@@ -643,7 +643,9 @@ namespace Pririvia.FormFillerControls
             Owner,
             Owner2,
             Payor,
-            Spouse
+            Spouse,
+            Child,
+            PolicyOwner
         }
     }
 }

@@ -7,7 +7,7 @@ using System.Data;
 using System.IO;
 using System.Runtime.InteropServices;
 using Pririvia.Eapp.Utilities;
-using Pririvia.Eapp.Utilities.FileManagement;
+using static Pririvia.Eapp.Utilities.FileManagement;
 using Pririvia.Utilities;
 
 namespace Pririvia.FormFillerControls
@@ -364,7 +364,7 @@ namespace Pririvia.FormFillerControls
 			outStream.Close();
 			DisposeBitmaps(sl);
 			if(File.Exists(temp))
-				WipeIndex.Wipe(new FileInfo(temp), TempFileTypes.Tiff);
+				WipeIndex.Wipe(new FileInfo(temp), TempFileTypes.tifApp);
 			return imageStremByte;
 		}
 
@@ -421,7 +421,7 @@ namespace Pririvia.FormFillerControls
 			outStream.Close();
 			DisposeBitmaps(sl);
 			if(File.Exists(temp))
-				WipeIndex.Wipe(new FileInfo(temp), TempFileTypes.Tiff);
+				WipeIndex.Wipe(new FileInfo(temp), TempFileTypes.tifApp);
 			return imageStremByte;
 		}
 
@@ -442,7 +442,7 @@ namespace Pririvia.FormFillerControls
 			outStream.Close();
 			DisposeBitmaps(sl);
 			if(File.Exists(temp))
-				WipeIndex.Wipe(new FileInfo(temp), TempFileTypes.Tiff);
+				WipeIndex.Wipe(new FileInfo(temp), TempFileTypes.tifApp);
 			return imageStremByte;
 		}
 		#region dispose bitmaps GDI usage
