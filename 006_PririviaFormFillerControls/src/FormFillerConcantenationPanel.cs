@@ -107,17 +107,18 @@ namespace Pririvia.FormFillerControls
             }
             else
             {
-                pos = this.Controls.Count - 1;
-                for (int i = this.Controls.Count - 1; i >= 0; i--)
+                // TabIndex 0 takes the last FilterLength characters, the next box the ones before.
+                pos = groupValue.Length;
+                for (int i = 0; i <= this.Controls.Count - 1; i++)
                 {
                     child = GetControlByTabIndex(i) as FormFillerConcantenationTextBox;
                     if (child != null)
                     {
-                        if (groupValue.Length > pos)
+                        if (pos > 0)
                         {
                             if (groupValue.Length > 0)
                             {
-                                child.Text = groupValue.Substring(pos - ((FormFillerConcantenationTextBox)child).FilterLength, ((FormFillerConcantenationTextBox)child).FilterLength);
+                                child.Text = groupValue.Substring(Math.Max(0, pos - child.FilterLength), Math.Min(pos, child.FilterLength));
                                 pos -= ((FormFillerConcantenationTextBox)child).FilterLength;
                             }
                         }
@@ -273,11 +274,13 @@ namespace Pririvia.FormFillerControls
                         {
                             if (Value.Length != 0)
                             {
+                                // A box with FilterLength 0 takes as many of the remaining
+                                // characters, counted from the right, as it can show.
                                 if (child.FilterLength == 0)
                                 {
-                                    childlength = child.GetMaxStringLength(Value.Substring(pos));
-                                    child.SetValue(Value.Substring(pos, childlength));
-                                    pos += childlength;
+                                    childlength = child.GetMaxStringLength(Value.Substring(0, pos));
+                                    child.SetValue(Value.Substring(pos - childlength, childlength));
+                                    pos -= childlength;
                                 }
                                 else
                                 {

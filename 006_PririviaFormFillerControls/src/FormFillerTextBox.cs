@@ -460,12 +460,14 @@ namespace Pririvia.FormFillerControls
         protected override void OnEnter( EventArgs e )
         {
             // Name matching is case-insensitive. Entering one of these fields with text clears it
-            // and shows plain characters, and nothing restores the old value.
+            // and shows plain characters; OnLeave puts the old value back if it is left empty.
             if (this.Name.ToUpper().Equals("TxtItinNumber".ToUpper()) || this.Name.ToUpper().Equals("TxtOtherCountry1Tin".ToUpper())
             || this.Name.ToUpper().Equals("TxtOtherCountry2Tin".ToUpper()))
             {
                 if (Text.Length > 0)
                 {
+                    IsTextBoxReturnTrue = true;
+                    OldValue = Text;
                     Text = String.Empty;
                     this.PasswordChar = '\0';
                 }
@@ -628,6 +630,8 @@ namespace Pririvia.FormFillerControls
             if (this.Name.ToUpper().Equals("TxtItinNumber".ToUpper()) || this.Name.ToUpper().Equals("TxtOtherCountry1Tin".ToUpper())
             || this.Name.ToUpper().Equals("TxtOtherCountry2Tin".ToUpper()))
             {
+                if (IsTextBoxReturnTrue && Text.Length == 0)
+                    Text = OldValue;
                 if (Text.Length > 0)
                 {
                     this.PasswordChar = '*';
@@ -786,6 +790,7 @@ namespace Pririvia.FormFillerControls
         {
             _LastPosition = this.SelectionStart;
             _LastKeyEventArg = e;
+            base.OnKeyDown( e );
         }
 
         protected override void OnKeyPress( KeyPressEventArgs e )
