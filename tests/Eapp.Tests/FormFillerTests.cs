@@ -341,6 +341,30 @@ namespace Eapp.Tests
 			tabs.DisposeBitmaps(pages);
 		}
 
+		/// <summary>
+		/// Prints to preview on the stand-in printer (stubs/printer, started here): the page
+		/// margins come through gdi32's GetDeviceCaps, answered by stubs/gdi32.
+		/// </summary>
+		[Fact]
+		public void PrintDocumentPrintsEveryPageWithItsFields()
+		{
+			string start = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "stubs", "printer", "start.sh");
+			using (System.Diagnostics.Process p = System.Diagnostics.Process.Start("bash", "\"" + start + "\""))
+				p.WaitForExit();
+			FormFillerTabControl tabs = FilledForm();
+			FormFillerPrintDocument doc = new FormFillerPrintDocument(tabs.DrawAll(), System.Drawing.Printing.PaperKind.Letter);
+			System.Drawing.Printing.PreviewPrintController preview = new System.Drawing.Printing.PreviewPrintController();
+			doc.PrintController = preview;
+			doc.Print();
+
+			System.Drawing.Printing.PreviewPageInfo[] pages = preview.GetPreviewPageInfo();
+			Assert.Equal(2, pages.Length);
+			Bitmap printed = new Bitmap(pages[0].Image);
+			// The field at (100,100) of 850 x 1100 paper units, on the printed page.
+			int x = printed.Width * 100 / 850, y = printed.Height * 100 / 1100;
+			Assert.True(DarkPixels(printed, new Rectangle(x, y - 5, printed.Width * 300 / 850, printed.Height * 35 / 1100)) > 20);
+		}
+
 		[Fact]
 		public void GetTiffGivesOnePagePerTabAndCarriesBoundSignatures()
 		{
