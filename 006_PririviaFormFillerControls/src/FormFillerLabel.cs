@@ -48,24 +48,18 @@ namespace Pririvia.FormFillerControls
 		public bool ObjectIsLocked
 		{
 			get { return _ObjectIsLocked; }
-			set { _ObjectIsLocked = value; base.Enabled = !IsLocked; }
+			set { _ObjectIsLocked = value; ApplyLocks(); }
 		}
 
 		public FormFillerLocksEnumeration Locks { get { return _Locks; } }
 
 		public bool IsLocked { get { return _Locks != FormFillerLocksEnumeration.None || _ObjectIsLocked; } }
 
-		public void Lock(FormFillerLocksEnumeration l)
-		{
-			_Locks |= l;
-			base.Enabled = !IsLocked;
-		}
+		public void Lock(FormFillerLocksEnumeration l) { _Locks |= l; ApplyLocks(); }
 
-		public void Unlock(FormFillerLocksEnumeration l)
-		{
-			_Locks &= ~l;
-			base.Enabled = !IsLocked;
-		}
+		public void Unlock(FormFillerLocksEnumeration l) { _Locks &= ~l; ApplyLocks(); }
+
+		private void ApplyLocks() { base.Enabled = !IsLocked; }
 
 		public string GetValue() { return Text; }
 		public void SetValue(string Value) { Text = Value; }

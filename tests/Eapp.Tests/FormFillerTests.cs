@@ -112,6 +112,15 @@ namespace Eapp.Tests
 			Assert.Equal("", combo.GetValue());
 		}
 
+		[Fact]
+		public void MaskedBoxLaysTypedDigitsIntoItsMask()
+		{
+			FormFillerMaskedTextBox phone = Add(_Form, new FormFillerMaskedTextBox { Mask = "(###) ###-####" }, 10, 10, 200, 20);
+			Show();
+			Type(phone, "555x1234567");
+			Assert.Equal("(555) 123-4567", phone.GetValue());
+		}
+
 		private class EappPerson
 		{
 			public string FullName { get; set; }
@@ -178,26 +187,19 @@ namespace Eapp.Tests
 			return panel.Controls.Cast<Control>().OrderBy(c => c.TabIndex).Select(c => c.Text).ToArray();
 		}
 
-		[Fact]
-		public void ConcatenationSpreadsLeftToRightAndReadsBack()
+		[Theory]
+		[InlineData(FillDirections.LeftToRight, "ABC|DEF|G")]
+		[InlineData(FillDirections.RightToLeft, "EFG|BCD|A")]
+		public void ConcatenationSpreadsAndReadsBack(FillDirections direction, string boxes)
 		{
-			FormFillerConcantenationPanel panel = Concatenation(FillDirections.LeftToRight, 3, 3, 3);
+			FormFillerConcantenationPanel panel = Concatenation(direction, 3, 3, 3);
 			panel.SetValue("ABCDEFG");
-			Assert.Equal(new[] { "ABC", "DEF", "G" }, Boxes(panel));
-			Assert.Equal("ABCDEFG", panel.GetValue());
-		}
-
-		[Fact]
-		public void ConcatenationSpreadsRightToLeftAndReadsBack()
-		{
-			FormFillerConcantenationPanel panel = Concatenation(FillDirections.RightToLeft, 3, 3, 3);
-			panel.SetValue("ABCDEFG");
-			Assert.Equal(new[] { "EFG", "BCD", "A" }, Boxes(panel));
+			Assert.Equal(boxes.Split('|'), Boxes(panel));
 			Assert.Equal("ABCDEFG", panel.GetValue());
 
-			panel.SetGroupValue("1234567");
-			Assert.Equal(new[] { "567", "234", "1" }, Boxes(panel));
-			Assert.Equal("1234567", panel.GetGroupValue());
+			panel.SetGroupValue("ABCDEFG");
+			Assert.Equal(boxes.Split('|'), Boxes(panel));
+			Assert.Equal("ABCDEFG", panel.GetGroupValue());
 		}
 
 		[Fact]
