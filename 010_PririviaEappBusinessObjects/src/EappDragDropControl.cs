@@ -4,7 +4,6 @@ using Microsoft.Win32;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Pririvia.FormFillerControls;
-using Pririvia.Application.MasterRing;
 
 
 namespace Pririvia.Eapp.BusinessObjects

@@ -3,10 +3,8 @@ using System.Collections;
 using System.Windows.Forms;
 
 using Pririvia.Framework;
-using Pririvia.Collections;
 using Pririvia.Eapp.Pdf;
 using Pririvia.Framework.Logging;
-using Pririvia.Utility;
 using System.Diagnostics;
 namespace Pririvia.Eapp.BusinessObjects
 {

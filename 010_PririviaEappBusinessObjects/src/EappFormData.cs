@@ -1517,10 +1517,10 @@ namespace Pririvia.Eapp.BusinessObjects
 		{
 			// Removing before adding keeps one subscription per handler however often this runs,
 			// since removing a delegate that is not subscribed does nothing.
-			ObjectContainerCollection.ObjectChanged -= new Pririvia.Framework.ObjectChangedHandler(this.Handle_ObjectChanged);
-			ObjectContainerCollection.ObjectChanged += new Pririvia.Framework.ObjectChangedHandler(this.Handle_ObjectChanged);
-			ObjectContainerCollection.MayObjectChange -= new Pririvia.Framework.MayObjectChangeHandler(this.Handle_MayObjectChange);
-			ObjectContainerCollection.MayObjectChange +=new Pririvia.Framework.MayObjectChangeHandler(this.Handle_MayObjectChange);
+			ObjectContainerCollection.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+			ObjectContainerCollection.ObjectChanged += new ObjectChangedHandler(this.Handle_ObjectChanged);
+			ObjectContainerCollection.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
+			ObjectContainerCollection.MayObjectChange +=new MayObjectChangeHandler(this.Handle_MayObjectChange);
 			ObjectContainerCollection.WireUpEvents();
 
 			foreach (Object value in ObjectCollection.Values) 

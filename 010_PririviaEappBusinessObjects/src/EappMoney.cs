@@ -2,14 +2,13 @@ using System;
 using Pririvia.Eapp.Pdf;
 using Pririvia.Framework;
 using Pririvia.FormFillerControls;
-using Pririvia.Eapp.Pdf.Rules;
 
 namespace Pririvia.Eapp.BusinessObjects
 {
 	/// <summary>
 	/// Summary description for EappMoney.
 	/// </summary>
-	public class EappMoney : EappBase, Pririvia.Framework.IDragDrop
+	public class EappMoney : EappBase, IDragDrop
 	{
 		[Pririvia.Framework.Delegate()]
 		public event System.EventHandler ObjectDescriptionChanged;
@@ -363,7 +362,7 @@ namespace Pririvia.Eapp.BusinessObjects
 		{
 		}
 
-		public Pririvia.Framework.IDragDrop NewObject()
+		public IDragDrop NewObject()
 		{
 			return new EappMoney();
 		}

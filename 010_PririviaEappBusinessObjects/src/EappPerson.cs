@@ -3,13 +3,9 @@ using System.Collections;
 using System.Drawing.Design;
 using System.Globalization;
 using Pririvia.Eapp.Pdf;
-using Pririvia.Eapp.Pdf.EFormsAdapter;
-using Pririvia.Eapp.Pdf.Exceptions;
-using Pririvia.Eapp.Pdf.Rules;
 using Pririvia.Framework;
 using Pririvia.Framework.Logging;
 using Pririvia.FormFillerControls;
-using Pririvia.FormFillerControls.FormFillerSignature;
 namespace Pririvia.Eapp.BusinessObjects
 {
     /// <summary>

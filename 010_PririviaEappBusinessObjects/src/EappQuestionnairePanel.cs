@@ -4,7 +4,6 @@ using System.Collections;
 using System.Windows.Forms;
 using Pririvia.FormFillerControls;
 using System.Diagnostics;
-using Pririvia.Forms;
 
 namespace Pririvia.Eapp.BusinessObjects
 {

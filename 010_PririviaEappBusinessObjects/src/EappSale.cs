@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using Pririvia.Framework;
 using Pririvia.Eapp.Pdf;
-using Pririvia.Eapp.SharedUtils;
 using Pririvia.FormFillerControls;
 using System.IO;
 using System.Diagnostics;

@@ -1,4 +1,3 @@
-using FormFiller;
 using System;
 
 namespace Pririvia.Eapp.BusinessObjects

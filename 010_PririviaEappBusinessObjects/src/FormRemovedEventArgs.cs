@@ -1,4 +1,3 @@
-using FormFiller;
 
 namespace Pririvia.Eapp.BusinessObjects
 {

@@ -1,4 +1,3 @@
-using FormFiller;
 
 namespace Pririvia.Eapp.BusinessObjects
 {
@@ -14,15 +13,6 @@ namespace Pririvia.Eapp.BusinessObjects
 		Generated
 	};
 
-	public interface IFormFillerYesNo
-	{
-		bool Checked
-		{
-			get;set;
-		}
-		event System.EventHandler CheckedChanged;
-	}
-	
 	public interface IDragDrop
 	{
 		string ObjectDescription

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 using Pririvia.FormFillerControls;
-using Pririvia.Base;
 using Pririvia.Eapp.BusinessObjects;
-using Pririvia.Business.UWDocuments;
 
 
 namespace Pririvia.Eapp
