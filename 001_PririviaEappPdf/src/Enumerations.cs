@@ -15,7 +15,8 @@ namespace Pririvia.Eapp.Pdf
     public enum AgeCalculationRuleEnumeration 
 	{ 
 		AgeLast = 'L',
-		AgeNear = 'N' 
+		AgeNear = 'N',
+		All = 'A'
 	};
 	public enum SmokerEnumeration 
 	{ 
@@ -82,7 +83,8 @@ namespace Pririvia.Eapp.Pdf
 		Accident = 'A' , 
 		Hospital = 'H', 
 		Cancer = 'C' , 
-		Disability = 'D' 
+		Disability = 'D',
+		C21 = '2'
 	};
 	public enum MibTypeEnumeration 
 	{ 
@@ -107,6 +109,10 @@ namespace Pririvia.Eapp.Pdf
 		Other = 'O', 
 		Summary = 'S', 
 		Survey = 'V', 
-		Notes = 'N'
+		Notes = 'N',
+		ED3 = 'E',
+		Message = 'M',
+		Video = 'D',
+		Web = 'W'
 	};
 }

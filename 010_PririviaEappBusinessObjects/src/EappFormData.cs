@@ -993,8 +993,8 @@ namespace Pririvia.Eapp.BusinessObjects
 						&& !oldBillType.Equals(newBillType)
 						&& HasCoverages()) 
 					{
-						if(newBillType.BillingForm == BillFormEnumeration.CreditCard && oldBillType.BillingForm != BillFormEnumeration.CreditCard) desc += "The ACH discount will not be applied to card transactions.";
-						else if(newBillType.BillingForm == BillFormEnumeration.EFT && oldBillType.BillingForm != BillFormEnumeration.EFT) desc += "The ACH discount will now be applied to this transaction.";
+						if(newBillType.BillingForm == BillFormEnumeration.DirectVisaOrMasterCard && oldBillType.BillingForm != BillFormEnumeration.DirectVisaOrMasterCard) desc += "The ACH discount will not be applied to card transactions.";
+						else if(newBillType.BillingForm == BillFormEnumeration.BankDraft && oldBillType.BillingForm != BillFormEnumeration.BankDraft) desc += "The ACH discount will now be applied to this transaction.";
 
 						desc = desc + System.Environment.NewLine + System.Environment.NewLine + "Is this OK?";
 						e.Description = desc;

@@ -55,7 +55,7 @@ namespace Pririvia.Eapp.BusinessObjects
         /// <summary>
         /// A new object starts as bank draft billed monthly.
         /// </summary>
-        private Pririvia.Eapp.Pdf.BillingType _BillType = new Pririvia.Eapp.Pdf.BillingType(Pririvia.Eapp.Pdf.BillFormEnumeration.MonthlyBankDraft, Pririvia.Eapp.Pdf.BillModeEnumeration.Monthly);
+        private Pririvia.Eapp.Pdf.BillingType _BillType = new Pririvia.Eapp.Pdf.BillingType(Pririvia.Eapp.Pdf.BillFormEnumeration.BankDraft, Pririvia.Eapp.Pdf.BillModeEnumeration.Monthly);
 		private Pririvia.Eapp.BusinessObjects.EappPerson _Payor = new Pririvia.Eapp.BusinessObjects.EappPerson();
 		private Pririvia.Eapp.BusinessObjects.EappAddress _PayorAddress = new EappAddress();
 		public string ObjectDescription
@@ -81,22 +81,22 @@ namespace Pririvia.Eapp.BusinessObjects
 				switch (value)
 				{
 					case "MBD":
-						bt = new Pririvia.Eapp.Pdf.BillingType(BillFormEnumeration.MonthlyBankDraft, BillModeEnumeration.Monthly);
+						bt = new Pririvia.Eapp.Pdf.BillingType(BillFormEnumeration.BankDraft, BillModeEnumeration.Monthly);
 						break;
 					case "ABD":
-						bt = new Pririvia.Eapp.Pdf.BillingType(BillFormEnumeration.MonthlyBankDraft, BillModeEnumeration.Annually);
+						bt = new Pririvia.Eapp.Pdf.BillingType(BillFormEnumeration.BankDraft, BillModeEnumeration.Annual);
 						break;
 					case "QBD":
-						bt = new Pririvia.Eapp.Pdf.BillingType(BillFormEnumeration.MonthlyBankDraft, BillModeEnumeration.Quarterly);
+						bt = new Pririvia.Eapp.Pdf.BillingType(BillFormEnumeration.BankDraft, BillModeEnumeration.Quarterly);
 						break;
 					case "MDVMC":
-						bt = new Pririvia.Eapp.Pdf.BillingType(BillFormEnumeration.MonthlyVisaMasterCard, BillModeEnumeration.Monthly);
+						bt = new Pririvia.Eapp.Pdf.BillingType(BillFormEnumeration.DirectVisaOrMasterCard, BillModeEnumeration.Monthly);
 						break;
 					case "ADVMC":
-						bt = new Pririvia.Eapp.Pdf.BillingType(BillFormEnumeration.MonthlyVisaMasterCard, BillModeEnumeration.Annually);
+						bt = new Pririvia.Eapp.Pdf.BillingType(BillFormEnumeration.DirectVisaOrMasterCard, BillModeEnumeration.Annual);
 						break;
 					case "QDVMC":
-						bt = new Pririvia.Eapp.Pdf.BillingType(BillFormEnumeration.MonthlyVisaMasterCard, BillModeEnumeration.Quarterly);
+						bt = new Pririvia.Eapp.Pdf.BillingType(BillFormEnumeration.DirectVisaOrMasterCard, BillModeEnumeration.Quarterly);
 						break;
 				}
 

@@ -1338,7 +1338,7 @@ namespace Pririvia.Eapp.BusinessObjects
             {
                 if (form.ObjectID == formObjectID)
                 {
-                    if (form.FormInfo.Type == FormTypeEnumeration.MainApplication)
+                    if (form.FormInfo.Type == FormTypeEnumeration.Application)
                     {
                         break;
                     }
@@ -1351,7 +1351,7 @@ namespace Pririvia.Eapp.BusinessObjects
                     {
                         foreach (EappForm parentForm in form.ParentFormCollection)
                         {
-                            if (parentForm.FormInfo.Type == FormTypeEnumeration.MainApplication && parentForm.FormName.Contains("2549"))
+                            if (parentForm.FormInfo.Type == FormTypeEnumeration.Application && parentForm.FormName.Contains("2549"))
                             {
                                 //found our man
                                 myAppFormID = parentForm.ObjectID;
@@ -1365,7 +1365,7 @@ namespace Pririvia.Eapp.BusinessObjects
                     else
                     {
                         //mayBeParent was problematic for some forms, hence cast explicitly
-                        if (((EappForm)form.ParentFormCollection[0]).FormInfo.Type == FormTypeEnumeration.MainApplication)
+                        if (((EappForm)form.ParentFormCollection[0]).FormInfo.Type == FormTypeEnumeration.Application)
                             myAppFormID = ((EappForm)form.ParentFormCollection[0]).ObjectID;
                         else
                             myAppFormID = "";
@@ -1627,7 +1627,7 @@ namespace Pririvia.Eapp.BusinessObjects
             //TPLUS-1307
             foreach (EappForm oForm in EappFormCollection)
             {
-                if (oForm.FormInfo.Type == FormTypeEnumeration.MainApplication)
+                if (oForm.FormInfo.Type == FormTypeEnumeration.Application)
                 {
                     totalAppsDisplayed++;
                     // Here Generated counts as signed, unlike in AllFormsSigned.

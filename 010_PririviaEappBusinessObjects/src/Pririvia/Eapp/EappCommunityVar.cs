@@ -175,9 +175,9 @@ namespace Pririvia.Eapp
             {
                 DataSet DsOptionsXML = new DataSet();
                 bool AWSDEV = false;
-                if (File.Exists(Path.Combine(Application.StartupPath, "Options.xml")))
+                if (File.Exists(Path.Combine(System.Windows.Forms.Application.StartupPath, "Options.xml")))
                 {
-                    DsOptionsXML.ReadXml(Path.Combine(Application.StartupPath, "Options.xml"));
+                    DsOptionsXML.ReadXml(Path.Combine(System.Windows.Forms.Application.StartupPath, "Options.xml"));
                 }
                 if (DsOptionsXML.Tables["Setting"] != null)
                 {
