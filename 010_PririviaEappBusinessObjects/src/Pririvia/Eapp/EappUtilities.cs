@@ -59,11 +59,13 @@ namespace Pririvia.Eapp
 		}
 
 		/// <summary>
-		/// The security id of the user running the program.
+		/// The security id of the user running the program; under Mono on Unix, which has none,
+		/// the account name.
 		/// </summary>
 		public static string GetSID()
 		{
-			return WindowsIdentity.GetCurrent().User.Value;
+			WindowsIdentity identity = WindowsIdentity.GetCurrent();
+			return System.Environment.OSVersion.Platform == PlatformID.Unix ? identity.Name : identity.User.Value;
 		}
 
 		/// <summary>
