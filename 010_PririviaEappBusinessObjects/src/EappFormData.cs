@@ -993,8 +993,8 @@ namespace Pririvia.Eapp.BusinessObjects
 						&& !oldBillType.Equals(newBillType)
 						&& HasCoverages()) 
 					{
-						if(newBillType.BillingForm == BillFormEnumeration.CreditCard && oldBillType.BillingForm != BillFormEnumeration.CreditCard) desc += "The ACH discount will not be applied to card transactions.";
-						else if(newBillType.BillingForm == BillFormEnumeration.EFT && oldBillType.BillingForm != BillFormEnumeration.EFT) desc += "The ACH discount will now be applied to this transaction.";
+						if(newBillType.BillingForm == BillFormEnumeration.DirectVisaOrMasterCard && oldBillType.BillingForm != BillFormEnumeration.DirectVisaOrMasterCard) desc += "The ACH discount will not be applied to card transactions.";
+						else if(newBillType.BillingForm == BillFormEnumeration.BankDraft && oldBillType.BillingForm != BillFormEnumeration.BankDraft) desc += "The ACH discount will now be applied to this transaction.";
 
 						desc = desc + System.Environment.NewLine + System.Environment.NewLine + "Is this OK?";
 						e.Description = desc;
@@ -1517,10 +1517,10 @@ namespace Pririvia.Eapp.BusinessObjects
 		{
 			// Removing before adding keeps one subscription per handler however often this runs,
 			// since removing a delegate that is not subscribed does nothing.
-			ObjectContainerCollection.ObjectChanged -= new Pririvia.Framework.ObjectChangedHandler(this.Handle_ObjectChanged);
-			ObjectContainerCollection.ObjectChanged += new Pririvia.Framework.ObjectChangedHandler(this.Handle_ObjectChanged);
-			ObjectContainerCollection.MayObjectChange -= new Pririvia.Framework.MayObjectChangeHandler(this.Handle_MayObjectChange);
-			ObjectContainerCollection.MayObjectChange +=new Pririvia.Framework.MayObjectChangeHandler(this.Handle_MayObjectChange);
+			ObjectContainerCollection.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+			ObjectContainerCollection.ObjectChanged += new ObjectChangedHandler(this.Handle_ObjectChanged);
+			ObjectContainerCollection.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
+			ObjectContainerCollection.MayObjectChange +=new MayObjectChangeHandler(this.Handle_MayObjectChange);
 			ObjectContainerCollection.WireUpEvents();
 
 			foreach (Object value in ObjectCollection.Values) 
