@@ -4,6 +4,7 @@
  * assemblies' .dll.config map gdi32.dll to it. */
 #include <stdint.h>
 #include <stdlib.h>
+#include <stdio.h>
 
 extern int GdipDisposeImage(void *image);
 extern int GdipGetDpiX(void *graphics, float *dpi);
@@ -20,14 +21,31 @@ int DeleteObject(void *handle)
 	return handle != NULL && GdipDisposeImage(handle) == 0;
 }
 
-/* The caller passes the device context as 32 bits; the graphics lies in the same heap as this
- * library's allocations, so the upper half is taken from one of them. */
+/* The caller passes the device context as 32 bits; the graphics lies in one of the process's
+ * writable mappings, so the upper half is taken from the mapping that holds the address so
+ * completed (NULL when none does, rather than a guess that could fault). */
 static void *graphics_from(int32_t hdc)
 {
-	void *probe = malloc(16);
-	uintptr_t high = (uintptr_t)probe & ~(uintptr_t)0xFFFFFFFFu;
-	free(probe);
-	return (void *)(high | (uint32_t)hdc);
+	char line[512];
+	void *found = NULL;
+	FILE *maps = fopen("/proc/self/maps", "r");
+	if (maps == NULL)
+		return NULL;
+	while (found == NULL && fgets(line, sizeof line, maps) != NULL) {
+		unsigned long start, end;
+		char perms[5];
+		if (sscanf(line, "%lx-%lx %4s", &start, &end, perms) != 3 || perms[0] != 'r' || perms[1] != 'w')
+			continue;
+		for (unsigned long high = start & ~0xFFFFFFFFul; high <= (end & ~0xFFFFFFFFul); high += 0x100000000ul) {
+			unsigned long candidate = high | (uint32_t)hdc;
+			if (candidate >= start && candidate + 64 <= end) {
+				found = (void *)candidate;
+				break;
+			}
+		}
+	}
+	fclose(maps);
+	return found;
 }
 
 #define HORZSIZE 4
@@ -51,7 +69,7 @@ short GetDeviceCaps(int32_t hdc, short index)
 	float dpix = 0, dpiy = 0, rect[4] = {0, 0, 0, 0};
 	int unit = 0, ok;
 	void *dc = NULL;
-	if (GdipReleaseDC(g, g) != 0)
+	if (g == NULL || GdipReleaseDC(g, g) != 0)
 		return 0;
 	ok = GdipGetDpiX(g, &dpix) == 0 && GdipGetDpiY(g, &dpiy) == 0;
 	GdipGetPageUnit(g, &unit);
