@@ -10,7 +10,7 @@ namespace Pririvia.Eapp
 	/// <summary>
 	/// The eApp's menu: each item runs one job of the program's parts and shows its result.
 	/// </summary>
-	public class EappModule : ModuleBase
+	public partial class EappModule : ModuleBase
 	{
 		private MenuStrip _Menu;
 		private ToolStrip _Toolbar;
@@ -27,6 +27,8 @@ namespace Pririvia.Eapp
 			ToolStripMenuItem view = new ToolStripMenuItem("&View");
 			view.DropDownItems.Add("&Log", null, new EventHandler(ShowLog));
 			_Menu.Items.Add(view);
+			_Menu.Items.Add(SaleMenu());
+			_Menu.Items.Add(FormMenu());
 			ToolStripMenuItem tools = new ToolStripMenuItem("&Tools");
 			tools.DropDownItems.Add("Purge temporary files", null, new EventHandler(PurgeTemporaryFiles));
 			tools.DropDownItems.Add("&Synchronize", null, new EventHandler(Synchronize));

@@ -749,7 +749,7 @@ namespace Pririvia.Eapp.BusinessObjects
 				}
 
 				_IsLocking = true;
-				ctrl.Lock(FormFillerLocksEnumeration.Indefinite);
+				ctrl.Unlock(FormFillerLocksEnumeration.Indefinite);
 				_IsLocking = false;
 				ctrl = null;
 			}

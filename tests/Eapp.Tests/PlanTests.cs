@@ -111,7 +111,7 @@ namespace Eapp.Tests
 			// 308.50 + 25.70 + 21.25 = 355.45; + 30 = 385.45; / 12 = 32.1208 -> 32.12; + 1 = 33.12
 			Assert.Equal(355.45, coverage.TotalPremium.Annual, 2);
 			Assert.Equal(33.12, coverage.TotalPremium.Modal, 2);
-			// group C20 carries an agent policy fee of 5
+			// group C21 carries an agent policy fee of 5
 			Assert.Equal(38.12, coverage.TotalCWA, 2);
 
 			coverage.RemovePlan(coverage.Riders[0]);
