@@ -61,6 +61,7 @@ namespace Pririvia.Eapp
 			form.MdiParent = MdiContainer;
 			Program.LogBox.Dock = DockStyle.Fill;
 			form.Controls.Add(Program.LogBox);
+			form.Size = new System.Drawing.Size(640, 320);
 			form.FormClosing += delegate { form.Controls.Remove(Program.LogBox); };
 			form.Show();
 		}

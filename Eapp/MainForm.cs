@@ -21,7 +21,6 @@ namespace Pririvia.Eapp
 			this.Text = "eApp";
 			this.IsMdiContainer = true;
 			this.Size = new System.Drawing.Size(1024, 768);
-			this.MainMenuStrip = _Menu;
 			this.Controls.Add(_Toolbar);
 			this.Controls.Add(_Menu);
 			LoadModule(new EappModule());
