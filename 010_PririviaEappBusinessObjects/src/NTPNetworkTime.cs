@@ -91,9 +91,8 @@ namespace Pririvia.Eapp.BusinessObjects
 				catch (SocketException sex)
 				{
 					string strMessage = String.Empty;
-					// Timeout and host-not-found are logged and the next server is tried. Any
-					// other socket error is rethrown and leaves the method, since the sibling
-					// catch below does not see it.
+					// Timeout and host-not-found are logged and the next server is tried, and so
+					// is any other socket error (a refused connection from a dead server).
 					switch (sex.ErrorCode)
 					{
 						case 10060:
@@ -112,7 +111,8 @@ namespace Pririvia.Eapp.BusinessObjects
 						
 						default:
 						{
-							throw;		
+							log.Log(sex.Message, PriorityEnumeration.Warning);
+							break;
 						}	
 					}
 				}
