@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using EAppUpdaterCloud;
@@ -26,7 +25,7 @@ namespace Eapp.Tests
 		private readonly string _Options = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "options.xml");
 		private readonly string _OptionsText;
 		private readonly Process _Server;
-		public readonly int Port = FreePort();
+		public readonly int Port = SyncTests.FreePort();
 
 		public CloudApiFixture()
 		{
@@ -57,15 +56,6 @@ namespace Eapp.Tests
 		public void PointAt(int port)
 		{
 			File.WriteAllText(_Options, _OptionsText.Replace("http://127.0.0.1:8090", "http://127.0.0.1:" + port));
-		}
-
-		public static int FreePort()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
 		}
 
 		public void Dispose()
@@ -120,7 +110,7 @@ namespace Eapp.Tests
 		}
 
 		[Fact]
-		public void WrongPasswordOrEmptyFieldIsRefused()
+		public void WrongPasswordEmptyFieldOrNoLoginRingIsRefused()
 		{
 			AppUpdaterResponse response = Login("AGENT1", "wrong");
 			Assert.False(response.SecureAuthenticationSuccess);
@@ -131,6 +121,8 @@ namespace Eapp.Tests
 			Assert.Contains("Secure authentication failed", message);
 			Assert.False(Program.SignIn("AGENT1", "", out message));
 			Assert.Equal("Enter your user name and password.", message);
+			Assert.False(Program.SignIn("NOLOGIN", "secret3", out message));
+			Assert.Equal("NOLOGIN may not sign in to the eApp.", message);
 			Assert.Null(Program.Controller.User);
 		}
 
@@ -147,21 +139,11 @@ namespace Eapp.Tests
 		}
 
 		[Fact]
-		public void UserWithoutTheLoginRingIsRefused()
-		{
-			string message;
-			Assert.False(Program.SignIn("NOLOGIN", "secret3", out message));
-
-			Assert.Equal("NOLOGIN may not sign in to the eApp.", message);
-			Assert.Null(Program.Controller.User);
-		}
-
-		[Fact]
 		public void WithoutTheCloudOnlyAUserSignedInBeforeGetsIn()
 		{
 			string message;
 			Assert.True(Program.SignIn("AGENT1", "secret1", out message));
-			_Cloud.PointAt(CloudApiFixture.FreePort());
+			_Cloud.PointAt(SyncTests.FreePort());
 			try
 			{
 				Program.Controller.User = null;

@@ -50,7 +50,7 @@ namespace Eapp.Tests
             try { Directory.Delete(_RootPath, true); } catch { }
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var objListener = new TcpListener(IPAddress.Loopback, 0);
             objListener.Start();
