@@ -67,7 +67,11 @@ namespace Pririvia.Eapp
 		/// </summary>
 		public void SetAgentAndState(PririviaAgent agent, string state)
 		{
-			Sale.Agent = agent;
+			// A reopened sale holds its own copy of the agent: the same number is the same agent.
+			if (Sale.Agent == null || Sale.Agent.Number != agent.Number)
+			{
+				Sale.Agent = agent;
+			}
 			Sale.State = state;
 			CloseWindows(false);
 		}
@@ -150,11 +154,11 @@ namespace Pririvia.Eapp
 		}
 
 		/// <summary>
-		/// The sales file named by the settings.
+		/// The sales file named by the settings (beside the program unless the path is rooted).
 		/// </summary>
 		public string SalesFile
 		{
-			get { return RequestSetting("System", "Data", "SalesFile", "eapp.db"); }
+			get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, RequestSetting("System", "Data", "SalesFile", "eapp.db")); }
 		}
 
 		/// <summary>

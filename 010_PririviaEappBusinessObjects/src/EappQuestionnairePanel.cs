@@ -649,10 +649,10 @@ namespace Pririvia.Eapp.BusinessObjects
 						// Records the box states on opening, so Collapse can tell what the user
 						// changed while the panel was open.
 						StoreInitialState();
-						// Focuses the panel and queues a Tab keystroke so that keyboard focus
-						// moves into the panel's controls.
+						// Focuses the panel and moves keyboard focus on into the panel's controls,
+						// as a Tab keystroke would (Mono's SendKeys fails under X11).
 						PanelControl.Focus();
-						SendKeys.Send("{TAB}");
+						PanelControl.SelectNextControl(null, true, true, true, false);
 						this.ResumeLayout();
 
 					}

@@ -74,6 +74,7 @@ namespace Pririvia.Forms
 			Place(InsuredName, 240, 60, 300);
 			InsuredButton.ObjectKey = "Insured1";
 			InsuredButton.ObjectDescription = "Insured";
+			InsuredButton.Text = "I";
 			Place(InsuredButton, 550, 58, 30);
 			Place(Caption("Date of birth"), 40, 90, 0);
 			Place(InsuredDob, 240, 90, 100);
@@ -102,8 +103,8 @@ namespace Pririvia.Forms
 			Place(Caption("Driver licence / state"), 400, 150, 0);
 			Place(InsuredLicense, 540, 150, 110);
 			Place(InsuredLicenseState, 660, 150, 30);
-			Place(Caption("Tobacco used in the last 12 months?  Yes        No"), 40, 180, 0);
-			Place(Tobacco, 270, 178, 90);
+			Place(Caption("Tobacco used in the last 12 months?"), 40, 180, 0);
+			Place(Tobacco, 400, 178, 160);
 			YesNo(Tobacco, TobaccoYes, TobaccoNo, "Y", "N");
 
 			Place(Caption("Spouse"), 40, 220, 0);
@@ -114,6 +115,7 @@ namespace Pririvia.Forms
 			Place(OwnerName, 240, 280, 300);
 			OwnerButton.ObjectKey = "Owner1";
 			OwnerButton.ObjectDescription = "Owner";
+			OwnerButton.Text = "O";
 			Place(OwnerButton, 550, 278, 30);
 			Place(Caption("Owner address / city / state / zip"), 40, 310, 0);
 			Place(OwnerStreet, 240, 310, 200);
@@ -124,6 +126,7 @@ namespace Pririvia.Forms
 
 			Place(Caption("Whole life"), 70, 360, 0);
 			Place(LifeCheck, 40, 358, 20);
+			LifeCheck.Height = 18;
 			Place(LifePlan, 40, 358, 0);
 			Place(Caption("Units"), 200, 360, 0);
 			Place(LifeUnits, 240, 358, 90);
@@ -137,19 +140,19 @@ namespace Pririvia.Forms
 			LifePlan.PremiumControl = LifePremium;
 			LifePlan.Plans = new ArrayList();
 
-			Place(Caption("Has anyone to be insured been treated for heart disease?  Yes        No"), 40, 400, 0);
-			Place(Health, 360, 398, 90);
+			Place(Caption("Has anyone to be insured been treated for heart disease?"), 40, 400, 0);
+			Place(Health, 400, 398, 160);
 			YesNo(Health, HealthYes, HealthNo, "Y", "N");
-			HealthDetails.SetBounds(0, 24, 400, 40);
+			HealthDetails.SetBounds(0, 24, 150, 40);
 			HealthDetails.Visible = false;
 			Health.Controls.Add(HealthDetails);
 			HealthInsured.PersonType = PersonTypes.Primary;
-			HealthInsured.SetBounds(5, 10, 250, 20);
+			HealthInsured.SetBounds(5, 10, 110, 20);
 			HealthDetails.Controls.Add(HealthInsured);
 			HealthInsuredDetails.FormGroupID = "HEALTH_QUESTIONNAIRE";
 			HealthInsuredDetails.SectionID = "DETAILS";
 			HealthInsuredDetails.EnableControl = HealthInsured;
-			HealthInsuredDetails.SetBounds(270, 10, 20, 20);
+			HealthInsuredDetails.SetBounds(120, 10, 18, 18);
 			HealthDetails.Controls.Add(HealthInsuredDetails);
 			Health.PanelControl = HealthDetails;
 			Health.YesControl = HealthYes;
@@ -165,8 +168,8 @@ namespace Pririvia.Forms
 			Place(RoutingNumber, 240, 480, 120);
 			Place(Caption("Account number"), 380, 480, 0);
 			Place(AccountNumber, 480, 480, 150);
-			Place(Caption("Checking        Savings"), 240, 510, 0);
-			Place(AccountType, 220, 508, 130);
+			Place(Caption("Account type"), 40, 510, 0);
+			Place(AccountType, 240, 508, 160);
 			YesNo(AccountType, Checking, Savings, "C", "S");
 
 			Place(Caption("Remarks"), 40, 550, 0);
@@ -183,6 +186,7 @@ namespace Pririvia.Forms
 
 			Place(Caption("I saw the proposed insured"), 70, 620, 0);
 			Place(InsuredSaw, 40, 618, 20);
+			InsuredSaw.Height = 18;
 			Place(SignerName, 240, 650, 300);
 			InsuredSignature.Name = "sigInsured";
 			InsuredSignature.Signer = FormFillerSignature.SignerType.Insured;
@@ -264,15 +268,20 @@ namespace Pririvia.Forms
 			parent.Controls.Add(c);
 		}
 
+		/// <summary>
+		/// Two exclusive boxes in a panel, whose value is the checked one's group value.
+		/// </summary>
 		private static void YesNo(Panel panel, IFormFillerYesNo yes, IFormFillerYesNo no, string yesValue, string noValue)
 		{
 			yes.GroupValue = yesValue;
 			no.GroupValue = noValue;
-			((Control)yes).SetBounds(4, 2, 18, 18);
-			((Control)no).SetBounds(panel.Width - 24, 2, 18, 18);
+			((Control)yes).Height = 18;
+			((Control)no).Height = 18;
 			panel.Height = 22;
-			panel.Controls.Add((Control)yes);
-			panel.Controls.Add((Control)no);
+			Put(panel, (Control)yes, 2, 2, 18);
+			Put(panel, Caption(yesValue == "Y" ? "Yes" : "Checking"), 22, 4, 0);
+			Put(panel, (Control)no, 80, 2, 18);
+			Put(panel, Caption(noValue == "N" ? "No" : "Savings"), 100, 4, 0);
 		}
 
 		internal static T Field<T>(T control, string dataObject, string dataProperty, string boundProperty) where T : IFormFillerBase

@@ -57,7 +57,7 @@ namespace Eapp.Tests
 				Press(c, ch == ' ' ? Keys.Space : (Keys)char.ToUpper(ch), ch);
 		}
 
-		private void Press(Control c, Keys key, char ch)
+		internal static void Press(Control c, Keys key, char ch)
 		{
 			Message m = Message.Create(c.Handle, 0x100, (IntPtr)(int)key, IntPtr.Zero);
 			c.WindowTarget.OnMessage(ref m);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Pririvia.Business;
 using Pririvia.Eapp;
@@ -40,6 +41,7 @@ namespace Eapp.Tests
 			_Main = new MainForm(Program.Controller);
 			_Main.Show();
 			_Module = (EappModule)_Main.Modules["Eapp"];
+			_Module.AskUser = delegate (string question) { throw new InvalidOperationException("Asked: " + question); };
 		}
 
 		public void Dispose()
@@ -50,17 +52,6 @@ namespace Eapp.Tests
 			Directory.Delete(_Dir, true);
 		}
 
-		private static void Press(Control c, Keys key, char ch)
-		{
-			Message m = Message.Create(c.Handle, 0x100, (IntPtr)(int)key, IntPtr.Zero);
-			c.WindowTarget.OnMessage(ref m);
-			m = Message.Create(c.Handle, 0x102, (IntPtr)ch, IntPtr.Zero);
-			c.WindowTarget.OnMessage(ref m);
-			m = Message.Create(c.Handle, 0x101, (IntPtr)(int)key, IntPtr.Zero);
-			c.WindowTarget.OnMessage(ref m);
-			Application.DoEvents();
-		}
-
 		/// <summary>
 		/// Types into a field as the keyboard would, then leaves it so its binding writes through.
 		/// </summary>
@@ -68,9 +59,12 @@ namespace Eapp.Tests
 		{
 			c.Focus();
 			foreach (char ch in text)
-				Press(c, char.IsLetterOrDigit(ch) ? (Keys)char.ToUpper(ch) : Keys.None, ch);
-			typeof(Control).GetMethod("OnValidating", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { new System.ComponentModel.CancelEventArgs() });
-			typeof(Control).GetMethod("OnValidated", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
+				FormFillerTests.Press(c, char.IsLetterOrDigit(ch) ? (Keys)char.ToUpper(ch) : Keys.None, ch);
+			// Leaving the field validates it; without a window manager the focus never moves, so
+			// the validation is raised here.
+			BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+			typeof(Control).GetMethod("OnValidating", flags).Invoke(c, new object[] { new System.ComponentModel.CancelEventArgs() });
+			typeof(Control).GetMethod("OnValidated", flags).Invoke(c, new object[] { EventArgs.Empty });
 			Application.DoEvents();
 		}
 
@@ -79,7 +73,7 @@ namespace Eapp.Tests
 		/// </summary>
 		private static void Tick(Control c)
 		{
-			Press(c, Keys.Space, ' ');
+			FormFillerTests.Press(c, Keys.Space, ' ');
 		}
 
 		private FormInformationData Catalogue(string className)
@@ -239,6 +233,9 @@ namespace Eapp.Tests
 			Assert.True(reopened.TobaccoNo.Checked);
 			Assert.True(reopened.LifeCheck.Checked);
 			Assert.Equal("29.21", reopened.LifePremium.Text);
+			// Its own copy of the agent is the user's agent: nothing to ask.
+			_Module.SetAgentAndState(_Agent, "GA");
+			Assert.Single(sale.EappFormCollection);
 
 			// The sale's events are wired again: the questionnaire still reaches the sale.
 			Tick(reopened.HealthYes);
