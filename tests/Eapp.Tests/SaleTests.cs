@@ -34,6 +34,8 @@ namespace Eapp.Tests
 			Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
 			Program.Controller = new TopController(Path.Combine(_Dir, "options.xml"));
 			Program.Controller.UpdateSetting("System", "Data", "SalesFile", Path.Combine(_Dir, "eapp.db"));
+			// The process's internal settings outlive each test: the plan file is named again.
+			Program.Controller.UpdateSetting("Internal", "PDF", "DBFile", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ilpdf.db"));
 			AgentUser user = new AgentUser(new User(7, "agent7", "secret"));
 			user.AgentCollection.Add(_Agent);
 			user.AgentCollection.Add(_OtherAgent);
