@@ -27,8 +27,10 @@ namespace Pririvia.Eapp
 			ToolStripMenuItem view = new ToolStripMenuItem("&View");
 			view.DropDownItems.Add("&Log", null, new EventHandler(ShowLog));
 			_Menu.Items.Add(view);
-			_Menu.Items.Add(SaleMenu());
-			_Menu.Items.Add(FormMenu());
+			ToolStripMenuItem sale = SaleMenu(), form = FormMenu();
+			AddSignMenus(sale, form);
+			_Menu.Items.Add(sale);
+			_Menu.Items.Add(form);
 			ToolStripMenuItem tools = new ToolStripMenuItem("&Tools");
 			tools.DropDownItems.Add("Purge temporary files", null, new EventHandler(PurgeTemporaryFiles));
 			tools.DropDownItems.Add("&Synchronize", null, new EventHandler(Synchronize));

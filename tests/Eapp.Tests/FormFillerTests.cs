@@ -319,7 +319,7 @@ namespace Eapp.Tests
 			return tabs;
 		}
 
-		private static int DarkPixels(Bitmap b, Rectangle r)
+		internal static int DarkPixels(Bitmap b, Rectangle r)
 		{
 			int n = 0;
 			for (int y = r.Top; y < r.Bottom; y++)

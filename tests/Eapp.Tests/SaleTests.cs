@@ -57,7 +57,7 @@ namespace Eapp.Tests
 		/// <summary>
 		/// Types into a field as the keyboard would, then leaves it so its binding writes through.
 		/// </summary>
-		private static void Type(Control c, string text)
+		internal static void Type(Control c, string text)
 		{
 			c.Focus();
 			foreach (char ch in text)

@@ -1,18 +1,170 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
+using BitMiracle.LibTiff.Classic;
+using Pririvia.Application;
+using Pririvia.Business;
 using Pririvia.Eapp;
+using Pririvia.Eapp.BusinessObjects;
+using Pririvia.Eapp.Pdf;
+using Pririvia.Forms;
+using Pririvia.FormFillerControls;
+using Pririvia.Utilities;
 using Xunit;
 
 namespace Eapp.Tests
 {
 	/// <summary>
-	/// The signing jobs: the sale's time stamp from the time server.
+	/// The signing jobs through the program's own joins (the main window's eApp module, as its
+	/// Form and Sale menus call them), and the sale's time stamp from the time server.
 	/// </summary>
-	public class SignTests
+	public class SignTests : IDisposable
 	{
 		private static readonly string Stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));
+		private readonly string _Dir = Path.Combine(Path.GetTempPath(), "eapp-sign-" + Guid.NewGuid().ToString("N"));
+		private readonly string _OldDir = Directory.GetCurrentDirectory();
+		private readonly AgentUser _User = new AgentUser(new User(7, "agent7", "secret"));
+		private readonly MainForm _Main;
+		private readonly EappModule _Module;
+
+		public SignTests()
+		{
+			// The event list is read, and the event log written, in the current folder.
+			Directory.CreateDirectory(_Dir);
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EventList.xml"), Path.Combine(_Dir, "EventList.xml"));
+			Directory.SetCurrentDirectory(_Dir);
+			Program.Controller = new TopController(Path.Combine(_Dir, "options.xml"));
+			Program.Controller.UpdateSetting("System", "Data", "SalesFile", Path.Combine(_Dir, "eapp.db"));
+			Program.Controller.UpdateSetting("Internal", "PDF", "DBFile", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ilpdf.db"));
+			Program.Controller.User = _User;
+			_Main = new MainForm(Program.Controller);
+			_Main.Show();
+			_Module = (EappModule)_Main.Modules["Eapp"];
+			_Module.AskUser = delegate (string question) { throw new InvalidOperationException("Asked: " + question); };
+		}
+
+		public void Dispose()
+		{
+			_Main.Close();
+			_Main.Dispose();
+			Directory.SetCurrentDirectory(_OldDir);
+			Directory.Delete(_Dir, true);
+		}
+
+		private ApplicationForm NamedApplication()
+		{
+			_Module.NewSale(new PririviaAgent { Number = "A100", FirstName = "ANN", LastName = "AGENT" }, "GA");
+			ApplicationForm app = (ApplicationForm)_Module.AddForm(_Module.GetCatalogueForms().Cast<FormInformationData>().Single(f => f.ClassName == "Pririvia.Forms.ApplicationForm"));
+			SaleTests.Type(app.InsuredName, "doe,john");
+			return app;
+		}
+
+		private ApplicationForm SignedApplication()
+		{
+			ApplicationForm app = NamedApplication();
+			_Module.CaptureSignature = delegate (FormFillerSignature signature) { signature.SignatureText = "John Doe"; };
+			Assert.True(_Module.SignForm(app));
+			return app;
+		}
+
+		[Fact]
+		public void SignLocksBindsTheSignaturesIntoThePageImageAndSignsTheSale()
+		{
+			ApplicationForm app = NamedApplication();
+			_Module.CaptureSignature = delegate { };
+			Assert.False(_Module.SignForm(app));
+			Assert.Equal(FormStatusEnumeration.Locked, app.Form.Status);
+			Assert.True(app.InsuredSignature.Enabled);
+			Assert.Equal(DateTime.MinValue, _Module.Sale.SaleSignedDate);
+
+			string captured = "";
+			_Module.CaptureSignature = delegate (FormFillerSignature signature) { captured += signature.Name; signature.SignatureText = "John Doe"; };
+			Assert.True(_Module.SignForm(app));
+			Assert.Equal("sigInsured", captured);
+			Assert.Equal(FormStatusEnumeration.Signed, app.Form.Status);
+			using (Tiff tiff = Tiff.ClientOpen("signed", "r", new MemoryStream(app.Form.Image), new TiffStream()))
+				Assert.Contains("sigInsured", tiff.GetField(TiffTag.IMAGEDESCRIPTION)[0].ToString());
+
+			EappSale sale = _Module.Sale;
+			Assert.True(sale.AllFormsSigned());
+			Assert.True(Math.Abs((sale.SaleSignedDate - DateTime.Now).TotalSeconds) < 10);
+			Assert.Equal(EAppSaleTrackingEvent.EAppSaleTrackingEventEnum.Signed, Assert.Single(sale.SaleTrackingEventLogCollection).Event);
+			string log = File.ReadAllText(Path.Combine(_Dir, "EventLog.xml"));
+			Assert.Contains("<EventId>1</EventId>", log);
+			Assert.Contains("SaleID=" + sale.ObjectID, log);
+		}
+
+		[Fact]
+		public void UnlockNeedsTenCharactersAndKeepsTheReasonOnTheSale()
+		{
+			ApplicationForm app = SignedApplication();
+			using (UnlockInfo dialog = new UnlockInfo((int)DialogBoxButtonsEnum.OkCancel, "Why?"))
+			{
+				dialog.rbYes.Checked = true;
+				dialog.txtReason.Text = "typo ";
+				dialog.validatingRadio();
+				Assert.False(((Button)dialog.AcceptButton).Enabled);
+				dialog.txtReason.Text = "wrong birth date";
+				dialog.validatingRadio();
+				Assert.True(((Button)dialog.AcceptButton).Enabled);
+			}
+
+			_Module.UnlockForm(app, "wrong birth date", true);
+			Assert.Equal(FormStatusEnumeration.Normal, app.Form.Status);
+			Assert.Empty(app.Form.Image);
+			Assert.False(app.InsuredSignature.IsValid());
+			Assert.False(_Module.Sale.AllFormsSigned());
+			Assert.Equal("wrong birth date", _Module.Sale.SaleUnlockedReason);
+			Assert.True(_Module.Sale.SaleUnlockedWithCustomer);
+		}
+
+		/// <summary>
+		/// Prints to preview on the stand-in printer (stubs/printer, started here).
+		/// </summary>
+		[Fact]
+		public void PrintGivesTheFilledPage()
+		{
+			using (Process p = Process.Start("bash", "\"" + Path.Combine(Stubs, "printer", "start.sh") + "\""))
+				p.WaitForExit();
+			ApplicationForm app = NamedApplication();
+			PrintDocument doc = _Module.GetPrintDocument(app);
+			PreviewPrintController preview = new PreviewPrintController();
+			doc.PrintController = preview;
+			doc.Print();
+
+			Bitmap page = new Bitmap(Assert.Single(preview.GetPreviewPageInfo()).Image);
+			// The insured's name at its place on 850 x 1100 paper units.
+			Rectangle name = app.InsuredName.Bounds;
+			Rectangle printed = new Rectangle(page.Width * name.Left / 850, page.Height * name.Top / 1100, page.Width * name.Width / 850, page.Height * name.Height / 1100);
+			Assert.True(FormFillerTests.DarkPixels(page, printed) > 20);
+		}
+
+		[Fact]
+		public void PaymentCardNeedsTheRingAndACodeForTheSaleAndCard()
+		{
+			NamedApplication();
+			Assert.False(_Module.MayTakePaymentCard());
+			_User.KeyRing.Rings.Add(SystemRings.EAPP_PAYMENTCARD);
+			Assert.True(_Module.MayTakePaymentCard());
+
+			_Module.Sale.ObjectID = "6f1c2e0a-9b3d-4c5e-8f7a-1b2c3d4e5f60";
+			string code = PaymentCardUtilities.GeneratePaymentCardResponseCode(_Module.PaymentReferenceNumber, "4242",
+				new PaymentResponseCodeInfo { CompanyType = PaymentResponseCodeCompanyTypes.MasterCard, CreditType = PaymentResponseCodeCreditTypes.Debit });
+			Assert.Throws<PaymentCardResponseCodeValidationException>(() => _Module.TakePaymentCard("4243", code));
+			Assert.Equal("", _Module.Sale.PaymentCardRQCode);
+
+			_Module.TakePaymentCard("4242", code);
+			EappSale sale = _Module.Sale;
+			Assert.Equal(code, sale.PaymentCardRQCode);
+			Assert.Equal("4242", sale.PaymentCardLast4);
+			Assert.Equal(PaymentResponseCodeCreditTypes.Debit, sale.PaymentCardCreditType);
+			Assert.Equal(1, sale.PaymentCardSequence);
+		}
 
 		[Fact]
 		public void SaleTimeComesFromTheTimeServerAndFallsBackToLocalTime()
