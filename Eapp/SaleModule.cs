@@ -57,6 +57,8 @@ namespace Pririvia.Eapp
 		{
 			CloseWindows(true);
 			SetSale(new EappSale());
+			// The sale's events are recorded under its user.
+			Sale.UserId = ((User)Program.Controller.User).Id;
 			SetAgentAndState(agent, state);
 			return Sale;
 		}

@@ -25,7 +25,7 @@ namespace Eapp.Tests
 		private readonly PririviaAgent _Agent = new PririviaAgent { Number = "A100", FirstName = "ANN", LastName = "AGENT" };
 		private readonly PririviaAgent _OtherAgent = new PririviaAgent { Number = "A200", FirstName = "BOB", LastName = "AGENT" };
 		private readonly MainForm _Main;
-		private readonly EappModule _Module;
+		internal readonly EappModule _Module;
 
 		public SaleTests()
 		{
@@ -83,7 +83,7 @@ namespace Eapp.Tests
 			return _Module.GetCatalogueForms().Cast<FormInformationData>().Single(f => f.ClassName == className);
 		}
 
-		private ApplicationForm NewApplication()
+		internal ApplicationForm NewApplication()
 		{
 			_Module.NewSale(_Agent, "GA");
 			return (ApplicationForm)_Module.AddForm(Catalogue("Pririvia.Forms.ApplicationForm"));

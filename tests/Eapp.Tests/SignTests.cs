@@ -3,18 +3,14 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using BitMiracle.LibTiff.Classic;
 using Pririvia.Application;
-using Pririvia.Business;
 using Pririvia.Eapp;
 using Pririvia.Eapp.BusinessObjects;
-using Pririvia.Eapp.Pdf;
 using Pririvia.Forms;
 using Pririvia.FormFillerControls;
-using Pririvia.Utilities;
 using Xunit;
 
 namespace Eapp.Tests
@@ -26,40 +22,28 @@ namespace Eapp.Tests
 	public class SignTests : IDisposable
 	{
 		private static readonly string Stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));
-		private readonly string _Dir = Path.Combine(Path.GetTempPath(), "eapp-sign-" + Guid.NewGuid().ToString("N"));
-		private readonly string _OldDir = Directory.GetCurrentDirectory();
-		private readonly AgentUser _User = new AgentUser(new User(7, "agent7", "secret"));
-		private readonly MainForm _Main;
+		// The main window with its eApp module and a signed-in user with agents, as the sale tests
+		// have them; the current folder is the program's, where the event list is read and the
+		// event log written.
+		private readonly SaleTests _Program = new SaleTests();
+		private readonly string _EventLog = Path.Combine(Directory.GetCurrentDirectory(), "EventLog.xml");
 		private readonly EappModule _Module;
 
 		public SignTests()
 		{
-			// The event list is read, and the event log written, in the current folder.
-			Directory.CreateDirectory(_Dir);
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EventList.xml"), Path.Combine(_Dir, "EventList.xml"));
-			Directory.SetCurrentDirectory(_Dir);
-			Program.Controller = new TopController(Path.Combine(_Dir, "options.xml"));
-			Program.Controller.UpdateSetting("System", "Data", "SalesFile", Path.Combine(_Dir, "eapp.db"));
-			Program.Controller.UpdateSetting("Internal", "PDF", "DBFile", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ilpdf.db"));
-			Program.Controller.User = _User;
-			_Main = new MainForm(Program.Controller);
-			_Main.Show();
-			_Module = (EappModule)_Main.Modules["Eapp"];
-			_Module.AskUser = delegate (string question) { throw new InvalidOperationException("Asked: " + question); };
+			_Module = _Program._Module;
+			File.Delete(_EventLog);
 		}
 
 		public void Dispose()
 		{
-			_Main.Close();
-			_Main.Dispose();
-			Directory.SetCurrentDirectory(_OldDir);
-			Directory.Delete(_Dir, true);
+			File.Delete(_EventLog);
+			_Program.Dispose();
 		}
 
 		private ApplicationForm NamedApplication()
 		{
-			_Module.NewSale(new PririviaAgent { Number = "A100", FirstName = "ANN", LastName = "AGENT" }, "GA");
-			ApplicationForm app = (ApplicationForm)_Module.AddForm(_Module.GetCatalogueForms().Cast<FormInformationData>().Single(f => f.ClassName == "Pririvia.Forms.ApplicationForm"));
+			ApplicationForm app = _Program.NewApplication();
 			SaleTests.Type(app.InsuredName, "doe,john");
 			return app;
 		}
@@ -94,7 +78,8 @@ namespace Eapp.Tests
 			Assert.True(sale.AllFormsSigned());
 			Assert.True(Math.Abs((sale.SaleSignedDate - DateTime.Now).TotalSeconds) < 10);
 			Assert.Equal(EAppSaleTrackingEvent.EAppSaleTrackingEventEnum.Signed, Assert.Single(sale.SaleTrackingEventLogCollection).Event);
-			string log = File.ReadAllText(Path.Combine(_Dir, "EventLog.xml"));
+			string log = File.ReadAllText(_EventLog);
+			Assert.Contains("<UserId>7</UserId>", log);
 			Assert.Contains("<EventId>1</EventId>", log);
 			Assert.Contains("SaleID=" + sale.ObjectID, log);
 		}
@@ -149,7 +134,7 @@ namespace Eapp.Tests
 		{
 			NamedApplication();
 			Assert.False(_Module.MayTakePaymentCard());
-			_User.KeyRing.Rings.Add(SystemRings.EAPP_PAYMENTCARD);
+			Program.Controller.User.KeyRing.Rings.Add(SystemRings.EAPP_PAYMENTCARD);
 			Assert.True(_Module.MayTakePaymentCard());
 
 			_Module.Sale.ObjectID = "6f1c2e0a-9b3d-4c5e-8f7a-1b2c3d4e5f60";
