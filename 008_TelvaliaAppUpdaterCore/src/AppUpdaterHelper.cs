@@ -174,7 +174,10 @@ namespace Telvalia.AppUpdaterCore
 			}
 		}
 
-		private static IAppUpdaterWS GenerateWCFClient(string pNetworkAddress)
+		/// <summary>
+		/// The binding the client and the service must share.
+		/// </summary>
+		public static NetTcpBinding CreateBinding()
 		{
 			var objBinding = new NetTcpBinding();
 			// Twenty-minute limits on every phase, with message and reader quotas at int.MaxValue,
@@ -193,6 +196,12 @@ namespace Telvalia.AppUpdaterCore
 			objBinding.ReaderQuotas.MaxArrayLength = int.MaxValue;
 
 			objBinding.Security.Mode = SecurityMode.None;
+			return objBinding;
+		}
+
+		private static IAppUpdaterWS GenerateWCFClient(string pNetworkAddress)
+		{
+			var objBinding = CreateBinding();
 			EndpointIdentity endIdentify = new SpnEndpointIdentity("");
 			var objEndpointAddress = new EndpointAddress(new Uri("net.tcp://" + pNetworkAddress), endIdentify);
 

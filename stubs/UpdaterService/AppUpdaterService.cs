@@ -42,19 +42,7 @@ namespace UpdaterService
         /// </summary>
         public static ServiceHost StartHost(int pPort, string pRootPath)
         {
-            var objBinding = new NetTcpBinding(SecurityMode.None);
-            objBinding.ReceiveTimeout = new TimeSpan(0, 20, 0);
-            objBinding.SendTimeout = new TimeSpan(0, 20, 0);
-            objBinding.OpenTimeout = new TimeSpan(0, 20, 0);
-            objBinding.CloseTimeout = new TimeSpan(0, 20, 0);
-            objBinding.MaxReceivedMessageSize = int.MaxValue;
-            objBinding.MaxBufferSize = int.MaxValue;
-            objBinding.MaxBufferPoolSize = int.MaxValue;
-            objBinding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
-            objBinding.ReaderQuotas.MaxDepth = int.MaxValue;
-            objBinding.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
-            objBinding.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
-            objBinding.ReaderQuotas.MaxArrayLength = int.MaxValue;
+            var objBinding = AppUpdaterHelper.CreateBinding();
 
             var objHost = new ServiceHost(new AppUpdaterService(pRootPath));
             var objEndpoint = objHost.AddServiceEndpoint(typeof(IAppUpdaterWS), objBinding, "net.tcp://127.0.0.1:" + pPort + "/");
