@@ -48,33 +48,43 @@ namespace Pririvia.Configuration
         }
         public static CompanyData LoadCompanyData(string strFileName)
         {
-            CompanyData objCompanyData = null;
+            return LoadData<CompanyData>(strFileName);
+        }
+
+        /// <summary>
+        /// Reads a data file of the helper's kind: encrypted with its key, or else plain XML; null
+        /// when neither reads.
+        /// </summary>
+        public static T LoadData<T>(string strFileName) where T : class
+        {
+            T objData = null;
             try
             {
                 using (var objFileStream = new FileStream(strFileName, FileMode.Open))
                 {
                     var objStreamReader = new StreamReader(objFileStream);
                     var objCryptoStream = new CryptoStream(objFileStream, RMCrypto.CreateDecryptor(), CryptoStreamMode.Read);
-                    var xmlSerializer = new XmlSerializer(typeof(CompanyData));
-                    objCompanyData = (CompanyData)xmlSerializer.Deserialize(objCryptoStream);
+                    var xmlSerializer = new XmlSerializer(typeof(T));
+                    objData = (T)xmlSerializer.Deserialize(objCryptoStream);
                     objStreamReader.Close();
                     objFileStream.Close();
                 }
-                return objCompanyData;
+                return objData;
             }
             catch
             {
                 try
                 {
-                    var objXmlSerializer = new XmlSerializer(typeof(CompanyData));
+                    var objXmlSerializer = new XmlSerializer(typeof(T));
                     var objStreamReader = new StreamReader(strFileName);
-                    objCompanyData = (CompanyData)objXmlSerializer.Deserialize(objStreamReader);
+                    objData = (T)objXmlSerializer.Deserialize(objStreamReader);
                     objStreamReader.Close();
-                    return objCompanyData;
+                    return objData;
                 }
-                catch { return objCompanyData; }
+                catch { return objData; }
             }
         }
+
         public static bool SaveCompanyData(string strFileName, CompanyData objCompanyData, bool bEncrypt)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(strFileName));
