@@ -75,7 +75,7 @@ namespace Pririvia.Eapp
 			busy.Message = "Signing in to the eApp cloud...";
 			busy.Show();
 			System.Windows.Forms.Application.DoEvents();
-			EappDb4o db = new EappDb4o(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "eapp.db"));
+			EappDb4o db = new EappDb4o(SalesFile);
 			db.Connect();
 			EappUser user;
 			try
@@ -132,6 +132,15 @@ namespace Pririvia.Eapp
 			}
 			Controller.Log(userName + " signed in.", PriorityEnumeration.INFO);
 			return true;
+		}
+
+		/// <summary>
+		/// The file of the sales and of the users saved for offline sign-in, named by the settings
+		/// (beside the program unless the path is rooted).
+		/// </summary>
+		public static string SalesFile
+		{
+			get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Controller.RequestSetting("System", "Data", "SalesFile", "eapp.db")); }
 		}
 
 		/// <summary>

@@ -156,14 +156,6 @@ namespace Pririvia.Eapp
 		}
 
 		/// <summary>
-		/// The sales file named by the settings (beside the program unless the path is rooted).
-		/// </summary>
-		public string SalesFile
-		{
-			get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, RequestSetting("System", "Data", "SalesFile", "eapp.db")); }
-		}
-
-		/// <summary>
 		/// Saves the sale with its forms, and its entry in the sale index.
 		/// </summary>
 		public void SaveSale()
@@ -228,7 +220,7 @@ namespace Pririvia.Eapp
 		/// </summary>
 		public void BackupSales(string path)
 		{
-			EappDb4o db = new EappDb4o(SalesFile);
+			EappDb4o db = new EappDb4o(Program.SalesFile);
 			HookUpHandler(db);
 			db.Backup(path);
 			UnhookHandler(db);
@@ -313,7 +305,7 @@ namespace Pririvia.Eapp
 
 		private EappDb4o OpenSalesFile()
 		{
-			EappDb4o db = new EappDb4o(SalesFile);
+			EappDb4o db = new EappDb4o(Program.SalesFile);
 			HookUpHandler(db);
 			db.Connect();
 			return db;
