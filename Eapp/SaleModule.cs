@@ -79,7 +79,7 @@ namespace Pririvia.Eapp
 		}
 
 		/// <summary>
-		/// The forms of the plan file's catalogue for the sale's state and date.
+		/// The forms of the plan file's catalogue that stand alone (applications) for the sale's state and date.
 		/// </summary>
 		public ArrayList GetCatalogueForms()
 		{
@@ -88,7 +88,7 @@ namespace Pririvia.Eapp
 			ArrayList forms = new ArrayList();
 			if (plans.Connect())
 			{
-				forms = plans.GetForms(Sale.State, Sale.ApplicationDate);
+				forms = plans.GetForms(Sale.State, FormTypeEnumeration.Application, Sale.ApplicationDate);
 				plans.Disconnect();
 			}
 			UnhookHandler(plans);
@@ -108,7 +108,8 @@ namespace Pririvia.Eapp
 
 		/// <summary>
 		/// Opens a form of the sale as an MDI child: the document class named by the catalogue
-		/// entry's class name, created by that name and loaded from the form's data.
+		/// entry's class name, created by that name and loaded from the form's data; a signed or locked
+		/// form comes back locked, keeping its status.
 		/// </summary>
 		public EappFormDocument OpenForm(EappForm form)
 		{
@@ -123,6 +124,12 @@ namespace Pririvia.Eapp
 			document.Form = form;
 			document.WireUpEvents();
 			document.LoadData();
+			FormStatusEnumeration status = form.Status;
+			if (status == FormStatusEnumeration.Signed || status == FormStatusEnumeration.Locked)
+			{
+				document.LockForm();
+				document.SetStatus(status);
+			}
 			Form window = new Form();
 			window.Text = form.FormInfo.Description;
 			window.AutoScroll = true;
@@ -156,7 +163,7 @@ namespace Pririvia.Eapp
 		}
 
 		/// <summary>
-		/// Saves the sale with its forms, and its entry in the sale index.
+		/// Saves the sale with its forms in place of its saved copy, and its entry in the sale index.
 		/// </summary>
 		public void SaveSale()
 		{
@@ -174,6 +181,11 @@ namespace Pririvia.Eapp
 				}
 			}
 			EappDb4o db = OpenSalesFile();
+			EappSale saved = db.GetSale(Sale.ObjectID);
+			if (saved != null)
+			{
+				db.SaleDelete(saved);
+			}
 			db.SaleSave(Sale);
 			db.SaleIndexDelete(Sale.ObjectID);
 			EappSaleIndex index = new EappSaleIndex();
@@ -464,11 +476,19 @@ namespace Pririvia.Eapp
 		private void BackupSales(object sender, EventArgs e)
 		{
 			string[] answers = Ask("Copy the sales file to:", "Backup file=" + Path.Combine(RequestSetting("", "data", "backuppath", "Backup"), "eapp.bak"));
-			if (answers != null)
+			if (answers == null)
+			{
+				return;
+			}
+			try
 			{
 				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(answers[0])));
 				BackupSales(answers[0]);
 				MessageBox.Show("Sales file copied to " + answers[0], "Backup");
+			}
+			catch (ArgumentException ex)
+			{
+				MessageBox.Show(ex.Message, "Backup");
 			}
 		}
 

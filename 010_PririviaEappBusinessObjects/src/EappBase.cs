@@ -21,6 +21,13 @@ namespace Pririvia.Eapp.BusinessObjects
 		[field: NonSerialized]
 		public event MayObjectChangeHandler MayObjectChange;
 
+		/// <summary>
+		/// Tells the controls bound to IsLocked that a form locked or unlocked this object.
+		/// </summary>
+		[Pririvia.Framework.Delegate]
+		[field: NonSerialized]
+		public event EventHandler IsLockedChanged;
+
 		private string _ObjectID = Guid.NewGuid().ToString();
 		private ArrayList _LockedBy = new ArrayList();
 
@@ -42,11 +49,13 @@ namespace Pririvia.Eapp.BusinessObjects
 		{
 			if (_LockedBy == null) _LockedBy = new ArrayList();
 			if (!_LockedBy.Contains(formId)) _LockedBy.Add(formId);
+			if (IsLockedChanged != null) IsLockedChanged(this, EventArgs.Empty);
 		}
 
 		public virtual void Unlock(String formId)
 		{
 			if (_LockedBy != null) _LockedBy.Remove(formId);
+			if (IsLockedChanged != null) IsLockedChanged(this, EventArgs.Empty);
 		}
 
 		public virtual string GetHelpText(string property)

@@ -51,6 +51,7 @@ namespace Pririvia.Eapp.BusinessObjects
                 CenterToParent();
 
                 this._compareText = compareText;
+                this.Shown += delegate { this.txtEntry.Focus(); };
             }
 
             /// <summary>

@@ -92,6 +92,7 @@ namespace Pririvia.Forms
 				box.SetBounds(i * 52, 0, 48, 20);
 				InsuredSsn.Controls.Add(box);
 			}
+			InsuredSsn.Height = 20;
 			Place(Caption("Height (in)"), 420, 120, 0);
 			Place(InsuredHeight, 490, 120, 40);
 			Place(Caption("Weight"), 540, 120, 0);

@@ -132,7 +132,8 @@ namespace Eapp.Tests
 		public void AddFormOffersTheStatesCatalogueAndOpensTheFormByItsClassName()
 		{
 			_Module.NewSale(_Agent, "GA");
-			Assert.Equal(2, _Module.GetCatalogueForms().Count);
+			// Only the forms that stand alone: the questionnaire needs its application as parent.
+			Assert.Equal(FormTypeEnumeration.Application, ((FormInformationData)Assert.Single(_Module.GetCatalogueForms())).Type);
 
 			EappFormDocument document = _Module.AddForm(Catalogue("Pririvia.Forms.ApplicationForm"));
 			Assert.IsType<ApplicationForm>(document);
@@ -249,6 +250,25 @@ namespace Eapp.Tests
 			Directory.CreateDirectory(Path.GetDirectoryName(backup));
 			_Module.BackupSales(backup);
 			Assert.True(File.Exists(backup));
+		}
+
+		[Fact]
+		public void SavingAgainReplacesTheSavedCopyOfTheSale()
+		{
+			ApplicationForm app = FilledApplication();
+			_Module.SaveSale();
+			Type(app.RoutingNumber, "011000015");
+			_Module.SaveSale();
+			string id = _Module.Sale.ObjectID;
+			_Module.NewSale(_Agent, "TX");
+
+			EappDb4o db = new EappDb4o(Program.SalesFile);
+			db.Connect();
+			Assert.Single(db.RetrieveSales().Cast<EappSale>(), s => s.ObjectID == id);
+			db.Disconnect();
+			EappSale sale = _Module.OpenSale(id);
+			ApplicationForm reopened = (ApplicationForm)_Module.GetDocument((EappForm)Assert.Single(sale.EappFormCollection));
+			Assert.Equal("011000015", reopened.RoutingNumber.Text);
 		}
 
 		[Fact]
