@@ -90,7 +90,7 @@ namespace Pririvia.Eapp
 			string result;
 			try
 			{
-				AppUpdaterHelper.Init(Pririvia.Framework.Environment.AppUpdaterHost + ":" + Pririvia.Framework.Environment.AppUpdaterPort, AppUpdaterHelper.GenerateAgentID);
+				AppUpdaterHelper.Init(Pririvia.Framework.Environment.AppUpdaterHost + ":" + Pririvia.Framework.Environment.AppUpdaterPort, Program.Controller.User.Name);
 				Manifest manifest = AppUpdaterHelper.GetManifest("Eapp");
 				FileSync sync = new FileSync();
 				sync.FileActivityChanged += delegate(int index, int max, FileActivityTypes type, ClientFileProperties file, string extra)
