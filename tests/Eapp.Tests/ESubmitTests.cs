@@ -97,6 +97,16 @@ namespace Eapp.Tests
 		}
 
 		[Fact]
+		public void ClearedFieldStaysEmpty()
+		{
+			Type(_Window.View.InsuredName, "Ann");
+			Type(_Window.View.InsuredName, "");
+
+			Assert.Equal("", _Window.View.InsuredName.BoundValue);
+			Assert.Equal("", Value("Insured.Name"));
+		}
+
+		[Fact]
 		public void SavedDataOpensAgainWithTheSameValues()
 		{
 			_Window.Model.SetData(Path_("Insured.Name"), "Ann");

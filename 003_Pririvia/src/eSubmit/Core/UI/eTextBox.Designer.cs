@@ -200,6 +200,7 @@ namespace Pririvia.eSubmit.Core.UI
                     DataChangingEventArgs e = new DataChangingEventArgs(this.DataContext, _OldText, value);
                     this.OnBoundValueChanging(e);
                     if (e.Cancel) txtBox.Text = _OldText;
+                    else _OldText = (string)value;
 
                 }
             }
