@@ -56,6 +56,7 @@ namespace Pririvia.Eapp.BusinessObjects
 			this.btn1.Name = "btn1";
 			this.btn1.Size = new Size(75, 23);
 			this.btn2.DialogResult = DialogResult.No;
+			this.btn2.CausesValidation = false;
 			this.btn2.Location = new Point(161, 70);
 			this.btn2.Name = "btn2";
 			this.btn2.Size = new Size(75, 23);
