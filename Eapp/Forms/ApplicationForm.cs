@@ -148,11 +148,15 @@ namespace Pririvia.Forms
 			Health.Controls.Add(HealthDetails);
 			HealthInsured.PersonType = PersonTypes.Primary;
 			HealthInsured.SetBounds(5, 10, 110, 20);
+			// The details panel is the question's pop-up, shown and hidden through Visible, which
+			// the page drawing does not heed: its name and box stay off the print.
+			HealthInsured.DrawText = false;
 			HealthDetails.Controls.Add(HealthInsured);
 			HealthInsuredDetails.FormGroupID = "HEALTH_QUESTIONNAIRE";
 			HealthInsuredDetails.SectionID = "DETAILS";
 			HealthInsuredDetails.EnableControl = HealthInsured;
 			HealthInsuredDetails.SetBounds(120, 10, 18, 18);
+			HealthInsuredDetails.IncludeOnPrint = false;
 			HealthDetails.Controls.Add(HealthInsuredDetails);
 			Health.PanelControl = HealthDetails;
 			Health.YesControl = HealthYes;
