@@ -230,6 +230,17 @@ namespace Pririvia.Forms
 		{
 			base.LoadData();
 			SetUpPlans();
+			SetSignerNames();
+			Form.FormData.Insured1.ObjectDescriptionChanged += delegate { SetSignerNames(); };
+		}
+
+		/// <summary>
+		/// The insured's signature is checked against his first and last name.
+		/// </summary>
+		private void SetSignerNames()
+		{
+			InsuredSignature.FirstName = Form.FormData.Insured1.FirstName;
+			InsuredSignature.LastName = Form.FormData.Insured1.LastName;
 		}
 
 		protected override void Form_ObjectChanged(object sender, ObjectChangedArgs e)

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using BitMiracle.LibTiff.Classic;
@@ -82,6 +84,39 @@ namespace Eapp.Tests
 			Assert.Contains("<UserId>7</UserId>", log);
 			Assert.Contains("<EventId>1</EventId>", log);
 			Assert.Contains("SaleID=" + sale.ObjectID, log);
+		}
+
+		/// <summary>
+		/// Signs through the capture dialog, as Form > Sign does, typing "Jane Smith" and then
+		/// "John Doe", and answering No to any question.
+		/// </summary>
+		[Fact]
+		public void AnotherNameThanTheInsuredsIsQuestionedAndNoCapturesAgain()
+		{
+			ApplicationForm app = NamedApplication();
+			Queue<string> names = new Queue<string>(new[] { "Jane Smith", "John Doe" });
+			string asked = "";
+			System.Windows.Forms.Timer t = new System.Windows.Forms.Timer { Interval = 100 };
+			t.Tick += delegate
+			{
+				Form active = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+				FormFillerSignatureCapture capture = active as FormFillerSignatureCapture;
+				if (capture != null)
+				{
+					capture.Controls["txtSignature"].Text = names.Dequeue();
+					((Button)capture.Controls["btnSign"]).PerformClick();
+				}
+				else if (active != null)
+				{
+					asked += active.Text;
+					active.Controls.OfType<Button>().First(b => b.Text.Contains("No")).PerformClick();
+				}
+			};
+			t.Start();
+			Assert.True(_Module.SignForm(app));
+			t.Stop();
+			Assert.Equal("Signature does not match", asked);
+			Assert.Equal("John Doe", app.InsuredSignature.SignatureText);
 		}
 
 		[Fact]
