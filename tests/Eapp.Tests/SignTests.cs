@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
@@ -84,6 +85,18 @@ namespace Eapp.Tests
 			Assert.Contains("<UserId>7</UserId>", log);
 			Assert.Contains("<EventId>1</EventId>", log);
 			Assert.Contains("SaleID=" + sale.ObjectID, log);
+		}
+
+		[Fact]
+		public void SignedFormDrawsItsValuesAndSignature()
+		{
+			ApplicationForm app = SignedApplication();
+			SortedList pages = app.DrawAll();
+			Bitmap page = (Bitmap)Assert.Single(pages.Values);
+			// The page image is 850 x 1100, the paper's size: the fields' bounds are their places.
+			Assert.True(FormFillerTests.DarkPixels(page, app.InsuredName.Bounds) > 20);
+			Assert.True(FormFillerTests.DarkPixels(page, app.InsuredSignature.Bounds) > 20);
+			app.DisposeBitmaps(pages);
 		}
 
 		/// <summary>
