@@ -149,11 +149,15 @@ namespace Pririvia.Forms
 			Health.Controls.Add(HealthDetails);
 			HealthInsured.PersonType = PersonTypes.Primary;
 			HealthInsured.SetBounds(5, 10, 110, 20);
+			// The details panel is the question's pop-up, shown and hidden through Visible, which
+			// the page drawing does not heed: its name and box stay off the print.
+			HealthInsured.DrawText = false;
 			HealthDetails.Controls.Add(HealthInsured);
 			HealthInsuredDetails.FormGroupID = "HEALTH_QUESTIONNAIRE";
 			HealthInsuredDetails.SectionID = "DETAILS";
 			HealthInsuredDetails.EnableControl = HealthInsured;
 			HealthInsuredDetails.SetBounds(120, 10, 18, 18);
+			HealthInsuredDetails.IncludeOnPrint = false;
 			HealthDetails.Controls.Add(HealthInsuredDetails);
 			Health.PanelControl = HealthDetails;
 			Health.YesControl = HealthYes;
@@ -227,6 +231,17 @@ namespace Pririvia.Forms
 		{
 			base.LoadData();
 			SetUpPlans();
+			SetSignerNames();
+			Form.FormData.Insured1.ObjectDescriptionChanged += delegate { SetSignerNames(); };
+		}
+
+		/// <summary>
+		/// The insured's signature is checked against his first and last name.
+		/// </summary>
+		private void SetSignerNames()
+		{
+			InsuredSignature.FirstName = Form.FormData.Insured1.FirstName;
+			InsuredSignature.LastName = Form.FormData.Insured1.LastName;
 		}
 
 		protected override void Form_ObjectChanged(object sender, ObjectChangedArgs e)
