@@ -297,7 +297,7 @@ namespace Pririvia.Eapp
 
 		/// <summary>
 		/// The field being typed in writes through to its object, as leaving it would (Mono's
-		/// ContainerControl.Validate does nothing).
+		/// ContainerControl.Validate does nothing); a write may bind the field again, so over a copy.
 		/// </summary>
 		private static void WriteActiveField(ContainerControl container)
 		{
@@ -308,7 +308,7 @@ namespace Pririvia.Eapp
 			}
 			if (active != null)
 			{
-				foreach (Binding binding in active.DataBindings)
+				foreach (Binding binding in new ArrayList(active.DataBindings))
 				{
 					if (binding.PropertyName != "ObjectIsLocked") binding.WriteValue();
 				}
