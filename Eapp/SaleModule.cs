@@ -109,7 +109,7 @@ namespace Pririvia.Eapp
 		/// <summary>
 		/// Opens a form of the sale as an MDI child: the document class named by the catalogue
 		/// entry's class name, created by that name and loaded from the form's data; a signed or locked
-		/// form comes back locked, keeping its status.
+		/// form comes back locked, its status left as it is (a status set would sign the sale again).
 		/// </summary>
 		public EappFormDocument OpenForm(EappForm form)
 		{
@@ -124,11 +124,9 @@ namespace Pririvia.Eapp
 			document.Form = form;
 			document.WireUpEvents();
 			document.LoadData();
-			FormStatusEnumeration status = form.Status;
-			if (status == FormStatusEnumeration.Signed || status == FormStatusEnumeration.Locked)
+			if (form.Status == FormStatusEnumeration.Signed || form.Status == FormStatusEnumeration.Locked)
 			{
-				document.LockForm();
-				document.SetStatus(status);
+				document.Lock(document);
 			}
 			Form window = new Form();
 			window.Text = form.FormInfo.Description;
@@ -275,6 +273,10 @@ namespace Pririvia.Eapp
 			Sale.MayObjectChange += delegate (object sender, MayObjectChangeArgs e)
 			{
 				e.Cancel = !AskUser(e.Description);
+				// A refused value leaves its field: Mono's binding does not read the object back after
+				// writing, so the field would keep the value and write it, and ask, each time it is left.
+				if (e.Cancel)
+					foreach (Form window in _Windows.Values) ((EappFormDocument)window.Controls[0]).BindControls(false);
 			};
 			Sale.FormAdded += delegate (object sender, FormAddedEventArgs e) { OpenForm(e.EappForm); };
 			Sale.FormRemoved += delegate (object sender, FormRemovedEventArgs e) { CloseWindows(false); };
@@ -486,7 +488,7 @@ namespace Pririvia.Eapp
 				BackupSales(answers[0]);
 				MessageBox.Show("Sales file copied to " + answers[0], "Backup");
 			}
-			catch (ArgumentException ex)
+			catch (Exception ex) when (ex is ArgumentException || ex is UnauthorizedAccessException || ex is IOException)
 			{
 				MessageBox.Show(ex.Message, "Backup");
 			}

@@ -133,6 +133,23 @@ namespace Eapp.Tests
 		}
 
 		[Fact]
+		public void SignedSaleOpenedAgainIsLockedWithoutBeingSignedAgain()
+		{
+			ApplicationForm app = SignedApplication();
+			DateTime signedAt = _Module.Sale.SaleSignedDate;
+			_Module.SaveSale();
+			string log = File.ReadAllText(_EventLog);
+			Thread.Sleep(1100);
+
+			EappSale sale = _Module.OpenSale(_Module.Sale.ObjectID);
+			ApplicationForm reopened = (ApplicationForm)_Module.GetDocument((EappForm)Assert.Single(sale.EappFormCollection));
+			Assert.Equal(FormStatusEnumeration.Signed, reopened.Form.Status);
+			Assert.True(reopened.Form.FormData.Insured1.IsLocked);
+			Assert.Equal(log, File.ReadAllText(_EventLog));
+			Assert.Equal(signedAt.ToString("s"), sale.SaleSignedDate.ToString("s"));
+		}
+
+		[Fact]
 		public void UnlockNeedsTenCharactersAndKeepsTheReasonOnTheSale()
 		{
 			ApplicationForm app = SignedApplication();
