@@ -592,7 +592,6 @@ namespace Pririvia.Eapp.BusinessObjects
 						_Expanded=true;
 						YesControl.Visible=false;
 						NoControl.Visible=false;
-						SetEnabled();
 						// Geometry is captured only on the first expansion. Later expansions and
 						// every Collapse restore from these values, so they must reflect the
 						// collapsed layout.
@@ -644,6 +643,9 @@ namespace Pririvia.Eapp.BusinessObjects
 						}
 						YesControl.Visible=true;
 						NoControl.Visible=true;
+						// With no coverage SetEnabled collapses the panel again, to the geometry
+						// captured above.
+						SetEnabled();
 						this.BringToFront();
 						PanelControl.BringToFront();
 						// Records the box states on opening, so Collapse can tell what the user

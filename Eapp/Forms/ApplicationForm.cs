@@ -222,9 +222,20 @@ namespace Pririvia.Forms
 			}
 			else if (LifePlan.Coverage != data.LifeCoverage)
 			{
-				LifePlan.Plans = data.LifeCoverage.AvailableBasePlans;
+				// A coverage made again (a corrected birth date or sex) that offers the same plans
+				// keeps the ticked one: a new list clears the control and unticks it.
+				if (PlanIds(data.LifeCoverage.AvailableBasePlans) != PlanIds(LifePlan.Plans))
+					LifePlan.Plans = data.LifeCoverage.AvailableBasePlans;
 				LifePlan.Coverage = data.LifeCoverage;
 			}
+		}
+
+		private static string PlanIds(ArrayList plans)
+		{
+			string ids = "";
+			if (plans != null)
+				foreach (IPlan plan in plans) ids += plan.Id + ",";
+			return ids;
 		}
 
 		public override void LoadData()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -194,6 +195,35 @@ namespace Eapp.Tests
 			Assert.Single(_Module.Sale.EappFormCollection);
 			Assert.Contains(questionnaire, _Module.Sale.EappRemovedFormCollection.Cast<EappForm>());
 			Assert.Null(_Module.GetDocument(questionnaire));
+		}
+
+		[Fact]
+		public void HeartYesBeforeAPlanKeepsTheQuestionInPlace()
+		{
+			ApplicationForm app = NewApplication();
+			Type(app.InsuredName, "doe,john");
+			Rectangle[] places = { app.Health.Bounds, app.HealthYes.Bounds, app.HealthNo.Bounds };
+			Tick(app.HealthYes);
+			Assert.Equal(places, new[] { app.Health.Bounds, app.HealthYes.Bounds, app.HealthNo.Bounds });
+			Assert.False(app.Health.Enabled);
+			Assert.False(app.HealthDetails.Visible);
+		}
+
+		[Fact]
+		public void CorrectedBirthDateKeepsTheHeartAnswerAndTheQuestionnaire()
+		{
+			ApplicationForm app = FilledApplication();
+			Tick(app.HealthYes);
+			app.HealthInsuredDetails.Checked = true;
+			Tick(app.HealthYes);
+			app.InsuredDob.Text = "";
+			Type(app.InsuredDob, "03/10/1985");
+
+			Assert.True(app.HealthYes.Checked);
+			Assert.True(app.LifeCheck.Checked);
+			Assert.Equal(25.0, app.LifeUnits.SelectedValue);
+			EappForm questionnaire = _Module.Sale.EappFormCollection.Cast<EappForm>().Single(f => f.FormName == "Pririvia.Forms.QuestionnaireForm");
+			Assert.NotNull(_Module.GetDocument(questionnaire));
 		}
 
 		[Fact]
