@@ -236,12 +236,14 @@ namespace Pririvia.Forms
 		}
 
 		/// <summary>
-		/// The insured's signature is checked against his first and last name.
+		/// The insured's signature is checked against his first and last name, and his printed name
+		/// (SignerName) follows a rename, which raises only ObjectDescriptionChanged, not its binding.
 		/// </summary>
 		private void SetSignerNames()
 		{
 			InsuredSignature.FirstName = Form.FormData.Insured1.FirstName;
 			InsuredSignature.LastName = Form.FormData.Insured1.LastName;
+			SignerName.Text = Form.FormData.Insured1.FullName;
 		}
 
 		protected override void Form_ObjectChanged(object sender, ObjectChangedArgs e)
