@@ -22,8 +22,9 @@ int DeleteObject(void *handle)
 }
 
 /* The caller passes the device context as 32 bits; the graphics lies in one of the process's
- * writable mappings, so the upper half is taken from the mapping that holds the address so
- * completed (NULL when none does, rather than a guess that could fault). */
+ * writable heap mappings, so the upper half is taken from the mapping that holds the address so
+ * completed (NULL when none does, rather than a guess that could fault). Executable mappings
+ * (Mono's JIT code, some below 4 GB) never hold one and are skipped. */
 static void *graphics_from(int32_t hdc)
 {
 	char line[512];
@@ -34,7 +35,7 @@ static void *graphics_from(int32_t hdc)
 	while (found == NULL && fgets(line, sizeof line, maps) != NULL) {
 		unsigned long start, end;
 		char perms[5];
-		if (sscanf(line, "%lx-%lx %4s", &start, &end, perms) != 3 || perms[0] != 'r' || perms[1] != 'w')
+		if (sscanf(line, "%lx-%lx %4s", &start, &end, perms) != 3 || perms[0] != 'r' || perms[1] != 'w' || perms[2] == 'x')
 			continue;
 		for (unsigned long high = start & ~0xFFFFFFFFul; high <= (end & ~0xFFFFFFFFul); high += 0x100000000ul) {
 			unsigned long candidate = high | (uint32_t)hdc;
