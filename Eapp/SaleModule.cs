@@ -512,11 +512,9 @@ namespace Pririvia.Eapp
 
 		private void ValidateForm(object sender, EventArgs e)
 		{
-			Form active = MdiContainer == null ? null : MdiContainer.ActiveMdiChild;
-			EappFormDocument document = active != null && active.Controls.Count > 0 ? active.Controls[0] as EappFormDocument : null;
+			EappFormDocument document = ActiveDocument("Validate");
 			if (document == null)
 			{
-				MessageBox.Show("Open a form first.", "Validate");
 				return;
 			}
 			ArrayList errors = ValidateForm(document);
