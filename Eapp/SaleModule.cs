@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
@@ -333,7 +334,8 @@ namespace Pririvia.Eapp
 
 		#region Menu handlers
 		/// <summary>
-		/// Asks through the existing input dialog; null when the user cancels.
+		/// Asks through the existing input dialog; null when the user cancels. A body longer than
+		/// the dialog's text box scrolls.
 		/// </summary>
 		private static string[] Ask(string body, params string[] values)
 		{
@@ -344,6 +346,10 @@ namespace Pririvia.Eapp
 			}
 			using (DialogBoxMulti dialog = new DialogBoxMulti(9, body, labels[0], labels[1], labels[2], labels[3], labels[4], labels[5]))
 			{
+				if (TextRenderer.MeasureText(body, dialog.lblBody.Font, new Size(dialog.lblBody.Width, 0), TextFormatFlags.WordBreak).Height > dialog.lblBody.Height)
+				{
+					dialog.lblBody.ScrollBars = ScrollBars.Vertical;
+				}
 				MaskedTextBox[] inputs = { dialog.txtdialogBoxInput1, dialog.txtdialogBoxInput2, dialog.txtdialogBoxInput3, dialog.txtdialogBoxInput4, dialog.txtdialogBoxInput5, dialog.txtdialogBoxInput6 };
 				for (int i = 0; i < values.Length; i++)
 				{

@@ -248,13 +248,15 @@ namespace Pririvia.Forms
 
 		/// <summary>
 		/// The insured's signature is checked against his first and last name, and his printed name
-		/// (SignerName) follows a rename, which raises only ObjectDescriptionChanged, not its binding.
+		/// (SignerName) and his name in the heart question's details (HealthInsured) follow a rename,
+		/// which raises only ObjectDescriptionChanged, not their bindings.
 		/// </summary>
 		private void SetSignerNames()
 		{
 			InsuredSignature.FirstName = Form.FormData.Insured1.FirstName;
 			InsuredSignature.LastName = Form.FormData.Insured1.LastName;
 			SignerName.Text = Form.FormData.Insured1.FullName;
+			HealthInsured.Text = Form.FormData.Insured1.FullName;
 		}
 
 		protected override void Form_ObjectChanged(object sender, ObjectChangedArgs e)
