@@ -257,9 +257,9 @@ namespace Pririvia.Eapp.Pdf
 						(planState.EndDate >= criteria.CalculationDate || planState.EndDate < planState.StartDate))
 					{
 						psd = planState;					
-						// This overwrites IssueRange on the stored row itself with the 0–99 range,
-						// replacing the one built from AgeLow/AgeHigh.
-						psd.IssueRange = iss;
+						// This sets IssueRange on the stored row itself to a range built from its
+						// AgeLow/AgeHigh and the calculation date.
+						psd.IssueRange = new AgeRange(planState.AgeLow, planState.AgeHigh, planState.AgeCalculationRule, criteria.CalculationDate);
 						break;
 					}
 				}
