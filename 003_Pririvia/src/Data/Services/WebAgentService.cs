@@ -93,6 +93,7 @@ namespace Pririvia.Data.Services
                 MemoryStream ms = new MemoryStream(binaryData);
                 ms.Position = 0;
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                bf.Binder = new AgentUserBinder();
                 agentUser = (AgentUser)bf.Deserialize(ms);
             }
             }
@@ -105,6 +106,46 @@ namespace Pririvia.Data.Services
 	
 		
 		return agentUser;
+	}
+
+	private sealed class AgentUserBinder : System.Runtime.Serialization.SerializationBinder
+	{
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			Type type = Type.GetType(typeName + ", " + assemblyName, false);
+			if (type == null || !IsAllowed(type))
+			{
+				throw new System.Runtime.Serialization.SerializationException("Type not allowed: " + typeName);
+			}
+			return type;
+		}
+
+		private static bool IsAllowed(Type type)
+		{
+			if (type.IsArray)
+			{
+				return IsAllowed(type.GetElementType());
+			}
+			if (type.IsGenericType)
+			{
+				foreach (Type arg in type.GetGenericArguments())
+				{
+					if (!IsAllowed(arg))
+					{
+						return false;
+					}
+				}
+				type = type.GetGenericTypeDefinition();
+				return type.Namespace == "System.Collections.Generic" || type == typeof(Nullable<>)
+					|| (type.Namespace != null && type.Namespace.StartsWith("Pririvia."));
+			}
+			if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
+				|| type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid))
+			{
+				return true;
+			}
+			return type.Namespace == "System.Collections" || (type.Namespace != null && type.Namespace.StartsWith("Pririvia."));
+		}
 	}
 
 	}//eof WebAgentService
