@@ -38,7 +38,7 @@ namespace Eapp.Tests
 			_Server = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(Root, "bin", "AgentService.exe") + "\" \"" + Root + "\" " + port) { UseShellExecute = false });
 
 			string company = Path.Combine(Root, "CompanyData.dll");
-			File.WriteAllText(company, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CompanyData.dll")).Replace("127.0.0.1:8082", "127.0.0.1:" + port));
+			File.WriteAllText(company, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CompanyData.dll")).Replace("<WebservicePort>8082<", "<WebservicePort>" + port + "<"));
 			Pririvia.Framework.Environment.LoadUserDataConfiguration(company);
 
 			for (int i = 0; i < 100; i++)

@@ -64,6 +64,7 @@ namespace Pririvia.Data.Services
 			webserviceUrl = GetWebserviceProtocol();
 			webserviceUrl += "://";
 			webserviceUrl += GetWebserviceHost();
+			webserviceUrl += ":" + GetWebservicePort().ToString();
 			webserviceUrl += GetWebserviceFilePath();
 
 			return webserviceUrl;
