@@ -98,6 +98,7 @@ namespace Pririvia.Framework.Logging
 		{
 			this.LogFile = Pririvia.Framework.Settings.ROSettings.Get_Value("Application","Logging", "LogFile", "logFile.log");
 			string level = Pririvia.Framework.Settings.ROSettings.Get_Value("Application","Logging", "Level", "OFF");
+			this._logLevel = ParsePriority(level);
 		}
 
         public Logger(string file)
@@ -140,13 +141,13 @@ namespace Pririvia.Framework.Logging
 
                 try
                 {
-                    this.sw = File.AppendText(this._logFile);
-                    lock (this.sw)
+                    lock (this)
                     {
+                        this.sw = File.AppendText(this._logFile);
                         sw.WriteLine("{0} : {4} : {3} :{1}: {2}", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss:fff"), priority.ToString().PadRight(10), logMessage, sender.GetType().ToString().PadRight(30), _sessionId);
                         sw.Flush();
+                        sw.Close();
                     }
-                    sw.Close();
                 }
                 catch { }
             }
