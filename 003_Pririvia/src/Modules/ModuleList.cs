@@ -56,7 +56,13 @@ namespace Pririvia.Modules{
 		{
 			get
 			{
-				return (string[])BaseGetAllValues( typeof( string ) ); 
+				object[] values = BaseGetAllValues();
+				string[] result = new string[ values.Length ];
+				for( int i = 0; i < values.Length; i++ )
+				{
+					result[ i ] = values[ i ] == null ? null : values[ i ].ToString();
+				}
+				return result;
 			}
 		}
 
