@@ -264,6 +264,8 @@ namespace Pririvia.Utilities
                 int s1 = 1;
                 if (t.Length > 1)
                     s1 = Convert.ToInt32(t[1]);
+                if (s1 <= 0)
+                    throw new ArgumentOutOfRangeException("part");
 
                 int i;
                 int j;
