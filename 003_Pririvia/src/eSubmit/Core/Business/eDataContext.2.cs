@@ -71,8 +71,8 @@ namespace Pririvia.eSubmit.Core.Business
 			eDataContext eKey = obj as eDataContext;
 			if (eKey == null)
 			{
-				// This makes Equals throw, rather than return false, for null or any object that
-				// is not an eDataContext.
+				// Throws for null or any object that is not an eDataContext. Equals checks the
+				// type first and returns false for those.
 				throw new Exception("Object is not correct type.");
 			}
 			int diff = this.Key.CompareTo(eKey.Key);
@@ -152,11 +152,11 @@ namespace Pririvia.eSubmit.Core.Business
 			{
 				return null;
 			}
-			// When Key ends with rhs, everything from rhs's first occurrence onward is cut.
+			// When Key ends with rhs, that trailing rhs is cut.
 			// Otherwise the same lhs instance is returned.
 			if (lhs.Key.EndsWith(rhs))
 			{
-				return new eDataContext(lhs.Key.Remove(lhs.Key.IndexOf(rhs)));
+				return new eDataContext(lhs.Key.Remove(lhs.Key.Length - rhs.Length));
 			}
 			return lhs;
 		}
@@ -188,6 +188,10 @@ namespace Pririvia.eSubmit.Core.Business
 
 		public override bool Equals(object obj)
 		{
+			if (!(obj is eDataContext))
+			{
+				return false;
+			}
 			return this.CompareTo(obj) == 0;
 		}
 	}
