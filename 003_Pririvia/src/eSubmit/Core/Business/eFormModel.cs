@@ -43,6 +43,7 @@ namespace Pririvia.eSubmit.Core.Business
                 {
                     if (reader.LocalName == "eFormModel")
                     {
+                        ReadXml10(reader);
                         return;
                     }
                 }
