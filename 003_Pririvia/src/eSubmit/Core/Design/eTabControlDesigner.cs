@@ -66,7 +66,7 @@ namespace Pririvia.eSubmit.Core.Design
                 Control.Controls.Remove(tabPage);
                 changeService.OnComponentChanged(Control, null, null, null);
             }
-            else if (e.Component is eTabControl)
+            else if (e.Component == Control)
             {
                 // Control is being removed. Remove all the TabPages as well.
                 for (int i = Control.TabPages.Count - 1; i >= 0; i--)
@@ -110,14 +110,16 @@ namespace Pririvia.eSubmit.Core.Design
                 curePage.PaperSize = ((eForm)Control.Parent).FormSize;
             };
  
-            // Counts only ePage controls that are direct children of the tab control, starting at
-            // 1. ePages inside tab pages, such as curePage, are not counted.
-            pageIndex = 1;
-            foreach( Control cnt in Control.Controls)
+            // Counts the ePage controls on all tab pages of the tab control, curePage included.
+            pageIndex = 0;
+            foreach( Control tab in Control.TabPages)
             {
-                if (cnt is ePage)                
+                foreach( Control cnt in tab.Controls)
                 {
-                    pageIndex++;
+                    if (cnt is ePage)                
+                    {
+                        pageIndex++;
+                    }
                 }
             }
             curePage.Name = "ePage" + pageIndex.ToString();
@@ -224,8 +226,8 @@ namespace Pririvia.eSubmit.Core.Design
                     // Then, make sure the eTabPage is selected.
                     ArrayList selectedControls = new ArrayList();
                     // Selects the page's first child, which is the ePage that OnAddTabPage adds.
-                    // The page must have at least one child.
-                    selectedControls.Add(page.Controls[0]);
+                    // When the page has no child, the page itself is selected.
+                    selectedControls.Add(page.Controls.Count > 0 ? (object)page.Controls[0] : page);
                     ISelectionService selectionMgmtService = (ISelectionService)GetService(typeof(ISelectionService));
                     selectionMgmtService.SetSelectedComponents(selectedControls);
                 }
