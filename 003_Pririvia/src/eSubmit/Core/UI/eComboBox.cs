@@ -125,6 +125,7 @@ namespace Pririvia.eSubmit.Core.UI
             set
             {
                 _Sorted = value;
+                cboBox.Sorted = value;
             }
         }
 
