@@ -155,6 +155,16 @@ namespace Pririvia.eSubmit.Core.UI
 
             this.Refresh();
         }
+        private bool InvokeSetSize(int width, int height)
+        {
+            try
+            {
+                this.Invoke(new SetSizeDelegate(SetSize), new object[2] { width, height });
+                return true;
+            }
+            catch (ObjectDisposedException) { return false; }
+            catch (InvalidOperationException) { return false; }
+        }
         private void ExpandControl()
         {
             int _sizeHeight = this.Height;
@@ -173,12 +183,12 @@ namespace Pririvia.eSubmit.Core.UI
                 }
                 // The loop runs on a worker thread, so each resize is marshalled to the UI thread.
                 // With 20 ms per step, eight steps take about 160 ms.
-                this.Invoke(new SetSizeDelegate(SetSize), new object[2] { _sizeWidth, _sizeHeight });
+                if (!InvokeSetSize(_sizeWidth, _sizeHeight)) return;
                 System.Threading.Thread.Sleep(20);
             }
             _sizeHeight = 52;
             _sizeWidth = Math.Max(lblInfo.Width, this.Width);
-            this.Invoke(new SetSizeDelegate(SetSize), new object[2] { _sizeWidth, _sizeHeight });
+            InvokeSetSize(_sizeWidth, _sizeHeight);
         }
 
         private void CollapseControl()
@@ -191,12 +201,12 @@ namespace Pririvia.eSubmit.Core.UI
             {
                 _sizeHeight = _y;
                 _sizeWidth = Math.Max(this._OldWidth, _sizeWidth - _Step);
-                this.Invoke(new SetSizeDelegate(SetSize), new object[2] { _sizeWidth, _sizeHeight });
+                if (!InvokeSetSize(_sizeWidth, _sizeHeight)) return;
                 System.Threading.Thread.Sleep(20);
             }
             _sizeHeight = txtFirstEntry.Height;
             _sizeWidth = _OldWidth;
-            this.Invoke(new SetSizeDelegate(SetSize), new object[2] { _sizeWidth, _sizeHeight });
+            InvokeSetSize(_sizeWidth, _sizeHeight);
         }
         #endregion
 
