@@ -97,18 +97,22 @@ namespace Pririvia.eSubmit.Core.UI
 			if (System.IO.File.Exists(imageFile))
 			{
 				Image image = Image.FromFile (imageFile);
-				image.GetFrameCount(System.Drawing.Imaging.FrameDimension.Page);
+				int frameCount = image.GetFrameCount(System.Drawing.Imaging.FrameDimension.Page);
 
 				int i = 0;
 				// Frames follow tab order: tab n gets frame n. The counter advances even for tabs
 				// without an ePage, so later tabs stay on their own frame.
 				foreach (Pririvia.eSubmit.Core.UI.eTabPage page in this.eTabControl1.TabPages)
 				{
+					if (i >= frameCount)
+					{
+						break;
+					}
 
 					image.SelectActiveFrame(System.Drawing.Imaging.FrameDimension.Page, i);
 
 					// Only the first control on each tab is treated as its page.
-					ePage o = page.Controls[0] as ePage;
+					ePage o = page.Controls.Count > 0 ? page.Controls[0] as ePage : null;
 
 					if (o != null) 
 					{
@@ -162,7 +166,8 @@ namespace Pririvia.eSubmit.Core.UI
 		/// </summary>
 		private System.Drawing.Image GetImage (int page)
 		{
-			Image image = Image.FromFile (_ImageFile);
+			string imageFile = string.IsNullOrEmpty(_ImageFile) ? System.IO.Path.Combine("Images", Name + ".tif") : _ImageFile;
+			Image image = Image.FromFile (imageFile);
 			image.SelectActiveFrame(System.Drawing.Imaging.FrameDimension.Page, page);
 			return image;
 		}
@@ -178,8 +183,10 @@ namespace Pririvia.eSubmit.Core.UI
 			foreach (Pririvia.eSubmit.Core.UI.ePage page in this.Pages)
 			{
 				i++;
-				Image image = this.GetImage (i - 1);
-				list.Add (i, page.DrawPage (image));
+				using (Image image = this.GetImage (i - 1))
+				{
+					list.Add (i, page.DrawPage (image));
+				}
 			}
 			return list;
 		}
@@ -206,6 +213,7 @@ namespace Pririvia.eSubmit.Core.UI
 			{
 				this.Controls.Add (this._Highlighter);
 			}
+			this._Highlighter.BringToFront ();
 
 			ScrollableControl sc = this.Parent as ScrollableControl;
 			if (sc != null)
