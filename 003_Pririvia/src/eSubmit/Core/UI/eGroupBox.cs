@@ -297,8 +297,7 @@ namespace Pririvia.eSubmit.Core.UI
                 IeControl ieControl = c as IeControl;
                 if ( ieControl != null )
                 {
-                    context = DataContext.Key - context;
-                    ieControl.SetErrorCondition( context );
+                    ieControl.SetErrorCondition( DataContext.Key - context );
                 }
 
             }
