@@ -403,7 +403,7 @@ namespace Pririvia.eSubmit.Core.UI
 			}
 			else
 			{
-				if (_LastKeyEventArg.KeyCode != Keys.Back &&
+				if (_LastKeyEventArg == null || (_LastKeyEventArg.KeyCode != Keys.Back &&
 					_LastKeyEventArg.KeyCode != Keys.Delete &&
 					_LastKeyEventArg.KeyCode != Keys.Down &&
 					_LastKeyEventArg.KeyCode != Keys.Up &&
@@ -411,7 +411,7 @@ namespace Pririvia.eSubmit.Core.UI
 					_LastKeyEventArg.KeyCode != Keys.Right &&
 					!(_LastKeyEventArg.KeyCode == Keys.C && _LastKeyEventArg.Control) &&
 					!(_LastKeyEventArg.KeyCode == Keys.X && _LastKeyEventArg.Control) &&
-					!(_LastKeyEventArg.KeyCode == Keys.V && _LastKeyEventArg.Control))
+					!(_LastKeyEventArg.KeyCode == Keys.V && _LastKeyEventArg.Control)))
 				{
 					String newString = txtBox.Text + e.KeyChar.ToString();
 					if (newString.Length > _MaxTextLength && _MaxTextLength > 0)
