@@ -60,6 +60,7 @@ namespace Pririvia.eSubmit.Core.UI
 			// The single overlay label is reused, so it is added to Controls only once.
 			if (!Controls.Contains(_Highlighter))
 				Controls.Add(_Highlighter);
+			_Highlighter.BringToFront();
 			// Scrolls only when the host is scrollable; otherwise the highlight may stay off
 			// screen.
 			ScrollableControl parentAsControl = Parent as ScrollableControl;
