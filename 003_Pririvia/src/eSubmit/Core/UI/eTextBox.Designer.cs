@@ -179,7 +179,13 @@ namespace Pririvia.eSubmit.Core.UI
         public string HelpText
         {
             get { return _HelpText; }
-            set { _HelpText = value; }
+            set
+            {
+                _HelpText = value;
+                _InitialTextBox.Text = value;
+                if (!string.IsNullOrEmpty(value) && string.IsNullOrEmpty(txtBox.Text) && !txtBox.Controls.Contains(_InitialTextBox))
+                    txtBox.Controls.Add(_InitialTextBox);
+            }
         }
 
         [DefaultValue(HorizontalAlignment.Left)]
@@ -641,9 +647,11 @@ namespace Pririvia.eSubmit.Core.UI
 
         private void TxtBoxTextChanged(object sender, EventArgs e)
         {
+            if (txtBox.Text.Length > 0) txtBox.Controls.Remove(_InitialTextBox);
             if (_MaxTextLength >= 0 && _AutoTabToNextField && this.txtBox.Text.Length >= this._MaxTextLength)
             {
-                this.Parent.GetNextControl(this, true).Focus();
+                Control nextControl = this.Parent.GetNextControl(this, true);
+                if (nextControl != null) nextControl.Focus();
             }
         }
 
