@@ -76,8 +76,8 @@ namespace EAppUpdaterCloud
             bool hasGetData = CallStepFuntion();
 
             // If all three attempts end in Gateway Timeout, CallStepFuntion still returns true
-            // without setting _eAppLoginResponse. On a fresh instance, this null check turns that
-            // case into a null result.
+            // without setting _eAppLoginResponse. It clears that field first, so this null check
+            // turns that case into a null result.
             bool isValidCloudReturnData = hasGetData && _eAppLoginResponse != null;
             if (!isValidCloudReturnData)
             {
@@ -364,6 +364,7 @@ namespace EAppUpdaterCloud
         {
             Logger.Info("EAppUpdaterCloud Manager::CallStepFuntion Started.");
             string downloadDataResponse = string.Empty;
+            _eAppLoginResponse = null;
 
             using (HttpClient client = new HttpClient())
             {
