@@ -411,7 +411,9 @@ namespace Pririvia.FormFillerControls
         /// </summary>
         public void Clear()
         {
-            this.SelectedItem = "";
+            int i = this.Items.IndexOf("");
+            this.SelectedIndex = i;
+            if (i < 0) this.Text = "";
         }
 
         public bool bLockToggle
