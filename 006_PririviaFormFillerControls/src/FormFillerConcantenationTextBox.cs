@@ -153,7 +153,19 @@ namespace Pririvia.FormFillerControls
                         }
                         p.Working = false;
                     }
+                    else
+                    {
+                        base.OnTextChanged(e);
+                    }
                 }
+                else
+                {
+                    base.OnTextChanged(e);
+                }
+            }
+            else
+            {
+                base.OnTextChanged(e);
             }
         }
 
