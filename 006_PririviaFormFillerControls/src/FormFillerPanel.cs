@@ -228,6 +228,7 @@ namespace Pririvia.FormFillerControls
         if (f is IFormFillerYesNo)
         {
           IFormFillerYesNo fes  = (IFormFillerYesNo) f;
+          fes.CheckedChanged -= new EventHandler(myBox_CheckedChanged);
           fes.CheckedChanged += new EventHandler(myBox_CheckedChanged);
         }
       }
