@@ -150,7 +150,7 @@ namespace Pririvia.FormFillerControls
 
         /// <summary>
         /// Return does what the visible button would do, and takes the cache whenever the apply
-        /// flag is set. Escape closes without touching SignatureText or SignatureTime, so a
+        /// button is shown. Escape closes without touching SignatureText or SignatureTime, so a
         /// reopened dialog returns its previous values.
         /// </summary>
         protected override bool ProcessDialogKey(Keys keyData)
@@ -158,7 +158,7 @@ namespace Pririvia.FormFillerControls
             switch (keyData)
             {
                 case Keys.Return:
-                    if (this._showAuthorizeButton)
+                    if (this._showAuthorizeButton && this._signer != FormFillerSignature.SignerType.None)
                     {
                         this._signatureText = this.SignatureCache;
                     }
