@@ -81,7 +81,7 @@ namespace Pririvia.Eapp.BusinessObjects
 				bool bExists = false;
 				foreach(EappData o in _EappDataCollection)
 				{
-					if(o.Instance == Instance)
+					if(o.Instance == Instance && o.KeyObject == KeyObject && o.KeyField == KeyField)
 					{
 						//If this is not blank
 						if(Instance != "" && Instance != null)
@@ -92,9 +92,8 @@ namespace Pririvia.Eapp.BusinessObjects
 						}
 					}
 
-					//If the keyObject, and KeyField are the same, it is the same object, 
-					//except for the instance key
-					if(o.KeyObject == KeyObject)
+					//If the keyObject, KeyField and instance key are the same, it is the same object
+					if(o.KeyObject == KeyObject && o.Instance == Instance)
 						if(o.KeyField == KeyField)
 						{
 							o.Value = Value;

@@ -38,10 +38,11 @@ namespace Eapp.Tests
 			Assert.Equal("DOE, JANE", store.GetString("Insured1", "FullName"));
 			Assert.Equal("", store.GetString("Insured1", "Missing"));
 
-			// A set instance names its entry, whatever object and field are given with it.
+			// Each field and each instance is an entry of its own.
 			store.Set("Beneficiary", "Relation", "B1", "", "SPOUSE");
-			Assert.Equal(2, store.EappDataCollection.Count);
-			Assert.Equal("SPOUSE", store.GetString("Beneficiary", "Name"));
+			store.Set("Beneficiary", "Name", "B2", "", "JIM");
+			Assert.Equal(4, store.EappDataCollection.Count);
+			Assert.Equal("JANE", ((EappData)store.EappDataCollection[1]).Value);
 
 			store.DeleteKey("Beneficiary");
 			Assert.Single(store.EappDataCollection);
