@@ -144,7 +144,7 @@ namespace Pririvia.Eapp.BusinessObjects
 
 		private void button1_DragEnter(object sender, System.Windows.Forms.DragEventArgs e)
 		{
-			if (e.Data.GetDataPresent(DropObject.GetType()) && e.Data.GetData(DropObject.GetType()) != DropObject)
+			if (DropObject != null && e.Data.GetDataPresent(DropObject.GetType()) && e.Data.GetData(DropObject.GetType()) != DropObject)
 			{
 				e.Effect = DragDropEffects.Link;
 			}
