@@ -520,7 +520,7 @@ namespace Pririvia.Eapp.BusinessObjects
 				}
 				else 
 				{
-					dt = Convert.ToDateTime(s);
+					dt = Convert.ToDateTime(s, new System.Globalization.CultureInfo("en-US", false).DateTimeFormat);
 				}
 				return dt;
 			}
@@ -711,8 +711,9 @@ namespace Pririvia.Eapp.BusinessObjects
 				else 
 				{
 					// The value is stored first so that the handler, which reads coverages and
-					// people through the collection, sees the new value.
-					SetObject(key, newValue);
+					// people through the collection, sees the new value. A Money value is stored
+					// by the handler itself, after it compares the bill types.
+					if (key != "Money" || !(newValue is EappMoney)) SetObject(key, newValue);
 					// Cause the changed to be called manually.
 					Handle_ObjectChanged(this, new ObjectChangedArgs(newValue, key));
 				}
