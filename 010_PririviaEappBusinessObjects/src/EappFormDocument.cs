@@ -527,8 +527,8 @@ namespace Pririvia.Eapp.BusinessObjects
 				if(bankDrawDate.IsUsedInInherited){
 					if (bankDrawDate.Text != string.Empty)
 					{
-						int bankDrawDay = Convert.ToInt32(bankDrawDate.Text);
-						if (bankDrawDay < 1 || bankDrawDay > 28)
+						int bankDrawDay;
+						if (!int.TryParse(bankDrawDate.Text, out bankDrawDay) || bankDrawDay < 1 || bankDrawDay > 28)
 							errors.Add(new EappValidation("Bank draw day must be between the 1st and the 28th of the month", control, tab));
 					}
 					else
