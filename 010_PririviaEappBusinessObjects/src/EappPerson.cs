@@ -481,7 +481,10 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             // Each assignment goes through its property setter, so change checks, logging and
             // notices apply as for user input.
-            this.FullName = "";
+            CheckName();
+            this.FirstName = "";
+            this.LastName = "";
+            OnObjectDescriptionChanged();
             this.BoundSex = "";
             this.DateOfBirth = "";
             this.Disclosure = "";
