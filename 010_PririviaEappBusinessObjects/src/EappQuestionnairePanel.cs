@@ -973,13 +973,18 @@ namespace Pririvia.Eapp.BusinessObjects
 			if ((LifePrimary != null && LifePrimary.Checked) ||
 				(AccidentPrimary != null && AccidentPrimary.Checked) ||
 				(AccidentSpouse != null && AccidentSpouse.Checked) ||
-				(AccidentPrimary != null && AccidentPrimary.Checked) ||
+				(LifeSpouse != null && LifeSpouse.Checked) ||
 				(CriticalIllnessPrimary != null && CriticalIllnessPrimary.Checked) ||
+				(CriticalIllnessSpouse != null && CriticalIllnessSpouse.Checked) ||
 				(HospitalPrimary != null && HospitalPrimary.Checked) ||
+				(HospitalSpouse != null && HospitalSpouse.Checked) ||
+				(HospitalChild != null && HospitalChild.Checked) ||
 				(Cancer2Primary != null && Cancer2Primary.Checked) ||
+				(Cancer2Spouse != null && Cancer2Spouse.Checked) ||
+				(Cancer2Child != null && Cancer2Child.Checked) ||
 				(CancerPrimary != null && CancerPrimary.Checked) ||
 				(CancerSpouse != null && CancerSpouse.Checked) ||
-				(CancerPrimary != null && CancerPrimary.Checked) ||
+				(CancerChild != null && CancerChild.Checked) ||
 
 				(LifeSpouseSpouse != null && LifeSpouseSpouse.Checked) ||
 				(LifeChild != null && LifeChild.Checked) ||
