@@ -16,6 +16,7 @@ namespace Pririvia.Eapp.BusinessObjects
         private int _OriginalLeft;
         private int _OriginalYesControlLeft;
         private int _OriginalNoControlLeft;
+        private bool _HasSnapshot;
 
         private DesignerVerbCollection dvc;
 
@@ -41,7 +42,7 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             EappQuestionnairePanel p = this.Control as EappQuestionnairePanel;
 
-            if (p != null && p.YesControl != null && p.NoControl != null )
+            if (_HasSnapshot && p != null && p.YesControl != null && p.NoControl != null )
             {
                 p.Left = _OriginalLeft;
                 p.Width = _OriginalWidth;
@@ -62,7 +63,7 @@ namespace Pririvia.Eapp.BusinessObjects
             EappQuestionnairePanel p = this.Control as EappQuestionnairePanel;
             int left = 0;
 
-            if (p != null)
+            if (p != null && p.YesControl != null && p.NoControl != null)
             {
                 // Snapshot taken before resizing so ClosePanel can restore it; each expand
                 // replaces the previous snapshot.
@@ -74,9 +75,10 @@ namespace Pririvia.Eapp.BusinessObjects
                 _OriginalPanelControlHeight = p.PanelControl.Height;
                 _OriginalYesControlLeft = p.YesControl.Left;
                 _OriginalNoControlLeft = p.NoControl.Left;
+                _HasSnapshot = true;
             }
 
-            if (p != null || (p != null && (p.YesControl != null || p.NoControl != null)) )
+            if (p != null && p.YesControl != null && p.NoControl != null )
             {
                 left = 0;
                 p.Width = p.PanelControl.Width + 10;
