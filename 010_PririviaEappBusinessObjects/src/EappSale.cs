@@ -787,9 +787,9 @@ namespace Pririvia.Eapp.BusinessObjects
 
                 {
                     oForm.FormData.Money = parentForm.FormData.Money;
-                    oForm.FormData.SetObject("Applicant", (parentForm.FormData.Insured1.FullName == string.Empty) ? parentForm.FormData.Child1 : parentForm.FormData.Insured1); 
+                    oForm.FormData.SetObject("Applicant", (parentForm.FormData.Insured1 == null || parentForm.FormData.Insured1.FullName == string.Empty) ? parentForm.FormData.Child1 : parentForm.FormData.Insured1); 
                     oForm.FormData.FormDataStore.Set("Application", "ID", "", "", ObjectID);
-                    oForm.FormData.Insured1 = (parentForm.FormData.Insured1.FullName == string.Empty) ? parentForm.FormData.Child1 : parentForm.FormData.Insured1;
+                    oForm.FormData.Insured1 = (parentForm.FormData.Insured1 == null || parentForm.FormData.Insured1.FullName == string.Empty) ? parentForm.FormData.Child1 : parentForm.FormData.Insured1;
                     oForm.FormData.Payor = parentForm.FormData.Owner1;
                     oForm.FormData.PayorAddress = parentForm.FormData.OwnerAddress;
 
