@@ -38,6 +38,8 @@ namespace Pririvia.Eapp.BusinessObjects
             // subscription apiece.
             foreach (ObjectContainer baseGetAllValue in this.BaseGetAllValues())
             {
+                if (baseGetAllValue == null)
+                    continue;
                 baseGetAllValue.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
                 baseGetAllValue.ObjectChanged += new ObjectChangedHandler(this.Handle_ObjectChanged);
                 baseGetAllValue.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
@@ -64,7 +66,7 @@ namespace Pririvia.Eapp.BusinessObjects
             {
                 // Detach the replaced container first so it no longer forwards into this list.
                 // BaseSet adds the key if absent.
-                if (this.ContainsKey(key) && this.BaseGet(key) is ObjectContainer baseGet)
+                if (this.BaseGet(key) is ObjectContainer baseGet)
                 {
                     baseGet.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
                     baseGet.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
@@ -101,7 +103,7 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             get
             {
-                return (string[])this.BaseGetAllValues(Type.GetType("System.String"));
+                return Array.ConvertAll(this.BaseGetAllValues(), value => value == null ? null : value.ToString());
             }
         }
 
@@ -154,7 +156,7 @@ namespace Pririvia.Eapp.BusinessObjects
 
         public void Remove(string key)
         {
-            if (this.ContainsKey(key))
+            if (this.BaseGet(key) != null)
             {
                 if (this.BaseGet(key) is ObjectContainer baseGet)
                 {
@@ -182,6 +184,8 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             foreach (ObjectContainer baseGetAllValue in this.BaseGetAllValues())
             {
+                if (baseGetAllValue == null)
+                    continue;
                 baseGetAllValue.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
                 baseGetAllValue.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
             }
