@@ -455,6 +455,12 @@ namespace Pririvia.Eapp.BusinessObjects
 			// cmbPlans_KeyDown.
 			if (cmbPlans.DroppedDown == false )
 			{
+				// A plan already added while ticked is taken off before the new choice replaces it.
+				if (_checked && _checkBox.Checked && _plan != null)
+				{
+					UnHookEvents();
+					_coverage.RemovePlan(_plan);
+				}
 				_plan = (IPlan)cmbPlans.SelectedValue;
 				// A plan is added to the coverage only when activation is pending. Otherwise the
 				// selection is just remembered.
