@@ -702,6 +702,7 @@ namespace Pririvia.eSubmit.Core.Business
                 {
                     if (reader.LocalName == "eDataNode")
                     {
+                        ReadXml10(reader);
                         return;
                     }
                 }
@@ -720,7 +721,7 @@ namespace Pririvia.eSubmit.Core.Business
 
         public virtual void ReadXml10(XmlReader reader)
         {
-            if (!reader.IsEmptyElement && reader.NodeType == XmlNodeType.Element)
+            if (reader.NodeType == XmlNodeType.Element && (!reader.IsEmptyElement || reader.LocalName == "eDataNode"))
             {
                 switch (reader.LocalName)
                 {
