@@ -2142,7 +2142,7 @@ namespace Pririvia.Eapp.BusinessObjects
 			bool youngEnough = false;
 			if (child != null && !String.IsNullOrEmpty(child.DateOfBirth))
 			{
-				DateTime childBirthday = DateTime.Parse(child.DateOfBirth);
+				DateTime childBirthday = DateTime.Parse(child.DateOfBirth, new System.Globalization.CultureInfo("en-US", false));
 				TimeSpan difference = DateTime.Now - childBirthday;
 				if (difference.TotalDays >= (365 * 14.5) && difference.TotalDays < (365 * 18))
 				{
