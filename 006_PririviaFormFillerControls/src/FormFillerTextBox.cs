@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing.Design;
-using StringFormatIP = System.Drawing.StringFormat;
-using ControlIP = System.Windows.Forms.Control;
 using Microsoft.Ink;
 using System.Diagnostics;
 using System.Collections;
@@ -411,7 +409,7 @@ namespace Pririvia.FormFillerControls
         {
             if( ( DrawText ) && ( !String.IsNullOrEmpty( this.Text ) ) && ( IsUsedInInherited ) )
             {
-                StringFormatIP _Format = new StringFormatIP();
+                StringFormat _Format = new StringFormat();
                 _Format.LineAlignment = StringAlignment.Near;
                 _Format.FormatFlags = StringFormatFlags.FitBlackBox;                
 
