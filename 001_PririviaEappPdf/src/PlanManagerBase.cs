@@ -76,11 +76,11 @@ namespace Pririvia.Eapp.Pdf
 
 				// SortedList keys are descriptions. Two matching age bands with the same
 				// description make Add throw ArgumentException.
-				foreach(ScreenUnitData daa in data.Benefit.ScreenUnitCollection)
+				foreach(ScreenUnitData scd in data.Benefit.ScreenUnitCollection)
 				{
-					if (daa.AgeLow <= age && age <= daa.AgeHigh)
+					if (scd.AgeLow <= age && age <= scd.AgeHigh)
 					{
-						b.ScreenUnitCollection.Add(daa.Description, daa.Units);
+						b.ScreenUnitCollection.Add(scd.Description, scd.Units);
 					}
 				}
 
@@ -137,8 +137,8 @@ namespace Pririvia.Eapp.Pdf
 				if (riderCriteria != null && riderCriteria.Primary.Sex != null && riderCriteria.Primary.Sex.Equals(pcd.Sex) && riderCriteria.Primary.Smoker.Equals(pcd.SmokerPlan))
 				{
 					psd = pcd.GetPlanStateData(riderCriteria);
-					AgeRange damn = new AgeRange(0, 99, rules.AgeRule, criteria.CalculationDate);
-					age = damn.GetAge(riderCriteria.Primary.Dob);
+					AgeRange ageRange = new AgeRange(0, 99, rules.AgeRule, criteria.CalculationDate);
+					age = ageRange.GetAge(riderCriteria.Primary.Dob);
 				}
 
 				if (psd != null)
@@ -159,11 +159,11 @@ namespace Pririvia.Eapp.Pdf
 					r.SetInsuredsCovered(criteria);
 
 					// Get screen units.
-					foreach(ScreenUnitData daa in pcd.ScreenUnitCollection)
+					foreach(ScreenUnitData scd in pcd.ScreenUnitCollection)
 					{
-						if (daa.AgeLow <= age && age <= daa.AgeHigh)
+						if (scd.AgeLow <= age && age <= scd.AgeHigh)
 						{
-							r.ScreenUnitCollection.Add(daa.Description, daa.Units);
+							r.ScreenUnitCollection.Add(scd.Description, scd.Units);
 						}
 					}
 
