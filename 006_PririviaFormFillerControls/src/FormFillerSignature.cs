@@ -299,14 +299,14 @@ namespace Pririvia.FormFillerControls
             // division: width 296 gives 49. Top moves by the height change so the bottom edge
             // stays put; growing from 30 to 49 moves it up 19. The resize raised by SetBounds
             // finds nothing more to change.
-            int h_thirds = 275;
-            int h = this.Width > h_thirds ? this.Width : h_thirds;
-            int w_thirds = (h - 50) / 5;
-            int t_thirds = this.Top - ((w_thirds) - this.Height);
-            this.SetBounds(this.Left, t_thirds, h, w_thirds);
+            int minWidth = 275;
+            int width = this.Width > minWidth ? this.Width : minWidth;
+            int height = (width - 50) / 5;
+            int top = this.Top - ((height) - this.Height);
+            this.SetBounds(this.Left, top, width, height);
             // 10 pixels above the bottom: height 49 and a 20-pixel button give top 19.
             this.btnSign.Top = this.Height - this.btnSign.Height - 10;
-            this.pctSignature.SetBounds(20, this.btnSign.Top + 2, h - 10, w_thirds);
+            this.pctSignature.SetBounds(20, this.btnSign.Top + 2, width - 10, height);
         }
 
         protected override void OnEnabledChanged(EventArgs e)
