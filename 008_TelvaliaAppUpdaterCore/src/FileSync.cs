@@ -265,25 +265,25 @@ namespace Telvalia.AppUpdaterCore
 
             for (int i = 0; i < pFL.FileList.Count; i++)
             {
-                FileProperties pFilePropertie = pFL.FileList[i];
+                FileProperties objFileProperties = pFL.FileList[i];
                 // Files marked Never are neither checked, downloaded nor deleted.
-                if (pFilePropertie.FileOverrideType != FileOverrideTypes.Never)
+                if (objFileProperties.FileOverrideType != FileOverrideTypes.Never)
                 {
                     // The parts are joined by plain concatenation, so the relative path must
                     // supply the separator. Entries that would land outside the client or temp
                     // folder are reported and skipped.
-                    string strClientFilePath = strClientPath + pFilePropertie.RelativeFilePath;
-                    string strTempFilePath = strTempDownloadPath + pFilePropertie.RelativeFilePath;
+                    string strClientFilePath = strClientPath + objFileProperties.RelativeFilePath;
+                    string strTempFilePath = strTempDownloadPath + objFileProperties.RelativeFilePath;
                     if (!IsPathInside(strClientPath, strClientFilePath) || !IsPathInside(strTempDownloadPath, strTempFilePath))
                     {
-                        OnReportError("ERROR: File path is outside the library folder:" + pFilePropertie.RelativeFilePath, FileActivityTypes.Checking, null);
+                        OnReportError("ERROR: File path is outside the library folder:" + objFileProperties.RelativeFilePath, FileActivityTypes.Checking, null);
                         continue;
                     }
-                    objCFP = new ClientBase.ClientFileProperties(strClientFilePath, pFilePropertie, ref _objInstallationManifestFileCache, pFL.ClientAuxLocalPath, ref _objAuxLocalManifestFileCache);
+                    objCFP = new ClientBase.ClientFileProperties(strClientFilePath, objFileProperties, ref _objInstallationManifestFileCache, pFL.ClientAuxLocalPath, ref _objAuxLocalManifestFileCache);
                     OnFileActivityChanged(i, pFL.FileList.Count, FileActivityTypes.Checking, objCFP, null);
                     FileActionNeededTypes fileActionNeeded = FileActionNeededTypes.Undefined;
 
-                    if (pFilePropertie.FileOverrideType == FileOverrideTypes.Delete)
+                    if (objFileProperties.FileOverrideType == FileOverrideTypes.Delete)
                     {
                         // Entries whose size is -1 are not queued for removal.
                         if (objCFP.Size != -1) // no -1 size files can not be deleted
@@ -338,18 +338,18 @@ namespace Telvalia.AppUpdaterCore
             if (pFL.FileOverrideList != null && pFL.FileOverrideList.Count > 0)
             {
                 currIndex = 0;
-                foreach (FileOverrideProperties pFileOverridePropertie in pFL.FileOverrideList)
+                foreach (FileOverrideProperties objFileOverrideProperties in pFL.FileOverrideList)
                 {
-                    if (pFileOverridePropertie.FileOverrideType == FileOverrideTypes.Delete)
+                    if (objFileOverrideProperties.FileOverrideType == FileOverrideTypes.Delete)
                     {
                         // The last segment of the relative path is a search pattern, such as
                         // "*.log", and its folder must lie inside the client path. GetFiles
                         // returns full paths, which is why RelativeFilePath holds the full path
                         // here.
-                        if (IsPathInside(strClientPath, Path.GetDirectoryName(strClientPath + pFileOverridePropertie.RelativeFilePath)) && Directory.Exists(Path.GetDirectoryName(strClientPath + pFileOverridePropertie.RelativeFilePath)))
+                        if (IsPathInside(strClientPath, Path.GetDirectoryName(strClientPath + objFileOverrideProperties.RelativeFilePath)) && Directory.Exists(Path.GetDirectoryName(strClientPath + objFileOverrideProperties.RelativeFilePath)))
                         {
-                            foreach (string strFilePath in Directory.GetFiles(Path.GetDirectoryName(strClientPath + pFileOverridePropertie.RelativeFilePath),
-                                Path.GetFileName(pFileOverridePropertie.RelativeFilePath), pFileOverridePropertie.ApplyWildcardToSubDirectories ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
+                            foreach (string strFilePath in Directory.GetFiles(Path.GetDirectoryName(strClientPath + objFileOverrideProperties.RelativeFilePath),
+                                Path.GetFileName(objFileOverrideProperties.RelativeFilePath), objFileOverrideProperties.ApplyWildcardToSubDirectories ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
                             {
                                 objFP = new FileProperties()
                                 {
@@ -365,10 +365,10 @@ namespace Telvalia.AppUpdaterCore
                                 OnFileActivityChanged(currIndex, pFL.FileOverrideList.Count, FileActivityTypes.Checked, objCFP, FileActionNeededTypes.Delete.ToString());
                             }
                         }
-                        if (!string.IsNullOrEmpty(strAuxLocalPath) && IsPathInside(strAuxLocalPath, Path.GetDirectoryName(strAuxLocalPath + pFileOverridePropertie.RelativeFilePath)) && Directory.Exists(Path.GetDirectoryName(strAuxLocalPath + pFileOverridePropertie.RelativeFilePath)))
+                        if (!string.IsNullOrEmpty(strAuxLocalPath) && IsPathInside(strAuxLocalPath, Path.GetDirectoryName(strAuxLocalPath + objFileOverrideProperties.RelativeFilePath)) && Directory.Exists(Path.GetDirectoryName(strAuxLocalPath + objFileOverrideProperties.RelativeFilePath)))
                         {
-                            foreach (string strFilePath in Directory.GetFiles(Path.GetDirectoryName(strAuxLocalPath + pFileOverridePropertie.RelativeFilePath),
-                                Path.GetFileName(pFileOverridePropertie.RelativeFilePath), pFileOverridePropertie.ApplyWildcardToSubDirectories ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
+                            foreach (string strFilePath in Directory.GetFiles(Path.GetDirectoryName(strAuxLocalPath + objFileOverrideProperties.RelativeFilePath),
+                                Path.GetFileName(objFileOverrideProperties.RelativeFilePath), objFileOverrideProperties.ApplyWildcardToSubDirectories ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
                             {
                                 objFP = new FileProperties()
                                 {
@@ -388,15 +388,15 @@ namespace Telvalia.AppUpdaterCore
                         }
                                 
                     }
-                    if (pFileOverridePropertie.FileOverrideType == FileOverrideTypes.DeleteFolder)
+                    if (objFileOverrideProperties.FileOverrideType == FileOverrideTypes.DeleteFolder)
                     {
                         // Folders are only queued here. They are deleted after all file installs
                         // and deletes succeed.
-                        if (IsPathInside(strClientPath, strClientPath + pFileOverridePropertie.RelativeFilePath) && Directory.Exists(strClientPath + pFileOverridePropertie.RelativeFilePath))
-                            queuedDirectoriesToRemove.Add(strClientPath + pFileOverridePropertie.RelativeFilePath);
+                        if (IsPathInside(strClientPath, strClientPath + objFileOverrideProperties.RelativeFilePath) && Directory.Exists(strClientPath + objFileOverrideProperties.RelativeFilePath))
+                            queuedDirectoriesToRemove.Add(strClientPath + objFileOverrideProperties.RelativeFilePath);
 
-                        if (!string.IsNullOrEmpty(strAuxLocalPath) && IsPathInside(strAuxLocalPath, strAuxLocalPath + pFileOverridePropertie.RelativeFilePath) && Directory.Exists(strAuxLocalPath + pFileOverridePropertie.RelativeFilePath))
-                            queuedDirectoriesToRemove.Add(strAuxLocalPath + pFileOverridePropertie.RelativeFilePath);
+                        if (!string.IsNullOrEmpty(strAuxLocalPath) && IsPathInside(strAuxLocalPath, strAuxLocalPath + objFileOverrideProperties.RelativeFilePath) && Directory.Exists(strAuxLocalPath + objFileOverrideProperties.RelativeFilePath))
+                            queuedDirectoriesToRemove.Add(strAuxLocalPath + objFileOverrideProperties.RelativeFilePath);
                                     
                     }
                     currIndex++;
