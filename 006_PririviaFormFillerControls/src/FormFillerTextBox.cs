@@ -748,7 +748,7 @@ namespace Pririvia.FormFillerControls
                                 if( _Size.Width > this.Width )
                                 {
                                     lastspace = -1;
-                                    lastspace = (int)TestLine.LastIndexOf( " " );
+                                    lastspace = TestLine.LastIndexOf( " " );
 
                                     if( lastspace == -1 )
                                     {

@@ -122,7 +122,7 @@ namespace Telvalia.AppUpdaterCore
 
             // The new message's own headers are dropped (Mono adds an Action header even for a
             // null action), so the original ones are copied without duplicates.
-            Message objResult = Message.CreateMessage(pMessage.Version, (string)null, (object)strCipherText);
+            Message objResult = Message.CreateMessage(pMessage.Version, (string)null, strCipherText);
             objResult.Headers.Clear();
             objResult.Headers.CopyHeadersFrom(pMessage);
             objResult.Properties.CopyProperties(pMessage.Properties);
