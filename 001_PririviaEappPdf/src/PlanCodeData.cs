@@ -288,8 +288,7 @@ namespace Pririvia.Eapp.Pdf
 		{
 			// Call only when IsAvailable is true. Otherwise psd is null and this throws.
 			PlanStateData psd = GetPlanStateData(criteria);
-			AgeRange issRange = psd.IssueRange;
-			return issRange;
+			return psd.IssueRange;
 		}
 	}
 

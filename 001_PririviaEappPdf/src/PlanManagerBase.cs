@@ -26,9 +26,7 @@ namespace Pririvia.Eapp.Pdf
 		/// </summary>
 		public virtual bool Connect()
 		{
-			bool retVal = false;
-
-			return retVal;
+			return false;
 		}
 		
 		public virtual void Disconnect()
@@ -37,9 +35,7 @@ namespace Pririvia.Eapp.Pdf
 
 		public virtual ArrayList GetBasePlans(PdfCriteria criteria)
 		{
-			ArrayList alt = new ArrayList();
-
-			return alt;
+			return new ArrayList();
 		}
 		
 		/// <summary>

@@ -179,8 +179,7 @@ namespace EAppUpdaterCloud
             User user = null;
 
             // The name and password come from the sign-in input, not from the cloud user.
-            int userId = cloudUser.Id;
-            user = new User(userId, _userName, _password);
+            user = new User(cloudUser.Id, _userName, _password);
             user.FullName = cloudUser.FullName;
             user.Email = cloudUser.Email;
             user.TaxId = cloudUser.TaxId;

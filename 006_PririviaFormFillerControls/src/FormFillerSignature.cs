@@ -408,13 +408,11 @@ namespace Pririvia.FormFillerControls
 
         public Image GenerateBitmapImage(int width, int height)
         {
-            Color color = Color.Black;
-            return GenerateBitmapImage(width, height, color, 1.0f);
+            return GenerateBitmapImage(width, height, Color.Black, 1.0f);
         }
         public Image GenerateBitmapImage(int width, int height, float scale)
         {
-            Color color = Color.Black;
-            return GenerateBitmapImage(width, height, color, scale);
+            return GenerateBitmapImage(width, height, Color.Black, scale);
         }
         /// <summary>
         /// Draws the text at _signatureFontSize times scale, then the 8 point timestamp, also
@@ -573,8 +571,7 @@ namespace Pririvia.FormFillerControls
         protected virtual void ClearSignatureImage()
         {
             // A transparent brush draws nothing. _signatureText stays until the dialog returns.
-            Image i = GenerateBitmapImage(Color.Transparent);
-            pctSignature.Image = i;
+            pctSignature.Image = GenerateBitmapImage(Color.Transparent);
             SignatureTimeStamp = "";
         }
         #endregion

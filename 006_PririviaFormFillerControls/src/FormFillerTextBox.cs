@@ -663,8 +663,7 @@ namespace Pririvia.FormFillerControls
                 if( !String.IsNullOrEmpty( BoundPropertyName ) && _UsesAutoCompleteList )
                 {
                     if (IsTempChildOwnerName) { 
-                        BoundAutoCompleteArgs e2 = new BoundAutoCompleteArgs( this, Text );
-                        OnBoundAutoCompleteLeave( e2 );
+                        OnBoundAutoCompleteLeave( new BoundAutoCompleteArgs( this, Text ) );
                     }
                 }
             }
@@ -930,8 +929,7 @@ namespace Pririvia.FormFillerControls
                     backUpButton.BringToFront();
                     backUpButton.Click += new EventHandler( Back_Click );
                     backUpButton.Text = "w";
-                    Font _Font = new Font( "Marlett", 8 );
-                    backUpButton.Font = _Font;
+                    backUpButton.Font = new Font( "Marlett", 8 );
 
                     Button closeButton = new Button();
                     IE.Controls.Add( closeButton );
@@ -944,8 +942,7 @@ namespace Pririvia.FormFillerControls
                     closeButton.BringToFront();
                     closeButton.Click += new EventHandler( Close_Click );
                     closeButton.Text = "a";
-                    Font _Font2 = new Font( "Marlett", 10 );
-                    closeButton.Font = _Font2;
+                    closeButton.Font = new Font( "Marlett", 10 );
                 }
             }
         }
