@@ -630,11 +630,11 @@ namespace Pririvia.FormFillerControls
       // Null or empty leaves the state unchanged. Convert.ToBoolean accepts "true" or "false" in
       // any case, with surrounding whitespace. Other text such as "Y" or "1" throws
       // FormatException.
-      bool bCall  = Checked;
+      bool wasChecked  = Checked;
       if (!string.IsNullOrEmpty(Value))
         Checked = System.Convert.ToBoolean(Value);
       // BoundValueChanged follows CheckedChanged and fires only when the state actually flipped.
-      if (bCall != Checked)
+      if (wasChecked != Checked)
         OnBoundValueChanged(new EventArgs());
     }
    

@@ -614,7 +614,7 @@ namespace Pririvia.FormFillerControls
 
         protected override void OnLeave( EventArgs e )
         {
-            bool IsTempChildOwnerName = true;
+            bool isNotChildOwnerName = true;
             // For these child owner names the text still goes into AutoCompleteList, but
             // BoundAutoCompleteLeave is not raised.
             if (this.Name.ToUpper().Equals("TxtChild1OwnerName".ToUpper()) || this.Name.ToUpper().Equals("TxtChild2OwnerName".ToUpper())
@@ -622,7 +622,7 @@ namespace Pririvia.FormFillerControls
             || this.Name.ToUpper().Equals("TxtChild5OwnerName".ToUpper()) || this.Name.ToUpper().Equals("TxtChild6OwnerName".ToUpper())
             || this.Name.ToUpper().Equals("TxtChild7OwnerName".ToUpper()) || this.Name.ToUpper().Equals("TxtChild8OwnerName".ToUpper()))
             {
-                IsTempChildOwnerName = false;
+                isNotChildOwnerName = false;
             }
 
             if (this.Name.ToUpper().Equals("TxtItinNumber".ToUpper()) || this.Name.ToUpper().Equals("TxtOtherCountry1Tin".ToUpper())
@@ -662,7 +662,7 @@ namespace Pririvia.FormFillerControls
 
                 if( !String.IsNullOrEmpty( BoundPropertyName ) && _UsesAutoCompleteList )
                 {
-                    if (IsTempChildOwnerName) { 
+                    if (isNotChildOwnerName) { 
                         OnBoundAutoCompleteLeave( new BoundAutoCompleteArgs( this, Text ) );
                     }
                 }
