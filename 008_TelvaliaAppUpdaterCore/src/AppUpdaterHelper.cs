@@ -16,7 +16,7 @@ namespace Telvalia.AppUpdaterCore
     public class AppUpdaterHelper
     {
 		private const int MAX_SERVICE_RETRY_COUNT = 2;
-	    public static int CurrentChunkSize = 8192;
+	    public static int CurrentChunkSize = _iStartingChunkSize;
 		private static Guid _MachineGUID = Guid.Empty;
 	    internal static Guid _SessionGUID = Guid.NewGuid();
 		private const int _iStartingChunkSize = 8192;
