@@ -205,16 +205,16 @@ namespace Pririvia.FormFillerControls
             
     private string GetText()
     {
-      string sSQL   = "";
+      string sText   = "";
       foreach (Control f in this.Controls)
       {
         if (f is IFormFillerYesNo)
         {
           IFormFillerYesNo fes  = (IFormFillerYesNo) f;
-          sSQL += fes.GroupValue;
+          sText += fes.GroupValue;
         }
       }
-      return sSQL;
+      return sText;
     }
 
     /// <summary>
