@@ -470,7 +470,7 @@ namespace Pririvia.FormFillerControls
 		public Image GetImage(int Frame)
 		{
 			Image i = null;
-			string temp = "";
+			string imagePath = "";
 			//if this is not set in the properties window
 			if(ImageFile != string.Empty && ImageFile != null)
 			{
@@ -492,10 +492,10 @@ namespace Pririvia.FormFillerControls
 							Microsoft.Win32.Registry.SetValue("HKEY_LOCAL_MACHINE\\Software\\Eapp","FormPath",filePath);
 						}
 						  
-						temp = Path.Combine(filePath,ImageFile);
-						if(File.Exists(temp))
+						imagePath = Path.Combine(filePath,ImageFile);
+						if(File.Exists(imagePath))
 						{
-							i = Image.FromFile(temp);
+							i = Image.FromFile(imagePath);
 							i.SelectActiveFrame(System.Drawing.Imaging.FrameDimension.Page,Frame);
 						}
 				}
@@ -503,13 +503,13 @@ namespace Pririvia.FormFillerControls
 				{
 					// Bypass reading image from forms 
 					if(_FullImagePath.Equals(_ImageFile))
-						temp = Path.Combine("Forms",ImageFile);
+						imagePath = Path.Combine("Forms",ImageFile);
 					else
-						temp = _FullImagePath;
+						imagePath = _FullImagePath;
 					
-					if(File.Exists(temp))
+					if(File.Exists(imagePath))
 					{
-						i = Image.FromFile(temp);
+						i = Image.FromFile(imagePath);
 						try
 						{
 							i.SelectActiveFrame(System.Drawing.Imaging.FrameDimension.Page,Frame);
