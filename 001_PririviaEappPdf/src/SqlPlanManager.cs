@@ -578,12 +578,12 @@ namespace Pririvia.Eapp.Pdf
 				rdr.Close();
 			}
 
-			foreach (SupplementalBenefitData current1 in result)
+			foreach (SupplementalBenefitData sbd in result)
 			{
 				//	Benefit information/screen data retrieval per benefit
-				current1.Benefit = GetBenefits(current1.Benefit.BenefitId);
-				current1.BenefitRateDataCollection = GetBenefitRates(planCode, current1.Benefit.BenefitId);
-				current1.HealthBenefitRateDataCollection = GetHealthBenefitRates(planCode, current1.Benefit.BenefitId);
+				sbd.Benefit = GetBenefits(sbd.Benefit.BenefitId);
+				sbd.BenefitRateDataCollection = GetBenefitRates(planCode, sbd.Benefit.BenefitId);
+				sbd.HealthBenefitRateDataCollection = GetHealthBenefitRates(planCode, sbd.Benefit.BenefitId);
 			}
 
 			return result;
@@ -636,18 +636,18 @@ namespace Pririvia.Eapp.Pdf
 				rdr.Close();
 			}
 
-			foreach (SupplementalBenefitData current1 in result)
+			foreach (SupplementalBenefitData sbd in result)
 			{
 				//	Benefit information/screen data retrieval per benefit
-				current1.Benefit = GetBenefits(current1.Benefit.BenefitId);
-				current1.BenefitRateDataCollection = GetBenefitRates(planCode, current1.Benefit.BenefitId);
-				current1.HealthBenefitRateDataCollection = GetHealthBenefitRates(planCode, current1.Benefit.BenefitId);
+				sbd.Benefit = GetBenefits(sbd.Benefit.BenefitId);
+				sbd.BenefitRateDataCollection = GetBenefitRates(planCode, sbd.Benefit.BenefitId);
+				sbd.HealthBenefitRateDataCollection = GetHealthBenefitRates(planCode, sbd.Benefit.BenefitId);
 			}
 
 			// Sort plan ages in ascending order 
 			var d = result.ToArray().Select(item => new { o = item, hrd = (SupplementalBenefitData)item }).Select(a => a.hrd);
-			var descending = d.OrderBy(o => o.AgeLow).ToArray();
-			result = new System.Collections.ArrayList(descending);
+			var ascending = d.OrderBy(o => o.AgeLow).ToArray();
+			result = new System.Collections.ArrayList(ascending);
 
 			return result;
 		}
@@ -1031,8 +1031,8 @@ namespace Pririvia.Eapp.Pdf
 
 			// Sort plan ages in ascending order 
 			var d = result.ToArray().Select(item => new { o = item, hrd = (HealthRateData)item }).Select(a => a.hrd);
-			var descending = d.OrderBy(o => o.AgeLow).ToArray();
-			result = new System.Collections.ArrayList(descending);
+			var ascending = d.OrderBy(o => o.AgeLow).ToArray();
+			result = new System.Collections.ArrayList(ascending);
 
 			return result;
 		}
