@@ -60,11 +60,11 @@ namespace Pririvia.eSubmit.Core.UI
         public override void SetBoundValue(object newValue)
         {
             // A null or non-string value shows as empty in both boxes.
-            string _val = newValue as string;
-            if (_val == null)
-                _val = "";
-            this.txtSecondEntry.Text = _val;
-            this.txtFirstEntry.Text = _val;
+            string text = newValue as string;
+            if (text == null)
+                text = "";
+            this.txtSecondEntry.Text = text;
+            this.txtFirstEntry.Text = text;
         }
         #endregion
 
@@ -121,16 +121,16 @@ namespace Pririvia.eSubmit.Core.UI
                             f.Alignment = StringAlignment.Near;
                             break;
                     }
-                    System.Drawing.Pen _Pen = new System.Drawing.Pen(System.Drawing.Brushes.Black);
-                    _Pen.Width = 1;
-                    Font _Font = new Font(this.txtFirstEntry.Font.FontFamily, ((float)(this.txtFirstEntry.Font.Size * XScale)), System.Drawing.FontStyle.Italic);
+                    System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Brushes.Black);
+                    pen.Width = 1;
+                    Font font = new Font(this.txtFirstEntry.Font.FontFamily, ((float)(this.txtFirstEntry.Font.Size * XScale)), System.Drawing.FontStyle.Italic);
 
                     // The rectangle covers the whole control and is shifted up 3 units before
                     // scaling.
                     System.Drawing.RectangleF rect = new System.Drawing.RectangleF(System.Convert.ToInt16((this.Bounds.Left + LeftOffSet) * XScale), System.Convert.ToInt16((this.Bounds.Top + TopOffSet - 3) * YScale), Convert.ToInt16(this.Bounds.Width * XScale), Convert.ToInt16(this.Bounds.Height * YScale));
                     // The second entry is drawn.
-                    g.DrawString(txtSecondEntry.Text, _Font, System.Drawing.Brushes.Black, rect, f);
-                    _Font.Dispose();
+                    g.DrawString(txtSecondEntry.Text, font, System.Drawing.Brushes.Black, rect, f);
+                    font.Dispose();
                 }
             }
         }
@@ -167,46 +167,46 @@ namespace Pririvia.eSubmit.Core.UI
         }
         private void ExpandControl()
         {
-            int _sizeHeight = this.Height;
-            int _sizeWidth = this.Width;
+            int height = this.Height;
+            int width = this.Width;
 
             // From height 13 this steps 13, 18, … 48 and then snaps to 52. When the control is
             // narrower than lblInfo (138), the width is 138 - (52 - y): 99 at y=13, then 138 at
             // the end.
-            for (int _y = this.Height; _y <= 52; _y += _Step)
+            for (int y = this.Height; y <= 52; y += _Step)
             {
-                _sizeHeight = _y;
-                _sizeWidth = this.Width;
-                if (_sizeWidth < lblInfo.Width)
+                height = y;
+                width = this.Width;
+                if (width < lblInfo.Width)
                 {
-                    _sizeWidth = this.Width + (lblInfo.Width - this.Width) - (52 - _y);
+                    width = this.Width + (lblInfo.Width - this.Width) - (52 - y);
                 }
                 // The loop runs on a worker thread, so each resize is marshalled to the UI thread.
                 // With 20 ms per step, eight steps take about 160 ms.
-                if (!InvokeSetSize(_sizeWidth, _sizeHeight)) return;
+                if (!InvokeSetSize(width, height)) return;
                 System.Threading.Thread.Sleep(20);
             }
-            _sizeHeight = 52;
-            _sizeWidth = Math.Max(lblInfo.Width, this.Width);
-            InvokeSetSize(_sizeWidth, _sizeHeight);
+            height = 52;
+            width = Math.Max(lblInfo.Width, this.Width);
+            InvokeSetSize(width, height);
         }
 
         private void CollapseControl()
         {
-            int _sizeHeight = this.Height;
-            int _sizeWidth = this.Width;
+            int height = this.Height;
+            int width = this.Width;
             // From 52 this steps 52, 47, … 17, shrinking the width by 5 but never below _OldWidth,
             // then snaps to the first entry's height.
-            for (int _y = this.Height; _y >= txtFirstEntry.Height; _y -= _Step)
+            for (int y = this.Height; y >= txtFirstEntry.Height; y -= _Step)
             {
-                _sizeHeight = _y;
-                _sizeWidth = Math.Max(this._OldWidth, _sizeWidth - _Step);
-                if (!InvokeSetSize(_sizeWidth, _sizeHeight)) return;
+                height = y;
+                width = Math.Max(this._OldWidth, width - _Step);
+                if (!InvokeSetSize(width, height)) return;
                 System.Threading.Thread.Sleep(20);
             }
-            _sizeHeight = txtFirstEntry.Height;
-            _sizeWidth = _OldWidth;
-            InvokeSetSize(_sizeWidth, _sizeHeight);
+            height = txtFirstEntry.Height;
+            width = _OldWidth;
+            InvokeSetSize(width, height);
         }
         #endregion
 

@@ -71,11 +71,11 @@ namespace Pririvia.eSubmit.Core.UI
             // when the data context has keys.
             set
             {
-                object _old = _Value;
-                object _new = value;
+                object oldValue = _Value;
+                object newValue = value;
                 if (this.DataContext.Keys.Length > 0)
                 {
-                    DataChangingEventArgs e = new DataChangingEventArgs(base.DataContext, _old, _new);
+                    DataChangingEventArgs e = new DataChangingEventArgs(base.DataContext, oldValue, newValue);
                     OnBoundValueChanging(e);
                 }
             }
@@ -146,16 +146,16 @@ namespace Pririvia.eSubmit.Core.UI
             {
                 _Value = newValue;
                 // for text. comparing hash code does not work.
-                bool _Found = false;
-                string _TextValue = "";
+                bool found = false;
+                string textValue = "";
                 // Compared by ToString, case-sensitive. Every hit is the same string, so having no
                 // break changes nothing.
-                foreach (string _matchValue in this._MatchValues)
+                foreach (string matchValue in this._MatchValues)
                 {
-                    if (_Value.ToString() == _matchValue)
+                    if (_Value.ToString() == matchValue)
                     {
-                        _Found = true;
-                        _TextValue = _matchValue;
+                        found = true;
+                        textValue = matchValue;
                     }
                 }
                 if (this._NegateMatch)
@@ -164,16 +164,16 @@ namespace Pririvia.eSubmit.Core.UI
                     // match value.
                     if (!string.IsNullOrEmpty(newValue.ToString()))
                     {
-                        _Found = !_Found;
-                        if (_Found)
-                            _TextValue = newValue.ToString();
+                        found = !found;
+                        if (found)
+                            textValue = newValue.ToString();
                         else
-                            _TextValue = "";
+                            textValue = "";
                     }
                 }
-                this.txtBox.Text = _TextValue;
-                this.chkBox.Checked = _Found;
-                if (_Found == false)
+                this.txtBox.Text = textValue;
+                this.chkBox.Checked = found;
+                if (found == false)
                 {
                     this.txtBox.Visible = false;
                 }
@@ -340,14 +340,14 @@ namespace Pririvia.eSubmit.Core.UI
         /// </summary>
         public override void DrawControl(Graphics g, int LeftOffSet, int TopOffSet, float XScale, float YScale)
         {
-            int _Left = this.Bounds.Left + LeftOffSet;
-            int _Top = this.Bounds.Top + TopOffSet;
+            int left = this.Bounds.Left + LeftOffSet;
+            int top = this.Bounds.Top + TopOffSet;
 
             if (this.DrawText == true)
             {
                 if (!string.IsNullOrEmpty(txtBox.Text) && IsUsedInInherited)
                 {
-                    this.chkBox.DrawControl(g, _Left, _Top, XScale, YScale);
+                    this.chkBox.DrawControl(g, left, top, XScale, YScale);
 
                     StringFormat f = new StringFormat();
                     f.LineAlignment = StringAlignment.Near;
@@ -368,11 +368,11 @@ namespace Pririvia.eSubmit.Core.UI
                             break;
                     }
                     // The font size is scaled by XScale only.
-                    Font _Font = new Font(this.txtBox.Font.FontFamily, ((float)(this.txtBox.Font.Size * XScale)), System.Drawing.FontStyle.Italic);
+                    Font font = new Font(this.txtBox.Font.FontFamily, ((float)(this.txtBox.Font.Size * XScale)), System.Drawing.FontStyle.Italic);
 
-                    System.Drawing.RectangleF rect = new System.Drawing.RectangleF(System.Convert.ToInt16((_Left + txtBox.Bounds.Left) * XScale), System.Convert.ToInt16((_Top + txtBox.Bounds.Top) * YScale), Convert.ToInt16(txtBox.Bounds.Width * XScale), Convert.ToInt16(txtBox.Bounds.Height * YScale));
-                    g.DrawString(txtBox.Text, _Font, System.Drawing.Brushes.Black, rect, f);
-                    _Font.Dispose();
+                    System.Drawing.RectangleF rect = new System.Drawing.RectangleF(System.Convert.ToInt16((left + txtBox.Bounds.Left) * XScale), System.Convert.ToInt16((top + txtBox.Bounds.Top) * YScale), Convert.ToInt16(txtBox.Bounds.Width * XScale), Convert.ToInt16(txtBox.Bounds.Height * YScale));
+                    g.DrawString(txtBox.Text, font, System.Drawing.Brushes.Black, rect, f);
+                    font.Dispose();
                 }
             }
         }
