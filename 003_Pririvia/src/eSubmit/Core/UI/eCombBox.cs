@@ -271,9 +271,9 @@ namespace Pririvia.eSubmit.Core.UI
 				{
 					// This strips the parent path from this control's path. For example, parent
 					// "A.B" and DataContext "A.B.C.D" give ".C.D", which ParseKeys trims to "C.D".
-					eDataContext keySubtract = context.Key - DataContext;
+					eDataContext relativeContext = context.Key - DataContext;
 
-					eDataNode tempNewValue = valueToSet.Get(keySubtract);
+					eDataNode tempNewValue = valueToSet.Get(relativeContext);
 
 					if (tempNewValue != null)
 					{

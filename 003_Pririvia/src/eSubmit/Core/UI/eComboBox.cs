@@ -324,8 +324,8 @@ namespace Pririvia.eSubmit.Core.UI
                         {
                             // For a parent context, the path to this control's entry inside the
                             // parent node is formed from context.Key and DataContext.
-                            eDataContext TempCoontext = context.Key - DataContext;
-                            eDataNode tmpNode = node.Get(TempCoontext);
+                            eDataContext relativeContext = context.Key - DataContext;
+                            eDataNode tmpNode = node.Get(relativeContext);
                             if (tmpNode != null)
                             {
                                 SetBoundValue(tmpNode.Data);

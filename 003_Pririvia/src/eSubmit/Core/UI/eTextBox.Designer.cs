@@ -323,8 +323,8 @@ namespace Pririvia.eSubmit.Core.UI
             {
                 if (newValue is eDataNode)
                 {
-                    eDataContext rIDContext = context.Key - DataContext;
-                    eDataNode value = ((eDataNode)newValue).Get(rIDContext);
+                    eDataContext relativeContext = context.Key - DataContext;
+                    eDataNode value = ((eDataNode)newValue).Get(relativeContext);
                     if (value != null)
                     {
                         SetBoundValue(value.Data);
