@@ -304,12 +304,12 @@ namespace Pririvia.eSubmit.Core.UI
 			{
 				// Right moves to the next control and Left to the previous one. GetNextControl is
 				// asked of the parent so that focus can leave past the first or last box.
-				bool Boo = e.KeyCode == Keys.Right;
+				bool forward = e.KeyCode == Keys.Right;
 				e.Handled = true;
 
 				TextBox box = sender as TextBox;
 	
-				Control NextControl = this.Parent.GetNextControl(box, Boo);
+				Control NextControl = this.Parent.GetNextControl(box, forward);
 
 				if (NextControl != null)
 				{
@@ -551,8 +551,8 @@ namespace Pririvia.eSubmit.Core.UI
 
 				// A filled box moves focus forward and a cleared box moves it back. This happens
 				// only for user edits, because programmatic updates set _IsWorking.
-				bool Boo = !String.IsNullOrEmpty(box.Text);
-				Control NextControl = this.Parent.GetNextControl(box, Boo);
+				bool forward = !String.IsNullOrEmpty(box.Text);
+				Control NextControl = this.Parent.GetNextControl(box, forward);
 				if (NextControl != null)
 				{
 					NextControl.Focus();
