@@ -100,17 +100,17 @@ namespace Pririvia.eSubmit.Core.Design
 
             // Every new tab page gets one ePage child. When the tab control sits directly on an
             // eForm, the ePage takes that form's size.
-            ePage curePage = (ePage)host.CreateComponent(typeof(ePage));
+            ePage formPage = (ePage)host.CreateComponent(typeof(ePage));
             
-            newPage.Controls.Add(curePage);
+            newPage.Controls.Add(formPage);
             
 
             if ((Control.Parent != null) && (Control.Parent is eForm))
             {
-                curePage.PaperSize = ((eForm)Control.Parent).FormSize;
+                formPage.PaperSize = ((eForm)Control.Parent).FormSize;
             };
  
-            // Counts the ePage controls on all tab pages of the tab control, curePage included.
+            // Counts the ePage controls on all tab pages of the tab control, formPage included.
             pageIndex = 0;
             foreach( Control tab in Control.TabPages)
             {
@@ -122,8 +122,8 @@ namespace Pririvia.eSubmit.Core.Design
                     }
                 }
             }
-            curePage.Name = "ePage" + pageIndex.ToString();
-            curePage.Text = "ePage " + pageIndex.ToString();
+            formPage.Name = "ePage" + pageIndex.ToString();
+            formPage.Text = "ePage " + pageIndex.ToString();
 
             Control.SelectedTab = newPage;
             changeService.OnComponentChanged(Control, null, null, null);
