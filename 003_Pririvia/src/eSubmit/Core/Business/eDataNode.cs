@@ -641,31 +641,31 @@ namespace Pririvia.eSubmit.Core.Business
 
         public override void HookUpHandler(IPririviaBase o)
         {
-            eDataNode ailbase = o as eDataNode;
-            if (ailbase != null)
+            eDataNode node = o as eDataNode;
+            if (node != null)
             {
-                ailbase.DataChanged -= new DataChangingEventHandler(HandleDataChanged);
-                ailbase.DataChanging -= new DataChangingEventHandler(HandleDataChanging);
-                ailbase.LockChanged -= new DataChangingEventHandler(HandleLockChanged);
-                ailbase.RequestNode -= new RequestNodeEventHandler(HandleRequestNode);
+                node.DataChanged -= new DataChangingEventHandler(HandleDataChanged);
+                node.DataChanging -= new DataChangingEventHandler(HandleDataChanging);
+                node.LockChanged -= new DataChangingEventHandler(HandleLockChanged);
+                node.RequestNode -= new RequestNodeEventHandler(HandleRequestNode);
 
-                ailbase.DataChanged += new DataChangingEventHandler(HandleDataChanged);
-                ailbase.DataChanging += new DataChangingEventHandler(HandleDataChanging);
-                ailbase.LockChanged += new DataChangingEventHandler(HandleLockChanged);
-                ailbase.RequestNode += new RequestNodeEventHandler(HandleRequestNode);
+                node.DataChanged += new DataChangingEventHandler(HandleDataChanged);
+                node.DataChanging += new DataChangingEventHandler(HandleDataChanging);
+                node.LockChanged += new DataChangingEventHandler(HandleLockChanged);
+                node.RequestNode += new RequestNodeEventHandler(HandleRequestNode);
             }
             base.HookUpHandler(o);
         }
 
         public override void UnhookHandler(IPririviaBase o)
         {
-            eDataNode ailbase = o as eDataNode;
-            if (ailbase != null)
+            eDataNode node = o as eDataNode;
+            if (node != null)
             {
-                ailbase.DataChanged -= new DataChangingEventHandler(HandleDataChanged);
-                ailbase.DataChanging -= new DataChangingEventHandler(HandleDataChanging);
-                ailbase.LockChanged -= new DataChangingEventHandler(HandleLockChanged);
-                ailbase.RequestNode -= new RequestNodeEventHandler(HandleRequestNode);
+                node.DataChanged -= new DataChangingEventHandler(HandleDataChanged);
+                node.DataChanging -= new DataChangingEventHandler(HandleDataChanging);
+                node.LockChanged -= new DataChangingEventHandler(HandleLockChanged);
+                node.RequestNode -= new RequestNodeEventHandler(HandleRequestNode);
             }
             base.UnhookHandler(o);
         }
