@@ -59,22 +59,22 @@ namespace Pririvia.Framework.Security {
 		/// token throws.
 		/// </summary>
 		public virtual bool Contains(ISecurityToken token) {
-			bool flag = false;
+			bool found = false;
 			foreach (ISecurityToken item in _Tokens) {
 				if (token.Equals(item)) {
-					flag = true;
+					found = true;
 					break;
 				}
 			}
-			if (!flag) {
+			if (!found) {
 				foreach (ISecurityRing item in _Rings) {
 					if (item.Contains(token)) {
-						flag = true;
+						found = true;
 						break;
 					}
 				}
 			}
-			return flag;
+			return found;
 		}
 
 		/// <summary>
@@ -92,14 +92,14 @@ namespace Pririvia.Framework.Security {
 		}
 
 		public virtual bool ContainsRing(ISecurityRing ring) {
-			bool flag = false;
+			bool found = false;
 			foreach (ISecurityRing item in _Rings) {
 				if ((item.Id == ring.Id) && (item.IsUserDefined == ring.IsUserDefined)) {
-					flag = true;
+					found = true;
 					break;
 				}
 			}
-			return flag;
+			return found;
 		}
 	    
 		/// <summary>
