@@ -85,42 +85,42 @@ namespace Pririvia.Data.Managers
 					DataColumn parentCol= ds.Tables["AgentNumbers"].Columns["agent_Number"];
 					DataColumn childCol = ds.Tables["Licenses"].Columns["ab_agtNum"];
 	
-					DataRelation dr=new DataRelation("AgentNumbersToLicenses",
+					DataRelation relation=new DataRelation("AgentNumbersToLicenses",
 													parentCol,
 													childCol,
 													false);
-					ds.Relations.Add(dr);
+					ds.Relations.Add(relation);
 
-					foreach (DataRow dr0 in ds.Tables["AgentNumbers"].Rows)
+					foreach (DataRow agentRow in ds.Tables["AgentNumbers"].Rows)
 					{
 						PririviaAgent agent = new PririviaAgent();
-						agent.Number=((string)dr0[1]).Trim();
-						agent.LastName=((string)dr0[2]).Trim();
-                        agent.FirstName = ((string)dr0[3]).Trim();
-                        agent.MiddleName = ((string)dr0[4]).Trim();
-                        agent.Address1 = ((string)dr0[5]).Trim();
-                        agent.City = ((string)dr0[6]).Trim();
-						agent.State = ((string)dr0[7]).Trim();
-                        agent.Zip= ((string)dr0[8]).Trim();
-						agent.ActiveSituation.Code=((string)dr0[9]).Trim();
-						agent.ActiveSituation.ContractType=((string)dr0[10]).Trim();
+						agent.Number=((string)agentRow[1]).Trim();
+						agent.LastName=((string)agentRow[2]).Trim();
+                        agent.FirstName = ((string)agentRow[3]).Trim();
+                        agent.MiddleName = ((string)agentRow[4]).Trim();
+                        agent.Address1 = ((string)agentRow[5]).Trim();
+                        agent.City = ((string)agentRow[6]).Trim();
+						agent.State = ((string)agentRow[7]).Trim();
+                        agent.Zip= ((string)agentRow[8]).Trim();
+						agent.ActiveSituation.Code=((string)agentRow[9]).Trim();
+						agent.ActiveSituation.ContractType=((string)agentRow[10]).Trim();
                         
-                        object val=dr0[11];
+                        object val=agentRow[11];
 						agent.ActiveSituation.StartDate=val==DBNull.Value?DateTime.MaxValue:(DateTime)val;
-						val=dr0[12];
+						val=agentRow[12];
 						agent.ActiveSituation.EndDate=val==DBNull.Value?DateTime.MaxValue:(DateTime)val;
 
-						DataRow[] results=dr0.GetChildRows(ds.Relations["AgentNumbersToLicenses"]);
-						foreach (DataRow dr1 in results)
+						DataRow[] results=agentRow.GetChildRows(ds.Relations["AgentNumbersToLicenses"]);
+						foreach (DataRow licenseRow in results)
 						{
 							License lic=new License();
-							lic.Type=((string)dr1[1]).Trim();
+							lic.Type=((string)licenseRow[1]).Trim();
 							
-							val=dr1[2];
+							val=licenseRow[2];
 							lic.StartDate=val==DBNull.Value?DateTime.MinValue:(DateTime)val;
-							val=dr1[3];
+							val=licenseRow[3];
 							lic.EndDate=val==DBNull.Value?DateTime.MaxValue:(DateTime)val;
-							lic.State=((string)dr1[4]).Trim();
+							lic.State=((string)licenseRow[4]).Trim();
 							agent.LicenseCollection.Add(lic);
 						}
 
@@ -223,11 +223,11 @@ namespace Pririvia.Data.Managers
 		{
 			LogMethod("GetAgentUserHierarchy() : begin");
 
-			ArrayList ul=new ArrayList();
+			ArrayList users=new ArrayList();
 			
 			if(this.ServiceType==ServiceTypeEnumeration.Db4o)
 			{
-				ul=((Db4oAgentService)this.Service).GetUserList();
+				users=((Db4oAgentService)this.Service).GetUserList();
 			}
 		
 			else
@@ -238,13 +238,13 @@ namespace Pririvia.Data.Managers
 				{
 					for (int i=0;i<ds.Tables[0].Rows.Count;i++)
 					{
-						ul.Add(LoadUserProfile(ds,i,false));
+						users.Add(LoadUserProfile(ds,i,false));
 					}
 				}
 			}
 			
 			LogMethod("GetAgentUserHierarchy() : end");
-			return ul;
+			return users;
 		}//GetAgentUserHierarchy
 	}
 }//eof Pririvia.Data.Managers
