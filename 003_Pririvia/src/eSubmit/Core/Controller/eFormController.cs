@@ -137,10 +137,10 @@ namespace Pririvia.eSubmit.Core.Controller
 
 		protected virtual void HandleLockChanged(object sender,DataChangingEventArgs e)
 		{
-			List<string> al=e.NewValue as List<string>;
-			if (al!=null)
+			List<string> lockIds=e.NewValue as List<string>;
+			if (lockIds!=null)
 			{
-				if (al.Count>0)
+				if (lockIds.Count>0)
 				{
 					_View.Lock(e.Context);
 				}
@@ -264,10 +264,10 @@ namespace Pririvia.eSubmit.Core.Controller
 			XmlTextWriter xtr=new XmlTextWriter((TextWriter)sw);
 			this._Model.WriteXml(xtr);
 
-				StreamWriter sww=new StreamWriter(filename,false);
-				sww.Write(sb.ToString());
-				sww.Flush();
-				sww.Close();
+				StreamWriter fileWriter=new StreamWriter(filename,false);
+				fileWriter.Write(sb.ToString());
+				fileWriter.Flush();
+				fileWriter.Close();
 		}
 
 
