@@ -145,7 +145,7 @@ namespace Pririvia.Data.Services {
                 }
             }
 
-            XmlNode xnDateModified;
+            XmlNode xnDeclaration;
             // Having no child nodes means the file did not exist, so a complete document is built
             // in the else branch.
             if (xmlDoc.HasChildNodes) {
@@ -180,10 +180,10 @@ namespace Pririvia.Data.Services {
                 // A missing setting is appended and an existing one is overwritten in place, so
                 // repeated calls keep one Setting per name within a section.
                 if (xnSetting == null) {
-                    XmlElement xeMessage = xmlDoc.CreateElement("", "Setting", "");
-                    xeMessage.SetAttribute("name", key);
-                    xeMessage.SetAttribute("value", newValue);
-                    xnSection.AppendChild(xeMessage);
+                    XmlElement xeSetting = xmlDoc.CreateElement("", "Setting", "");
+                    xeSetting.SetAttribute("name", key);
+                    xeSetting.SetAttribute("value", newValue);
+                    xnSection.AppendChild(xeSetting);
                     xnSetting = root.SelectSingleNode("/Settings[@version='2.0']/Group[@name='" + group + "']/Section[@name='" + section + "']/Setting[@name='" + key + "']");
                 }
                 else {
@@ -193,12 +193,12 @@ namespace Pririvia.Data.Services {
             }
             else {
                 // Root element does not exist
-                xnDateModified = xmlDoc.CreateNode(XmlNodeType.XmlDeclaration, "", "");
-                xmlDoc.AppendChild(xnDateModified);
-                XmlElement root2 = xmlDoc.CreateElement("", "Settings", "");
-                root2.SetAttribute("version", "2.0");
-                xmlDoc.AppendChild(root2);
-                XmlElement xeMsg;
+                xnDeclaration = xmlDoc.CreateNode(XmlNodeType.XmlDeclaration, "", "");
+                xmlDoc.AppendChild(xnDeclaration);
+                XmlElement xeSettings = xmlDoc.CreateElement("", "Settings", "");
+                xeSettings.SetAttribute("version", "2.0");
+                xmlDoc.AppendChild(xeSettings);
+                XmlElement xeSetting;
                 XmlElement xeGroup = xmlDoc.CreateElement("", "Group", "");
                 xeGroup.SetAttribute("name", group);
                 // Index 1 is the Settings root because the declaration was appended first at index
@@ -207,10 +207,10 @@ namespace Pririvia.Data.Services {
                 XmlElement xeSection = xmlDoc.CreateElement("", "Section", "");
                 xeSection.SetAttribute("name", section);
                 xmlDoc.ChildNodes.Item(1).ChildNodes.Item(0).AppendChild(xeSection);
-                xeMsg = xmlDoc.CreateElement("", "Setting", "");
-                xeMsg.SetAttribute("name", key);
-                xeMsg.SetAttribute("value", newValue);
-                xmlDoc.ChildNodes.Item(1).ChildNodes.Item(0).ChildNodes.Item(0).AppendChild(xeMsg);
+                xeSetting = xmlDoc.CreateElement("", "Setting", "");
+                xeSetting.SetAttribute("name", key);
+                xeSetting.SetAttribute("value", newValue);
+                xmlDoc.ChildNodes.Item(1).ChildNodes.Item(0).ChildNodes.Item(0).AppendChild(xeSetting);
                 // Save it
                 xmlDoc.Save(_XmlFile);
             }
