@@ -120,7 +120,7 @@ namespace Pririvia.eSubmit.Core.UI
 						// Scaled to FormSize, 850x1100 by default, so the background matches
 						// PaperSize. The thumbnail is a separate image, so it outlives the Dispose
 						// below.
-						o.BackgroundImage = image.GetThumbnailImage(_FormSize.Width, _FormSize.Height, new Image.GetThumbnailImageAbort(catchme), IntPtr.Zero);
+						o.BackgroundImage = image.GetThumbnailImage(_FormSize.Width, _FormSize.Height, new Image.GetThumbnailImageAbort(ThumbnailAbort), IntPtr.Zero);
 					}
 					i++;
 				}
@@ -131,7 +131,7 @@ namespace Pririvia.eSubmit.Core.UI
 		/// <summary>
 		/// GetThumbnailImage requires an abort callback; returning false never asks it to stop.
 		/// </summary>
-		private bool catchme()
+		private bool ThumbnailAbort()
 		{
 			return false;
 		}
