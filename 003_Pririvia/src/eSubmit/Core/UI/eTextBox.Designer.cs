@@ -72,7 +72,7 @@ namespace Pririvia.eSubmit.Core.UI
 
         #region Control Instanciation
         private TextBox txtBox;
-        private Label _InitialTextBox;
+        private Label _HelpTextLabel;
         private ComboBox cboBox;
         private bool _MultiLine;
         protected KeyEventArgs _LastKeyEventArg;
@@ -182,9 +182,9 @@ namespace Pririvia.eSubmit.Core.UI
             set
             {
                 _HelpText = value;
-                _InitialTextBox.Text = value;
-                if (!string.IsNullOrEmpty(value) && string.IsNullOrEmpty(txtBox.Text) && !txtBox.Controls.Contains(_InitialTextBox))
-                    txtBox.Controls.Add(_InitialTextBox);
+                _HelpTextLabel.Text = value;
+                if (!string.IsNullOrEmpty(value) && string.IsNullOrEmpty(txtBox.Text) && !txtBox.Controls.Contains(_HelpTextLabel))
+                    txtBox.Controls.Add(_HelpTextLabel);
             }
         }
 
@@ -222,15 +222,15 @@ namespace Pririvia.eSubmit.Core.UI
         public eTextBox()
         {
             InitializeComponent();
-            _InitialTextBox = new Label();
-            _InitialTextBox.Text = _HelpText;
-            _InitialTextBox.Location = txtBox.Location;
-            _InitialTextBox.Size = txtBox.Size;
-            _InitialTextBox.Click += new EventHandler(_InitialTextBox_Click);
-            _InitialTextBox.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            _HelpTextLabel = new Label();
+            _HelpTextLabel.Text = _HelpText;
+            _HelpTextLabel.Location = txtBox.Location;
+            _HelpTextLabel.Size = txtBox.Size;
+            _HelpTextLabel.Click += new EventHandler(HelpTextLabelClick);
+            _HelpTextLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
           | System.Windows.Forms.AnchorStyles.Left)
           | System.Windows.Forms.AnchorStyles.Right)));
-            _InitialTextBox.ForeColor = Color.Gray;
+            _HelpTextLabel.ForeColor = Color.Gray;
 
 
 
@@ -350,13 +350,13 @@ namespace Pririvia.eSubmit.Core.UI
             base.OnEnabledChanged(e);
             if (this.Enabled)
             {
-                if (string.IsNullOrEmpty(txtBox.Text) && !string.IsNullOrEmpty(_InitialTextBox.Text))
-                    _InitialTextBox.Visible = true;
+                if (string.IsNullOrEmpty(txtBox.Text) && !string.IsNullOrEmpty(_HelpTextLabel.Text))
+                    _HelpTextLabel.Visible = true;
                 txtBox.BackColor = BackgroundColor;
             }
             else
             {
-                _InitialTextBox.Visible = false;
+                _HelpTextLabel.Visible = false;
                 txtBox.BackColor = DisabledColor;
             }
         }
@@ -440,9 +440,9 @@ namespace Pririvia.eSubmit.Core.UI
             this.txtBox.BackColor = Color.FromArgb(255, 153, 153);
         }
 
-        private void _InitialTextBox_Click(object sender, EventArgs e)
+        private void HelpTextLabelClick(object sender, EventArgs e)
         {
-            txtBox.Controls.Remove(_InitialTextBox);
+            txtBox.Controls.Remove(_HelpTextLabel);
             txtBox.Focus();
         }
 
@@ -647,7 +647,7 @@ namespace Pririvia.eSubmit.Core.UI
 
         private void TxtBoxTextChanged(object sender, EventArgs e)
         {
-            if (txtBox.Text.Length > 0) txtBox.Controls.Remove(_InitialTextBox);
+            if (txtBox.Text.Length > 0) txtBox.Controls.Remove(_HelpTextLabel);
             if (_MaxTextLength >= 0 && _AutoTabToNextField && this.txtBox.Text.Length >= this._MaxTextLength)
             {
                 Control nextControl = this.Parent.GetNextControl(this, true);
