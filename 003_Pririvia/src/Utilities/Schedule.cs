@@ -261,10 +261,10 @@ namespace Pririvia.Utilities
             foreach (string s in part.Split(','))
             {
                 string[] t = s.Split('/');
-                int s1 = 1;
+                int step = 1;
                 if (t.Length > 1)
-                    s1 = Convert.ToInt32(t[1]);
-                if (s1 <= 0)
+                    step = Convert.ToInt32(t[1]);
+                if (step <= 0)
                     throw new ArgumentOutOfRangeException("part");
 
                 int i;
@@ -276,9 +276,9 @@ namespace Pririvia.Utilities
                 }
                 else
                 {
-                    string[] part1 = t[0].Split('-');
-                    i = string.IsNullOrEmpty(part1[0]) ? min : Convert.ToInt32(part1[0]);
-                    j = part1.Length > 1 ? Convert.ToInt32(part1[1]) : i;
+                    string[] range = t[0].Split('-');
+                    i = string.IsNullOrEmpty(range[0]) ? min : Convert.ToInt32(range[0]);
+                    j = range.Length > 1 ? Convert.ToInt32(range[1]) : i;
                     if (i < min || j > max)
                     {
                         i = -1;
@@ -290,7 +290,7 @@ namespace Pririvia.Utilities
                 while (ii <= j)
                 {
                     arrayList.Add(ii);
-                    ii += s1;
+                    ii += step;
                 }
             }
             arrayList.Sort();
