@@ -14,7 +14,7 @@ namespace Pririvia.Framework.Logging
         private string _logFile;
         private PriorityEnumeration _logLevel;
         private int _MaxLogGenerations = 5;
-        private int _GenerationFileSize = (int)(1 * 1048576);
+        private int _GenerationFileSize = 1 * 1048576;
 
         public string LogFile
         {

@@ -261,7 +261,7 @@ namespace Pririvia.eSubmit.Core.Controller
 			StringBuilder sb=new StringBuilder();
 
 			StringWriter sw=new StringWriter(sb);
-			XmlTextWriter xtr=new XmlTextWriter((TextWriter)sw);
+			XmlTextWriter xtr=new XmlTextWriter(sw);
 			this._Model.WriteXml(xtr);
 
 				StreamWriter fileWriter=new StreamWriter(filename,false);

@@ -227,7 +227,7 @@ namespace Pririvia.eSubmit.Core.Design
                     ArrayList selectedControls = new ArrayList();
                     // Selects the page's first child, which is the ePage that OnAddTabPage adds.
                     // When the page has no child, the page itself is selected.
-                    selectedControls.Add(page.Controls.Count > 0 ? (object)page.Controls[0] : page);
+                    selectedControls.Add(page.Controls.Count > 0 ? page.Controls[0] : page);
                     ISelectionService selectionMgmtService = (ISelectionService)GetService(typeof(ISelectionService));
                     selectionMgmtService.SetSelectedComponents(selectedControls);
                 }

@@ -532,10 +532,10 @@ namespace Pririvia.eSubmit.Core.UI
 				nFormat.FormatFlags = StringFormatFlags.FitBlackBox;
 				nFormat.Alignment = StringAlignment.Center;
 
-				Font nFont = new Font(txtBox.Font.FontFamily, (float)(txtBox.Font.Size * XScale), FontStyle.Italic);
+				Font nFont = new Font(txtBox.Font.FontFamily, txtBox.Font.Size * XScale, FontStyle.Italic);
 				// Bounds are scaled and rounded to Int16, and values beyond its range throw.
 				RectangleF recF = new RectangleF(Convert.ToInt16((Bounds.Left + LeftOffSet) * XScale), Convert.ToInt16((this.Bounds.Top + TopOffSet) * YScale),
-					 Convert.ToInt16(this.Bounds.Width * XScale), (float)Convert.ToInt16(this.Bounds.Height * YScale));
+					 Convert.ToInt16(this.Bounds.Width * XScale), Convert.ToInt16(this.Bounds.Height * YScale));
 
 				g.DrawString(GetText(), nFont, Brushes.Black, recF, nFormat);
 

@@ -517,7 +517,7 @@ namespace Pririvia.eSubmit.Core.UI
 
                 // The font size scales with XScale only, so a non-uniform scale keeps the text
                 // height tied to the horizontal scale.
-                Font textFont = new Font(txtBox.Font.FontFamily, (float)(txtBox.Font.Size * XScale), FontStyle.Italic);
+                Font textFont = new Font(txtBox.Font.FontFamily, txtBox.Font.Size * XScale, FontStyle.Italic);
 
                 // Offsets are added before scaling. For example, with Left 10, LeftOffSet 5 and
                 // XScale 2, x = 30. Convert.ToInt16 throws OverflowException above 32767.

@@ -123,7 +123,7 @@ namespace Pririvia.eSubmit.Core.UI
                     }
                     System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Brushes.Black);
                     pen.Width = 1;
-                    Font font = new Font(this.txtFirstEntry.Font.FontFamily, ((float)(this.txtFirstEntry.Font.Size * XScale)), System.Drawing.FontStyle.Italic);
+                    Font font = new Font(this.txtFirstEntry.Font.FontFamily, this.txtFirstEntry.Font.Size * XScale, System.Drawing.FontStyle.Italic);
 
                     // The rectangle covers the whole control and is shifted up 3 units before
                     // scaling.

@@ -248,7 +248,7 @@ namespace Pririvia.eSubmit.Core.UI
 						break;
 				}
 
-				Font font = new Font(this.txtBox.Font.FontFamily, (float)(this.txtBox.Font.Size * XScale), FontStyle.Italic);
+				Font font = new Font(this.txtBox.Font.FontFamily, this.txtBox.Font.Size * XScale, FontStyle.Italic);
 				// Convert.ToInt16 rounds to nearest and throws OverflowException past 32767. For
 				// example, Left 100, LeftOffSet 20 and XScale 1.5 give x 180.
 				RectangleF rect = new RectangleF(Convert.ToInt16((this.Bounds.Left + LeftOffSet) * XScale),

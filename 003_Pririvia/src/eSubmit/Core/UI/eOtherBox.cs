@@ -368,7 +368,7 @@ namespace Pririvia.eSubmit.Core.UI
                             break;
                     }
                     // The font size is scaled by XScale only.
-                    Font font = new Font(this.txtBox.Font.FontFamily, ((float)(this.txtBox.Font.Size * XScale)), System.Drawing.FontStyle.Italic);
+                    Font font = new Font(this.txtBox.Font.FontFamily, this.txtBox.Font.Size * XScale, System.Drawing.FontStyle.Italic);
 
                     System.Drawing.RectangleF rect = new System.Drawing.RectangleF(System.Convert.ToInt16((left + txtBox.Bounds.Left) * XScale), System.Convert.ToInt16((top + txtBox.Bounds.Top) * YScale), Convert.ToInt16(txtBox.Bounds.Width * XScale), Convert.ToInt16(txtBox.Bounds.Height * YScale));
                     g.DrawString(txtBox.Text, font, System.Drawing.Brushes.Black, rect, f);

@@ -473,7 +473,7 @@ namespace Pririvia.eSubmit.Core.UI
                 }
 
 
-                System.Drawing.Font Usedfont = new Font(txtBox.Font.FontFamily, (float)(txtBox.Font.Size * XScale), System.Drawing.FontStyle.Italic);
+                System.Drawing.Font Usedfont = new Font(txtBox.Font.FontFamily, txtBox.Font.Size * XScale, System.Drawing.FontStyle.Italic);
                 System.Drawing.RectangleF DrawingBounds = new RectangleF(System.Convert.ToInt16((this.Bounds.Left + LeftOffSet) * XScale), System.Convert.ToInt16((this.Bounds.Top + TopOffSet) * YScale), System.Convert.ToInt16(this.Bounds.Width * XScale), System.Convert.ToInt16(this.Bounds.Height * YScale));
 
                 g.DrawString(this.txtBox.Text, Usedfont, System.Drawing.Brushes.Black, DrawingBounds, Format);
