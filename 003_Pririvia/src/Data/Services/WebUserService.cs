@@ -30,9 +30,7 @@ namespace Pririvia.Data.Services
             string password = GetWebserviceAuthPassword();
 
             // These credentials are sent when the service challenges for HTTP authentication.
-            ICredentials cred = new NetworkCredential(userName, password);
-
-            _agentServiceProxy.Credentials = cred;
+            _agentServiceProxy.Credentials = new NetworkCredential(userName, password);
         }
         #endregion
 

@@ -67,8 +67,7 @@ namespace Pririvia.Framework.Logging
         public static PriorityEnumeration ParsePriority(string priority)
         {
           PriorityEnumeration level = Pririvia.Framework.Logging.PriorityEnumeration.INFO;
-          string s = priority.ToUpper();
-          switch (s)
+          switch (priority.ToUpper())
           {
             case("DEBUG"):
               level = Framework.Logging.PriorityEnumeration.DEBUG;

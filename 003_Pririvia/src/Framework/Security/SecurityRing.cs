@@ -110,9 +110,7 @@ namespace Pririvia.Framework.Security {
 			int index = -1;
 			for (int i = 0; i < _Tokens.Count; i++) {
 				ISecurityToken item = (ISecurityToken) _Tokens[i];
-				int item_id = item.Id;
-				int token_id = token.Id;
-				if (item_id == token_id) {
+				if (item.Id == token.Id) {
 					index = i;
 					break;
 				}

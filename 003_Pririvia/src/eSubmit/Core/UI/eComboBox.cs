@@ -429,8 +429,7 @@ namespace Pririvia.eSubmit.Core.UI
             OnBoundValueChanging(xe);
             if (xe.Cancel)
             {
-                string xeVal = _Value as string;
-                txtBox.Text = xeVal;
+                txtBox.Text = _Value as string;
             }
             if (HasError)
             {
