@@ -214,7 +214,7 @@ namespace Pririvia.Data.Services
         }
         #endregion
 
-        #region ISettignService
+        #region ISettingService
         /// <summary>
         /// Sets a setting value for the application.
         /// </summary>

@@ -296,7 +296,7 @@ namespace Pririvia.eSubmit.Core.UI
 
 		#endregion
 
-		#region eveneto handlers
+		#region event handlers
 
 		protected void HandleTxtBox_KeyUp(object sender, KeyEventArgs e)
 		{
