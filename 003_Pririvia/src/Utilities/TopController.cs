@@ -83,14 +83,12 @@ namespace Pririvia.Utilities
 
         protected virtual string GetLogFile(string defaultLogFile)
         {
-            string logFile = RequestSetting("System", "Logging", "File", defaultLogFile);
-            return logFile;
+            return RequestSetting("System", "Logging", "File", defaultLogFile);
         }
 
         protected virtual PriorityEnumeration GetMinLogPriority(string defaultPriority)
         {
-            PriorityEnumeration priority = Logger.ParsePriority(RequestSetting("System", "Logging", "MinPriority", defaultPriority));
-            return priority;
+            return Logger.ParsePriority(RequestSetting("System", "Logging", "MinPriority", defaultPriority));
         }
 
         protected virtual double GetGenerationFileSize(double defaultValue)
