@@ -47,13 +47,11 @@ namespace Pririvia.eSubmit.Core.Business
 		public string GetFirstKey()
 		{
 			// Throws on an empty context.
-			string key = _Keys[0];
-			return key;
+			return _Keys[0];
 		}
 		public string GetLastKey()
 		{
-			string key = _Keys[(_Keys.Count - 1)];
-			return key;
+			return _Keys[(_Keys.Count - 1)];
 		}
 
 		public void Add(string item)
