@@ -250,7 +250,7 @@ namespace Pririvia.Eapp.Utilities
                 // Under validate, a type missing from the retention table always yields false.
                 // fileInfo must be non-null because its CreationTime and FullName are read.
                 bool returnValue = false;
-                string overrideChar = string.Empty;
+                string overrideNote = string.Empty;
 
                 if (TempFileRetentionCheck.supersede == validateRetention)
                 {
@@ -261,7 +261,7 @@ namespace Pririvia.Eapp.Utilities
                     // in the forms temp directory.
 
                     returnValue = true;
-                    overrideChar = " (override)";
+                    overrideNote = " (override)";
                 }
                 else
                 {
@@ -274,7 +274,7 @@ namespace Pririvia.Eapp.Utilities
                     }
                 }
 
-                Controller.Log(String.Format("Pririvia.Eapp.Utilities.FileManagement::FileCanBeRemoved - File {0} can be removed? {1} {2}", fileInfo.FullName.ToString(), returnValue.ToString(), overrideChar.ToString()), Pririvia.Framework.Logging.PriorityEnumeration.LOG_PRIORITY_DEBUG_XML_UNIT_TEST);
+                Controller.Log(String.Format("Pririvia.Eapp.Utilities.FileManagement::FileCanBeRemoved - File {0} can be removed? {1} {2}", fileInfo.FullName.ToString(), returnValue.ToString(), overrideNote.ToString()), Pririvia.Framework.Logging.PriorityEnumeration.LOG_PRIORITY_DEBUG_XML_UNIT_TEST);
 
                 return returnValue;
             }

@@ -64,12 +64,12 @@ namespace Pririvia.Eapp.Utilities
         /// </summary>
         public static void Wipe(DirectoryInfo folder, Int32 timesToWrite) // force the entire folder to be disposed of all files considering each file is being disposed of individually
         {
-            string dir = FileManagement.GetTempFileTypeSuffixString(FileManagement.TempFileTypes.none); // fetches "all" switch back *.* which is how this direction works now short and sweet
+            string suffix = FileManagement.GetTempFileTypeSuffixString(FileManagement.TempFileTypes.none); // fetches "all" switch back *.* which is how this direction works now short and sweet
             if (folder == null) return;
 
             if (folder.Exists)
             {
-                foreach (FileInfo file in folder.GetFiles("*" + dir, SearchOption.TopDirectoryOnly))
+                foreach (FileInfo file in folder.GetFiles("*" + suffix, SearchOption.TopDirectoryOnly))
                 {
                     Wipe(file, FileManagement.TempFileTypes.none, timesToWrite, FileManagement.TempFileRetentionCheck.supersede);
                 }
@@ -95,12 +95,12 @@ namespace Pririvia.Eapp.Utilities
         /// </summary>
         public static void Wipe(DirectoryInfo folder, Int32 timesToWrite, FileManagement.TempFileTypes fileType)
         {
-            string dir = FileManagement.GetTempFileTypeSuffixString(fileType);
+            string suffix = FileManagement.GetTempFileTypeSuffixString(fileType);
             if (folder == null) return;
 
             if (folder.Exists)
             {
-                foreach (FileInfo file in folder.GetFiles("*" + dir, SearchOption.TopDirectoryOnly))
+                foreach (FileInfo file in folder.GetFiles("*" + suffix, SearchOption.TopDirectoryOnly))
                 {
                     Wipe(file, fileType, timesToWrite, FileManagement.TempFileRetentionCheck.validate);
                 }
