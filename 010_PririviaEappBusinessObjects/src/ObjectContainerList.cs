@@ -36,15 +36,15 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             // Re-hooks each container to this list and each container to its held object, one
             // subscription apiece.
-            foreach (ObjectContainer baseGetAllValue in this.BaseGetAllValues())
+            foreach (ObjectContainer container in this.BaseGetAllValues())
             {
-                if (baseGetAllValue == null)
+                if (container == null)
                     continue;
-                baseGetAllValue.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
-                baseGetAllValue.ObjectChanged += new ObjectChangedHandler(this.Handle_ObjectChanged);
-                baseGetAllValue.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
-                baseGetAllValue.MayObjectChange += new MayObjectChangeHandler(this.Handle_MayObjectChange);
-                baseGetAllValue.WireUpEvents();
+                container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+                container.ObjectChanged += new ObjectChangedHandler(this.Handle_ObjectChanged);
+                container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
+                container.MayObjectChange += new MayObjectChangeHandler(this.Handle_MayObjectChange);
+                container.WireUpEvents();
             }
         }
 
@@ -66,10 +66,10 @@ namespace Pririvia.Eapp.BusinessObjects
             {
                 // Detach the replaced container first so it no longer forwards into this list.
                 // BaseSet adds the key if absent.
-                if (this.BaseGet(key) is ObjectContainer baseGet)
+                if (this.BaseGet(key) is ObjectContainer container)
                 {
-                    baseGet.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
-                    baseGet.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
+                    container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+                    container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
                 }
                 this.BaseSet(key, (object)value);
                 // A null container is stored but never wired. Unlike Add, setting through the
@@ -117,18 +117,18 @@ namespace Pririvia.Eapp.BusinessObjects
 
         public bool ContainsKey(string key)
         {
-            bool flag = false;
-            foreach (string str in this.BaseGetAllKeys())
+            bool found = false;
+            foreach (string existingKey in this.BaseGetAllKeys())
             {
                 // Compares with string equality by scanning every key, so the cost grows with the
                 // count.
-                if (key == str)
+                if (key == existingKey)
                 {
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
 
         public void Add(ObjectContainer value)
@@ -158,12 +158,12 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             if (this.BaseGet(key) != null)
             {
-                if (this.BaseGet(key) is ObjectContainer baseGet)
+                if (this.BaseGet(key) is ObjectContainer container)
                 {
                     // Detach before removing so the removed container stops notifying this list;
                     // removing an absent key does nothing.
-                    baseGet.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
-                    baseGet.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
+                    container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+                    container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
                 }
             }
             this.BaseRemove(key);
@@ -172,22 +172,22 @@ namespace Pririvia.Eapp.BusinessObjects
         public void Remove(int index)
         {
             // An index outside the collection makes BaseGet throw before anything is removed.
-            if (this.BaseGet(index) is ObjectContainer baseGet)
+            if (this.BaseGet(index) is ObjectContainer container)
             {
-                baseGet.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
-                baseGet.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
+                container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+                container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
             }
             this.BaseRemoveAt(index);
         }
 
         public void Clear()
         {
-            foreach (ObjectContainer baseGetAllValue in this.BaseGetAllValues())
+            foreach (ObjectContainer container in this.BaseGetAllValues())
             {
-                if (baseGetAllValue == null)
+                if (container == null)
                     continue;
-                baseGetAllValue.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
-                baseGetAllValue.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
+                container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+                container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
             }
             this.BaseClear();
         }
