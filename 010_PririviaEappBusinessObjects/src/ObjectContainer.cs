@@ -4,7 +4,7 @@ namespace Pririvia.Eapp.BusinessObjects
 {
     public class ObjectContainer
     {
-        private object _Object = (object)null;
+        private object _Object = null;
         private string _Key;
 
         [Delegate]
@@ -52,7 +52,7 @@ namespace Pririvia.Eapp.BusinessObjects
             // subscriber that sets Cancel vetoes it.
             MayObjectChangeArgs e = new MayObjectChangeArgs(this._Key, this._Object, newValue, this._Key);
             if (this.MayObjectChange != null)
-                this.MayObjectChange((object)this, e);
+                this.MayObjectChange(this, e);
             return !e.Cancel;
         }
 
@@ -106,7 +106,7 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             if (this.ObjectChanged == null)
                 return;
-            this.ObjectChanged((object)this, new ObjectChangedArgs(this._Object, this._Key));
+            this.ObjectChanged(this, new ObjectChangedArgs(this._Object, this._Key));
         }
     }
 }

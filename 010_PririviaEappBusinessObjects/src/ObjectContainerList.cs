@@ -71,7 +71,7 @@ namespace Pririvia.Eapp.BusinessObjects
                     container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
                     container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
                 }
-                this.BaseSet(key, (object)value);
+                this.BaseSet(key, value);
                 // A null container is stored but never wired. Unlike Add, setting through the
                 // indexer raises no ObjectChanged.
                 if (value == null)
@@ -143,7 +143,7 @@ namespace Pririvia.Eapp.BusinessObjects
             // raised.
             if (this.ContainsKey(key))
                 return;
-            this.BaseAdd(key, (object)value);
+            this.BaseAdd(key, value);
             if (value == null)
                 return;
             value.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
@@ -151,7 +151,7 @@ namespace Pririvia.Eapp.BusinessObjects
             value.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
             value.MayObjectChange += new MayObjectChangeHandler(this.Handle_MayObjectChange);
             // Announces the new entry with this list as sender and the container's key.
-            this.Handle_ObjectChanged((object)this, new ObjectChangedArgs(value.ObjectHeld, value.Key));
+            this.Handle_ObjectChanged(this, new ObjectChangedArgs(value.ObjectHeld, value.Key));
         }
 
         public void Remove(string key)
