@@ -824,15 +824,15 @@ namespace Pririvia.Eapp.BusinessObjects
 						|| CancerCoverage != null && CancerCoverage.Criteria.Child != null 
 						|| Cancer2Coverage != null && Cancer2Coverage.Criteria.Child != null
 						|| HospitalCoverage != null && HospitalCoverage.Criteria.Child != null 
-						|| ( LifeCoverage != null && LifeCoverage.Criteria.Child != null && WhoIsCovered(LifeCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child))) 
+						|| ( LifeCoverage != null && LifeCoverage.Criteria.Child != null && WhoIsCovered(LifeCoverage, Pririvia.Eapp.Pdf.CInsureds.Child))) 
 					 retVal = true;		
 					break;
 				case 19:
-					if((AccidentCoverage != null && AccidentCoverage.Criteria.Child != null)|| ( LifeCoverage != null && LifeCoverage.Criteria.Child != null && WhoIsCovered(LifeCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child))) 
+					if((AccidentCoverage != null && AccidentCoverage.Criteria.Child != null)|| ( LifeCoverage != null && LifeCoverage.Criteria.Child != null && WhoIsCovered(LifeCoverage, Pririvia.Eapp.Pdf.CInsureds.Child))) 
 					 retVal = true;		
 					break;
 				case 20:
-					if(LifeCoverage != null && LifeCoverage.Criteria.Child != null && WhoIsCovered(LifeCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child))
+					if(LifeCoverage != null && LifeCoverage.Criteria.Child != null && WhoIsCovered(LifeCoverage, Pririvia.Eapp.Pdf.CInsureds.Child))
 						 retVal = true;		
 					break;
 				default:
@@ -1766,42 +1766,42 @@ namespace Pririvia.Eapp.BusinessObjects
 			EappDataStore eds = FormDataStore;
 			
 			//Now Save off some information from the collection
-			eds.Set("Life", "Primary", String.Empty, String.Empty, this.WhoIsCovered(LifeCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
-			eds.Set("Life", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(LifeCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
-			eds.Set("Life", "Child", String.Empty, String.Empty, this.WhoIsCovered(LifeCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
+			eds.Set("Life", "Primary", String.Empty, String.Empty, this.WhoIsCovered(LifeCoverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+			eds.Set("Life", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(LifeCoverage, Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
+			eds.Set("Life", "Child", String.Empty, String.Empty, this.WhoIsCovered(LifeCoverage, Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
 
-			eds.Set("LifeSpouseSpouse", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(LifeSpouseCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+			eds.Set("LifeSpouseSpouse", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(LifeSpouseCoverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
 			
-			eds.Set("LifeChildChild", "Child1", String.Empty, String.Empty, this.WhoIsCovered(LifeChild1Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
-			eds.Set("LifeChildChild", "Child2", String.Empty, String.Empty, this.WhoIsCovered(LifeChild2Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child3", String.Empty, String.Empty, this.WhoIsCovered(LifeChild3Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child4", String.Empty, String.Empty, this.WhoIsCovered(LifeChild4Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child5", String.Empty, String.Empty, this.WhoIsCovered(LifeChild5Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child6", String.Empty, String.Empty, this.WhoIsCovered(LifeChild6Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child7", String.Empty, String.Empty, this.WhoIsCovered(LifeChild7Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child8", String.Empty, String.Empty, this.WhoIsCovered(LifeChild8Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child9", String.Empty, String.Empty, this.WhoIsCovered(LifeChild9Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child1", String.Empty, String.Empty, this.WhoIsCovered(LifeChild1Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+			eds.Set("LifeChildChild", "Child2", String.Empty, String.Empty, this.WhoIsCovered(LifeChild2Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child3", String.Empty, String.Empty, this.WhoIsCovered(LifeChild3Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child4", String.Empty, String.Empty, this.WhoIsCovered(LifeChild4Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child5", String.Empty, String.Empty, this.WhoIsCovered(LifeChild5Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child6", String.Empty, String.Empty, this.WhoIsCovered(LifeChild6Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child7", String.Empty, String.Empty, this.WhoIsCovered(LifeChild7Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child8", String.Empty, String.Empty, this.WhoIsCovered(LifeChild8Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child9", String.Empty, String.Empty, this.WhoIsCovered(LifeChild9Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
 
-			eds.Set("Accident", "Primary", string.Empty, string.Empty, this.WhoIsCovered(AccidentCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary, 1).ToString());
-			eds.Set("Accident", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(AccidentCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Spouse, 2).ToString());
-			eds.Set("Accident", "Child", String.Empty, String.Empty, this.WhoIsCovered(AccidentCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child, 3).ToString());
+			eds.Set("Accident", "Primary", string.Empty, string.Empty, this.WhoIsCovered(AccidentCoverage, Pririvia.Eapp.Pdf.CInsureds.Primary, 1).ToString());
+			eds.Set("Accident", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(AccidentCoverage, Pririvia.Eapp.Pdf.CInsureds.Spouse, 2).ToString());
+			eds.Set("Accident", "Child", String.Empty, String.Empty, this.WhoIsCovered(AccidentCoverage, Pririvia.Eapp.Pdf.CInsureds.Child, 3).ToString());
 
 
-			eds.Set("Cancer", "Primary", string.Empty, string.Empty, this.WhoIsCovered(CancerCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
-			eds.Set("Cancer", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(CancerCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
-			eds.Set("Cancer", "Child", String.Empty, String.Empty, this.WhoIsCovered(CancerCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
+			eds.Set("Cancer", "Primary", string.Empty, string.Empty, this.WhoIsCovered(CancerCoverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+			eds.Set("Cancer", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(CancerCoverage, Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
+			eds.Set("Cancer", "Child", String.Empty, String.Empty, this.WhoIsCovered(CancerCoverage, Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
 			
 
-            eds.Set("Cancer2", "Primary", string.Empty, string.Empty, WhoIsCovered(Cancer2Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
-            eds.Set("Cancer2", "Spouse", String.Empty, String.Empty, WhoIsCovered(Cancer2Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
-            eds.Set("Cancer2", "Child", String.Empty, String.Empty, WhoIsCovered(Cancer2Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
+            eds.Set("Cancer2", "Primary", string.Empty, string.Empty, WhoIsCovered(Cancer2Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+            eds.Set("Cancer2", "Spouse", String.Empty, String.Empty, WhoIsCovered(Cancer2Coverage, Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
+            eds.Set("Cancer2", "Child", String.Empty, String.Empty, WhoIsCovered(Cancer2Coverage, Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
 
-			eds.Set("Hospital", "Primary", string.Empty, string.Empty, WhoIsCovered(HospitalCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
-			eds.Set("Hospital", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(HospitalCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
-			eds.Set("Hospital", "Child", String.Empty, String.Empty, this.WhoIsCovered(HospitalCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
+			eds.Set("Hospital", "Primary", string.Empty, string.Empty, WhoIsCovered(HospitalCoverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+			eds.Set("Hospital", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(HospitalCoverage, Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
+			eds.Set("Hospital", "Child", String.Empty, String.Empty, this.WhoIsCovered(HospitalCoverage, Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
 
-			eds.Set("CriticalIllness", "Primary", string.Empty, string.Empty, WhoIsCovered(CriticalIllnessCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
-			eds.Set("CriticalIllness", "Spouse", String.Empty, String.Empty,  WhoIsCovered(CriticalIllnessCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
+			eds.Set("CriticalIllness", "Primary", string.Empty, string.Empty, WhoIsCovered(CriticalIllnessCoverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+			eds.Set("CriticalIllness", "Spouse", String.Empty, String.Empty,  WhoIsCovered(CriticalIllnessCoverage, Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
 			
 		
 		}
