@@ -773,7 +773,7 @@ namespace Pririvia.Eapp.BusinessObjects
 				retVal = true;
 			}
 
-			// Also true when base life names a spouse and any rider reports IsCovered(2). Every
+			// Also true when base life names a spouse and any rider covers the spouse. Every
 			// entry in Riders must be a Rider, or the cast throws.
 			if(!retVal)
 			{
@@ -782,7 +782,7 @@ namespace Pririvia.Eapp.BusinessObjects
 					foreach (IPlan ip in LifeCoverage.Riders)
 					{
 						Rider r = (Rider) ip;
-						if(r.InsuredsCovered.IsCovered(2))
+						if(r.InsuredsCovered.IsCovered(Pririvia.Eapp.Pdf.CInsureds.Spouse))
 							retVal = true;
 					}
 				}
@@ -847,7 +847,7 @@ namespace Pririvia.Eapp.BusinessObjects
 			bool retVal = false;
 
 
-			// True for any child life slot, or for a base life rider reporting IsCovered(4) when
+			// True for any child life slot, or for a base life rider covering a child when
 			// base life names a child.
 			if(!(LifeChild1Coverage == null && LifeChild2Coverage == null && LifeChild3Coverage == null && LifeChild4Coverage == null && LifeChild5Coverage == null && LifeChild6Coverage == null
 				&& LifeChild7Coverage == null && LifeChild8Coverage == null && LifeChild9Coverage == null))
@@ -862,7 +862,7 @@ namespace Pririvia.Eapp.BusinessObjects
 					foreach (IPlan ip in LifeCoverage.Riders)
 					{
 						Rider r = (Rider) ip;
-						if(r.InsuredsCovered.IsCovered(4))
+						if(r.InsuredsCovered.IsCovered(Pririvia.Eapp.Pdf.CInsureds.Child))
 							retVal = true;
 					}
 				}
@@ -876,7 +876,7 @@ namespace Pririvia.Eapp.BusinessObjects
 			bool retVal = false;
 
 			// True for the union of child life slots, child criteria on the other plans, and base
-			// life riders reporting IsCovered(4).
+			// life riders covering a child.
 			if(!(LifeChild1Coverage == null && (AccidentCoverage == null || AccidentCoverage.Criteria.Child == null)
 				&& (CancerCoverage == null || CancerCoverage.Criteria.Child == null)
 				&& (Cancer2Coverage == null || Cancer2Coverage.Criteria.Child == null)
@@ -895,7 +895,7 @@ namespace Pririvia.Eapp.BusinessObjects
 					foreach (IPlan ip in LifeCoverage.Riders)
 					{
 						Rider r = (Rider) ip;
-						if(r.InsuredsCovered.IsCovered(4))
+						if(r.InsuredsCovered.IsCovered(Pririvia.Eapp.Pdf.CInsureds.Child))
 							retVal = true;
 					}
 				}
