@@ -383,10 +383,10 @@ namespace Pririvia.Eapp.BusinessObjects
 		public void LoadData()
 		{
 			LogMethod( "EappForm::LoadData(1) - Begin" );
-            string applicationDate = FormData.ApplicationDate.ToString();
-            applicationDate = FormData.FormDataStore.Get( "Form", "TrackID" ).Value.ToString();
+            string trackId = FormData.ApplicationDate.ToString();
+            trackId = FormData.FormDataStore.Get( "Form", "TrackID" ).Value.ToString();
             // TrackID is seeded with ObjectID only when it is empty, so an existing id is kept.
-            if ( applicationDate == "" )
+            if ( trackId == "" )
             {
                 FormData.FormDataStore.Set( "Form", "TrackID", "", "", ObjectID.ToString() );
             }

@@ -68,33 +68,33 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             get
             {
-                ArrayList ac = new System.Collections.ArrayList();
+                ArrayList coverages = new System.Collections.ArrayList();
 
-                AddCoverage(ac, LifeCoverage);
-                AddCoverage(ac, LifeSpouseCoverage);
-                AddCoverage(ac, LifeChild1Coverage);
-                AddCoverage(ac, LifeChild2Coverage);
-                AddCoverage(ac, LifeChild3Coverage);
-                AddCoverage(ac, LifeChild4Coverage);
-                AddCoverage(ac, LifeChild5Coverage);
-                AddCoverage(ac, LifeChild6Coverage);
-                AddCoverage(ac, LifeChild7Coverage);
-                AddCoverage(ac, LifeChild8Coverage);
-                AddCoverage(ac, LifeChild9Coverage);
-                AddCoverage(ac, AccidentCoverage);
-                AddCoverage(ac, HospitalCoverage);
-                AddCoverage(ac, CriticalIllnessCoverage);
-                AddCoverage(ac, CancerCoverage);
-                AddCoverage(ac, Cancer2Coverage);                
+                AddCoverage(coverages, LifeCoverage);
+                AddCoverage(coverages, LifeSpouseCoverage);
+                AddCoverage(coverages, LifeChild1Coverage);
+                AddCoverage(coverages, LifeChild2Coverage);
+                AddCoverage(coverages, LifeChild3Coverage);
+                AddCoverage(coverages, LifeChild4Coverage);
+                AddCoverage(coverages, LifeChild5Coverage);
+                AddCoverage(coverages, LifeChild6Coverage);
+                AddCoverage(coverages, LifeChild7Coverage);
+                AddCoverage(coverages, LifeChild8Coverage);
+                AddCoverage(coverages, LifeChild9Coverage);
+                AddCoverage(coverages, AccidentCoverage);
+                AddCoverage(coverages, HospitalCoverage);
+                AddCoverage(coverages, CriticalIllnessCoverage);
+                AddCoverage(coverages, CancerCoverage);
+                AddCoverage(coverages, Cancer2Coverage);                
 
-                return ac;
+                return coverages;
             }
         }
 
-        private void AddCoverage(ArrayList coverage, ApplicationCoverage ac)
+        private void AddCoverage(ArrayList coverages, ApplicationCoverage coverage)
         {
-            if (ac != null)
-                coverage.Add(ac);
+            if (coverage != null)
+                coverages.Add(coverage);
         }
 		
 		public ObjectContainerList ObjectContainerCollection

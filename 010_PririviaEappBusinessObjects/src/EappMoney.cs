@@ -445,19 +445,19 @@ namespace Pririvia.Eapp.BusinessObjects
 		/// <summary>
 		/// All Canada bank numbers should be five digits long
 		/// </summary>
-		/// <param name="bankNumber"></param>
+		/// <param name="branchNumber"></param>
 		/// <returns></returns>
-		public bool IsValidCanadaBranchNumber(string bankNumber)
+		public bool IsValidCanadaBranchNumber(string branchNumber)
 		{
 			// Exactly five digits, with no trimming and no checksum.
-			if (string.IsNullOrEmpty(bankNumber) ||
-				bankNumber.Length != 5
+			if (string.IsNullOrEmpty(branchNumber) ||
+				branchNumber.Length != 5
 			) return false;
 
 
-			for (int i = 0; i < bankNumber.Length; i++)
+			for (int i = 0; i < branchNumber.Length; i++)
 			{
-				if (!char.IsDigit(bankNumber[i])) return false;
+				if (!char.IsDigit(branchNumber[i])) return false;
 			}
 
 			return true;

@@ -256,16 +256,16 @@ namespace Pririvia.Eapp.BusinessObjects
             set
             {
                 string strCurrentSex = BoundSex;
-                CSex curSex = null;
+                CSex newSex = null;
 
                 // "" clears the sex to null. The first value is taken without IsAllowedToChange,
                 // and later values are compared as character code strings.
                 if (value != "")
-                    curSex = new CSex(value);
+                    newSex = new CSex(value);
 
-                if (string.IsNullOrEmpty(strCurrentSex) || (strCurrentSex != value && IsAllowedToChange("Sex", _Sex, curSex, "Sex")))
+                if (string.IsNullOrEmpty(strCurrentSex) || (strCurrentSex != value && IsAllowedToChange("Sex", _Sex, newSex, "Sex")))
                 {
-                    _Sex = curSex;
+                    _Sex = newSex;
                     OnObjectChanged(new ObjectChangedArgs(this, "Sex"));
                 }
             }

@@ -833,15 +833,15 @@ namespace Pririvia.Eapp.BusinessObjects
             LogMethod("EappSale::IsIndependent(1) - Begin");
 
             // The result is true when no parent is in the active collection, and also when the
-            // form has no parents at all, despite the local variable's name.
-            bool IsDependent = true;
+            // form has no parents at all.
+            bool isIndependent = true;
             if (form.ParentFormCollection.Count > 0)
             {
                 foreach (EappForm eAppForm in form.ParentFormCollection)
                 {
                     if (EappFormCollection.Contains(eAppForm))
                     {
-                        IsDependent = false;
+                        isIndependent = false;
                         break;
                     }
                 }
@@ -849,7 +849,7 @@ namespace Pririvia.Eapp.BusinessObjects
 
             LogMethod("EappSale::IsIndependent(1) - End");
 
-            return IsDependent;
+            return isIndependent;
         }
         public void RestoreForm(EappForm form)
         {
