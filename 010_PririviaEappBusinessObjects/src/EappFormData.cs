@@ -639,11 +639,11 @@ namespace Pririvia.Eapp.BusinessObjects
 
 			foreach (object o in ObjectCollection.Values) 
 			{
-				EappBase eposForm = o as EappBase;
+				EappBase businessObject = o as EappBase;
 
-				if ( eposForm != null )
+				if ( businessObject != null )
 				{
-					eposForm.Unlock(formId);								
+					businessObject.Unlock(formId);								
 				}
 			}
 		}

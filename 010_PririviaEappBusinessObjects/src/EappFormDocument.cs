@@ -1897,15 +1897,15 @@ namespace Pririvia.Eapp.BusinessObjects
 											position.YSignHerePosition = position.YSignHerePosition - 60;
 										}
 									}
-									String obj = JsonConvert.SerializeObject(position);
+									String positionJson = JsonConvert.SerializeObject(position);
 									if (IsExtraSignatureOnPage4(Form, sig, out isNeededForDocusign)) {
 										if (isNeededForDocusign) {
-											Form.FormData.FormDataStore.Set("SignatureNew", groupName, "", position.EmailAddress + " | " + position.PhoneNumber, obj);
+											Form.FormData.FormDataStore.Set("SignatureNew", groupName, "", position.EmailAddress + " | " + position.PhoneNumber, positionJson);
 										} else {
 											Form.FormData.FormDataStore.DeleteKey("SignatureNew", groupName);
 										}
 									} else {
-										Form.FormData.FormDataStore.Set("Signature", groupName, "", position.EmailAddress + " | " + position.PhoneNumber, obj);
+										Form.FormData.FormDataStore.Set("Signature", groupName, "", position.EmailAddress + " | " + position.PhoneNumber, positionJson);
 									}
 								}
 							}
@@ -2446,12 +2446,12 @@ namespace Pririvia.Eapp.BusinessObjects
 					case "Pririvia.Eapp.BusinessObjects.EappMoney":
 						foreach (object o in Form.BoundAutoCompleteCollection)
 						{
-							EappMoney mone = o as EappMoney;
-							if (mone != null)
+							EappMoney money = o as EappMoney;
+							if (money != null)
 							{
-								if (e.Identifier == mone.BankName)
+								if (e.Identifier == money.BankName)
 								{
-									Form.FormData.SetObject(ctrl.DataObjectName, mone, mone.ObjectDescription);
+									Form.FormData.SetObject(ctrl.DataObjectName, money, money.ObjectDescription);
 									break;
 								}
 							}

@@ -26,7 +26,7 @@ namespace Pririvia.Eapp.BusinessObjects
 			// this to keep it in the corner.
 			_Button.Top = this.Height - 30;
 			_Button.Left = this.Width - 60;
-			_Button.Click += new EventHandler(ll_Click);
+			_Button.Click += new EventHandler(_Button_Click);
 			this.Controls.Add(_Button);
 		}
 
@@ -34,7 +34,7 @@ namespace Pririvia.Eapp.BusinessObjects
 		/// Parent must be an EappQuestionnairePanel or the cast throws. The Tab keystroke moves
 		/// focus on after collapsing.
 		/// </summary>
-		private void ll_Click(object sender, EventArgs e)
+		private void _Button_Click(object sender, EventArgs e)
 		{
 			((EappQuestionnairePanel)this.Parent).Collapse();
 			SendKeys.Send("{TAB}");

@@ -703,44 +703,44 @@ namespace Pririvia.Eapp.BusinessObjects
 				SetDiscards();
 				foreach (Control c in PanelControl.Controls)
 				{
-					EappQuestionnaireCheckBox i = c as EappQuestionnaireCheckBox;
-					if (i != null)
+					EappQuestionnaireCheckBox checkBox = c as EappQuestionnaireCheckBox;
+					if (checkBox != null)
 					{
-						if (i.Checked && (!i.InitialChecked))
+						if (checkBox.Checked && (!checkBox.InitialChecked))
 						{
 							// Only boxes that went from unchecked at the last snapshot to checked
 							// now produce forms. Boxes that stayed checked raise nothing, so
 							// collapsing twice in a row never generates the same form twice.
-							CreateFormEventArgs e1 = i.CreateCriteria();
+							CreateFormEventArgs e1 = checkBox.CreateCriteria();
 							// FormGroupID may list several groups separated by commas, and each
 							// one raises its own event. e1.Form is read right after the event, so
 							// it must be set by the time the event returns.
-							string[] groupids = i.FormGroupID.Split(',');
+							string[] groupids = checkBox.FormGroupID.Split(',');
 							foreach(string g in groupids)
 							{
 								e1.FormGroupID = g;
 								OnFormGenerated(e1);
-								if (!String.IsNullOrEmpty(i.SectionID)){
+								if (!String.IsNullOrEmpty(checkBox.SectionID)){
 									// SectionID may also be a comma list. For example "S1,S2"
 									// enables S1 and S2 on the form of each group in turn.
-									if(i.SectionID.IndexOf(",")>0){
-										string[] sectionIDs=i.SectionID.Split(',');
+									if(checkBox.SectionID.IndexOf(",")>0){
+										string[] sectionIDs=checkBox.SectionID.Split(',');
 										foreach(string s in sectionIDs)
 											e1.Form.EnableSection(s);
 									}else{
-										e1.Form.EnableSection(i.SectionID);
+										e1.Form.EnableSection(checkBox.SectionID);
 									}
 								}
 							}
 							
 						}
-						if (i.Checked)
+						if (checkBox.Checked)
 						{
 							checkCount++;
 						}
 						// Resetting the baseline here makes the next Collapse compare against what
 						// was just applied.
-						i.InitialChecked = i.Checked;
+						checkBox.InitialChecked = checkBox.Checked;
 					}
 				}
 				OnFormCleanUp(new System.EventArgs());

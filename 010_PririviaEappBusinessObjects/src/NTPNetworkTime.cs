@@ -88,12 +88,12 @@ namespace Pririvia.Eapp.BusinessObjects
 					if (data.IsResponseValid())
 						return data;
 				}
-				catch (SocketException sex)
+				catch (SocketException socketException)
 				{
 					string strMessage = String.Empty;
 					// Timeout and host-not-found are logged and the next server is tried, and so
 					// is any other socket error (a refused connection from a dead server).
-					switch (sex.ErrorCode)
+					switch (socketException.ErrorCode)
 					{
 						case 10060:
 						{
@@ -111,7 +111,7 @@ namespace Pririvia.Eapp.BusinessObjects
 						
 						default:
 						{
-							log.Log(sex.Message, PriorityEnumeration.Warning);
+							log.Log(socketException.Message, PriorityEnumeration.Warning);
 							break;
 						}	
 					}

@@ -413,9 +413,9 @@ namespace Pririvia.Eapp.BusinessObjects
 				if (UnitsControl is ComboBox)
 				{
 					ArrayList units = new ArrayList();
-					foreach (string str in _plan.ScreenUnitCollection.Keys)
+					foreach (string unitKey in _plan.ScreenUnitCollection.Keys)
 					{
-						double u = (double)_plan.ScreenUnitCollection[str];
+						double u = (double)_plan.ScreenUnitCollection[unitKey];
 						// Only unit choices that the plan's Limits accept are offered.
 						if (_plan.Limits.Contains(u) == ContainsOutComeEnumeration.Yes)
 						{
@@ -425,12 +425,12 @@ namespace Pririvia.Eapp.BusinessObjects
 								// The key must parse as a number, or this throws. For example, key
 								// "5" with a Vpu of 1000 shows "5000.00", while the item value
 								// stays the units.
-								double face = double.Parse(str) * _plan.Vpu;
-								d = new ComboData(_plan.ScreenUnitCollection[str], face.ToString("F2"));
+								double face = double.Parse(unitKey) * _plan.Vpu;
+								d = new ComboData(_plan.ScreenUnitCollection[unitKey], face.ToString("F2"));
 							}
 						
 							else
-								d = new ComboData(_plan.ScreenUnitCollection[str], str);
+								d = new ComboData(_plan.ScreenUnitCollection[unitKey], unitKey);
 							d.SortByValue = true;
 							units.Add(d);
 						}

@@ -25,25 +25,25 @@ namespace Pririvia.Eapp.BusinessObjects
         private System.ComponentModel.IContainer components = null;
 
         /// <summary>
-        /// mybutton is cast straight to DialogBoxButtonsEnum, so pass one of its values.
+        /// buttonSelection is cast straight to DialogBoxButtonsEnum, so pass one of its values.
         /// </summary>
-        public UnlockInfo(int mybutton, string mystring)
-            : base(mybutton, mystring)
+        public UnlockInfo(int buttonSelection, string dialogBody)
+            : base(buttonSelection, dialogBody)
         {
-            dialogButtonInitalize((DialogBoxButtonsEnum)mybutton, mystring);
+            dialogButtonInitalize((DialogBoxButtonsEnum)buttonSelection, dialogBody);
             InitializeComponent();
 		}
 
 		private void txtReason_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			string nortify = string.Empty;
+			string message = string.Empty;
 			// Trimmed, so "   short   " counts as 5 characters and spaces alone never pass.
 			if(this.txtReason.Text.Trim().Length < minLength)
 			{
 				this.btn1.Enabled = false;
 				this.txtReason.SelectAll();
-                nortify = "Please enter at least " + minLength.ToString() + " characters for your unlock reason.";
-                System.Windows.Forms.MessageBox.Show(nortify, "FYI");
+                message = "Please enter at least " + minLength.ToString() + " characters for your unlock reason.";
+                System.Windows.Forms.MessageBox.Show(message, "FYI");
                 // Cancelling keeps focus in txtReason until the reason is long enough.
                 e.Cancel = true;
 			}
