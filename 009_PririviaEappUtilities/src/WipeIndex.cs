@@ -53,8 +53,7 @@ namespace Pririvia.Eapp.Utilities
             // Each file gets a fresh instance with no subscribers. The progress and done events
             // fire only when ProcessFileWipe is called on an instance the caller has subscribed
             // to.
-            var fixture = new WipeIndex();
-            fixture.ProcessFileWipe(fileInfo, fileType, timesToWrite, validateRetention);
+            new WipeIndex().ProcessFileWipe(fileInfo, fileType, timesToWrite, validateRetention);
         }
 
         /// <summary>

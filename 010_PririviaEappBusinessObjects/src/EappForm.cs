@@ -274,8 +274,6 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             if (SectionList != null)
             {
-                ObjectChangedArgs ocArgs;
-
                 if (!string.IsNullOrEmpty(secName) && SectionList.Contains(secName))
                 {
                     int sizes = int.Parse(SectionList[secName].ToString());
@@ -286,8 +284,7 @@ namespace Pririvia.Eapp.BusinessObjects
                 else
                     SectionList.Add(secName, "1");
 
-                ocArgs = new ObjectChangedArgs(SectionList, "Section");
-                Handle_ObjectChanged(this, ocArgs);
+                Handle_ObjectChanged(this, new ObjectChangedArgs(SectionList, "Section"));
             }
         }
         /// <summary>
@@ -307,8 +304,7 @@ namespace Pririvia.Eapp.BusinessObjects
                         sizes = 0;
                     else
                         SectionList.Add(secName, sizes.ToString());
-                    ObjectChangedArgs ocArgs = new ObjectChangedArgs(SectionList, "Section");
-                    Handle_ObjectChanged(this, ocArgs);
+                    Handle_ObjectChanged(this, new ObjectChangedArgs(SectionList, "Section"));
                 }
             }
         }

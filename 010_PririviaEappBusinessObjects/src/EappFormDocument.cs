@@ -697,8 +697,7 @@ namespace Pririvia.Eapp.BusinessObjects
 						{
 							// Create a binding.
 							c.DataBindings.Clear();
-							Binding b = new Binding(ctrl.BoundPropertyName, obj, ctrl.DataPropertyName);
-							c.DataBindings.Add(b);
+							c.DataBindings.Add(new Binding(ctrl.BoundPropertyName, obj, ctrl.DataPropertyName));
 							try
 							{
 								object val = obj.GetType().GetProperty(ctrl.DataPropertyName).GetValue(obj, null);

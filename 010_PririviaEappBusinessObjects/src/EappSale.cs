@@ -1280,8 +1280,7 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             get
             {
-                string xml = GetTrackingEventLogXml(this.SaleTrackingEventLogCollection);
-                return xml;
+                return GetTrackingEventLogXml(this.SaleTrackingEventLogCollection);
             }
         }
 
@@ -1527,8 +1526,7 @@ namespace Pririvia.Eapp.BusinessObjects
             }
             catch (Exception ex)
             {
-                string msg = "EventLog Error: " + ex.Message + System.Environment.NewLine + ex.StackTrace;
-                Log(msg, Pririvia.Framework.Logging.PriorityEnumeration.High);
+                Log("EventLog Error: " + ex.Message + System.Environment.NewLine + ex.StackTrace, Pririvia.Framework.Logging.PriorityEnumeration.High);
             }
            
         }

@@ -225,8 +225,7 @@ namespace Pririvia.Eapp.BusinessObjects
                     {
                         var pp = panel.Location;
                         var p2 = new Point(pp.X + startPoint.X, pp.Y + startPoint.Y);
-                        var p3 = new Point(p2.X + checkInPerson.Location.X + 30, p2.Y + panel.Height + 20);
-                        return p3;
+                        return new Point(p2.X + checkInPerson.Location.X + 30, p2.Y + panel.Height + 20);
                     }
                 }
                 return new Point(); // Cannot find location

@@ -18,8 +18,7 @@ namespace Pririvia.Eapp.BusinessObjects
                 point = new Point(23, 8);
             else
             {
-                string str = Image;
-                if (str == "CNM_10" || str == "CNM_20" || (str == "CNM_30" || str == "CNPCA_10") || (str == "CNPCA_20" || str == "CNPCA_30" || (str == "C10_10" || str == "C10_20")) || (str == "C10_DetRider1" || str == "C10_DetRider2" || (str == "C10_DetRider3" || str == "C10_DetRider4") || (str == "C10_DetRider5" || str == "C10_DetRider6" || (str == "C10_DetRider7" || str == "C10_DetRider8"))) || (str == "C10_DetRider9" || str == "C10_DetRider10" || (str == "C21_10Units" || str == "C21_25Units") || str == "C21_50Units"))
+                if (Image == "CNM_10" || Image == "CNM_20" || (Image == "CNM_30" || Image == "CNPCA_10") || (Image == "CNPCA_20" || Image == "CNPCA_30" || (Image == "C10_10" || Image == "C10_20")) || (Image == "C10_DetRider1" || Image == "C10_DetRider2" || (Image == "C10_DetRider3" || Image == "C10_DetRider4") || (Image == "C10_DetRider5" || Image == "C10_DetRider6" || (Image == "C10_DetRider7" || Image == "C10_DetRider8"))) || (Image == "C10_DetRider9" || Image == "C10_DetRider10" || (Image == "C21_10Units" || Image == "C21_25Units") || Image == "C21_50Units"))
                     point = new Point(23, 8);
             }
             switch (Image)
