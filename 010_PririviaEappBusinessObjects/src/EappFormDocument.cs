@@ -1372,7 +1372,7 @@ namespace Pririvia.Eapp.BusinessObjects
 						Boolean isChildSignature = false;
 						Boolean isFromHeadStarts = false;
 						Boolean isExceptionToSendByEmail = false;
-						if (!EappCommunityVar.CheckWrongSignatures(Form.FormInfo.GroupId, sig.Signer, sig.Name)) //NL-3962 Parent/Guardian signature information controls not being sent forms unnecessarily
+						if (!EappCommunityVar.CheckWrongSignatures(Form.FormInfo.GroupId, sig.Signer, sig.Name)) //Parent/Guardian signature information controls not being sent forms unnecessarily
 						{
 							FormFillerDateTextBox dtb = null;
 							FormFillerDateTimeTextBox dtbt = null;
@@ -1471,21 +1471,21 @@ namespace Pririvia.Eapp.BusinessObjects
 										phoneNumber = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.InsuredPhoneNumber;
 										if (Form.FormInfo.ClassName == "AG_2338" && sig.Name.Contains("sigInital"))
 										{
-											isUsingSpouse = true; //NL-3082 Charitable Gift Annuity Agreement Coverage Letter
+											isUsingSpouse = true; //Charitable Gift Annuity Agreement Coverage Letter
 										}
 										else if (Form.FormInfo.ClassName == "AG_2315" && (sig.Name.Contains("sigApplicant") || sig.Name.Contains("sigWitness")))
 										{
-											isUsingSpouse = true; //NL-3321 Swansea
+											isUsingSpouse = true; //Swansea
 										}
 										else if (Form.FormInfo.ClassName == "AG_2394_ON" && (sig.Name.Contains("sigApplicant") || sig.Name.Contains("sidApplicant")))
 										{
-											isUsingSpouse = true; //NL-3646 Swansea Newfoundland
+											isUsingSpouse = true; //Swansea Newfoundland
 										}
 										else if (Form.FormInfo.ClassName == "AG_2240_R03" && (sig.Name.Contains("sigApplicant") || sig.Name.Contains("sigApplicant2")))
 										{
-											isUsingSpouse = true; //NL-3845 Ontario Partial (01/2014(Draft))
+											isUsingSpouse = true; //Ontario Partial (01/2014(Draft))
 										}
-										else if (Form.FormInfo.ClassName == "AG_2109" && (sig.Name.Contains("sidApplicant") || sig.Name.Contains("sigInsured1") || sig.Name.Contains("formFillerSignature1"))) //NL-3882
+										else if (Form.FormInfo.ClassName == "AG_2109" && (sig.Name.Contains("sidApplicant") || sig.Name.Contains("sigInsured1") || sig.Name.Contains("formFillerSignature1")))
 										{
 											if (name != String.Empty)
 											{
@@ -1497,7 +1497,7 @@ namespace Pririvia.Eapp.BusinessObjects
 												email = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.OwnerEmail;
 												phoneNumber = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.OwnerPhoneNumber;
 												isUsingOwner = true;
-											}//NL-4212 Use Owner’s email address for the signature fields when prospect sets an owner custom field and there is no Insurred and/or Spouse email
+											}//Use Owner’s email address for the signature fields when prospect sets an owner custom field and there is no Insurred and/or Spouse email
 										}
 										else if (EappCommunityVar.IsResidencyBilingualForm(Form.FormInfo.ClassName))
 										{
@@ -1521,14 +1521,14 @@ namespace Pririvia.Eapp.BusinessObjects
 												}
 											}
 										}
-										else if (name == string.Empty && EappCommunityVar.CheckForHeadStart(Form.FormInfo.GroupId))//NL-3628 Head Start:: Only Parent Signatures for Minor Insured
+										else if (name == string.Empty && EappCommunityVar.CheckForHeadStart(Form.FormInfo.GroupId))//Head Start:: Only Parent Signatures for Minor Insured
 										{
 											name = ((EappForm)Form.ParentFormCollection[0]).FormData.Owner1.FullName;
 											email = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.OwnerEmail;
 											phoneNumber = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.OwnerPhoneNumber;
 											isFromHeadStarts = true;
 										}
-										else if (EappCommunityVar.CheckForSpecialHeadStart(Form.FormInfo.GroupId) && ((EappForm)Form.ParentFormCollection[0]).FormData.Insured1.FullName == string.Empty)//NL-3722 Head Start:: Only Children Signatures for Minor Insured
+										else if (EappCommunityVar.CheckForSpecialHeadStart(Form.FormInfo.GroupId) && ((EappForm)Form.ParentFormCollection[0]).FormData.Insured1.FullName == string.Empty)//Head Start:: Only Children Signatures for Minor Insured
 										{
 											name = ((EappForm)Form.ParentFormCollection[0]).FormData.Owner1.FullName;
 											email = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.OwnerEmail;
@@ -1565,7 +1565,7 @@ namespace Pririvia.Eapp.BusinessObjects
 											name = Form.FormData.Insured1.FullName;//if owner is not entered the signature fields should default to the insured.
 										email = Form.SignatureEmailAddress.OwnerEmail;
 										phoneNumber = Form.SignatureEmailAddress.OwnerPhoneNumber;
-										if (Form.FormInfo.ClassName == "AG_2549_21" && sig.Name == "ffSigOwner")//NL-3203 User email address over Parent/ or Guardian
+										if (Form.FormInfo.ClassName == "AG_2549_21" && sig.Name == "ffSigOwner")//User email address over Parent/ or Guardian
 										{
 											if (Form.FormData.Child4.FullName == string.Empty &&
 												Form.FormData.Child5.FullName == string.Empty &&
@@ -1611,7 +1611,7 @@ namespace Pririvia.Eapp.BusinessObjects
 										name = ((EappForm)Form.ParentFormCollection[0]).FormData.Owner1.FullName;
 										email = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.OwnerEmail;
 										phoneNumber = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.OwnerPhoneNumber;
-										if (Form.FormInfo.ClassName == "AG_1900_R1199_OK" && (sig.Name.Contains("sigApplicant") || sig.Name.Contains("sigApplicant2") || sig.Name.Contains("sigApplicant3"))) //NL-3963 Also applies to AG_1900_R1199
+										if (Form.FormInfo.ClassName == "AG_1900_R1199_OK" && (sig.Name.Contains("sigApplicant") || sig.Name.Contains("sigApplicant2") || sig.Name.Contains("sigApplicant3"))) //Also applies to AG_1900_R1199
 										{
 											if (name != String.Empty)
 											{
@@ -1623,7 +1623,7 @@ namespace Pririvia.Eapp.BusinessObjects
 												email = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.InsuredEmail;
 												phoneNumber = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.InsuredPhoneNumber;
 												isUsingOwner = true;
-											}//NL-4213 NL-4213 Use Insured’s email address for the signature fields when prospect sets an owner custom field and there is no Owner and/or Spouse email
+											}//Use Insured’s email address for the signature fields when prospect sets an owner custom field and there is no Owner and/or Spouse email
 										}
 									}
 									break;
@@ -1640,19 +1640,19 @@ namespace Pririvia.Eapp.BusinessObjects
 										email = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.SpouseEmail;
 										phoneNumber = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.SpousePhoneNumber;
 										if (Form.FormInfo.ClassName == "AG_2338" && sig.Name.Contains("sigInital"))
-										{//NL-3082 Charitable Gift Annuity Agreement Coverage Letter
+										{//Charitable Gift Annuity Agreement Coverage Letter
 											isUsingSpouse = true;
 										}
 										else if (Form.FormInfo.ClassName == "AG_2315" && (sig.Name.Contains("sigApplicant") || sig.Name.Contains("sigWitness")))
-										{//NL-3321 Swansea
+										{//Swansea
 											isUsingSpouse = true;
 										}
 										else if (Form.FormInfo.ClassName == "AG_2394_ON" && (sig.Name.Contains("sigApplicant") || sig.Name.Contains("sidApplicant")))
-										{//NL-3646 Swansea Newfoundland
+										{//Swansea Newfoundland
 											isUsingSpouse = true;
 										}
 										else if (Form.FormInfo.ClassName == "AG_2240_R03" && (sig.Name.Contains("sigApplicant") || sig.Name.Contains("sigApplicant2")))
-										{//NL-3845 Ontario Partial (01/2014(Draft))
+										{//Ontario Partial (01/2014(Draft))
 											isUsingSpouse = true;
 										}
 										else if (EappCommunityVar.IsResidencyBilingualForm(Form.FormInfo.ClassName))
@@ -1680,7 +1680,7 @@ namespace Pririvia.Eapp.BusinessObjects
 									}
 									break;
 								case FormFillerSignature.SignerType.Child:
-									if (EappCommunityVar.CheckForHeadStart(Form.FormInfo.GroupId) && ((EappForm)Form.ParentFormCollection[0]).FormData.Insured1.FullName == string.Empty)//NL-3628 Head Start:: Only Parent Signatures for Minor Insured
+									if (EappCommunityVar.CheckForHeadStart(Form.FormInfo.GroupId) && ((EappForm)Form.ParentFormCollection[0]).FormData.Insured1.FullName == string.Empty)//Head Start:: Only Parent Signatures for Minor Insured
 									{
 										if (Form.FormInfo.ClassName == "AG_2198_2" && sig.Name == "sigChild")
 										{
@@ -1732,7 +1732,7 @@ namespace Pririvia.Eapp.BusinessObjects
 											isFromHeadStarts = true;
 										}
 									}
-									else if (EappCommunityVar.CheckForHeadStart(Form.FormInfo.GroupId) && ((EappForm)Form.ParentFormCollection[0]).FormData.Insured1.FullName != string.Empty)//NL-3628 and NL-3629 Head Start:: Only Children Signatures for Adult Insured
+									else if (EappCommunityVar.CheckForHeadStart(Form.FormInfo.GroupId) && ((EappForm)Form.ParentFormCollection[0]).FormData.Insured1.FullName != string.Empty)//Head Start:: Only Children Signatures for Adult Insured
 									{
 										if (Form.FormInfo.ClassName == "AG_2198_2" && sig.Name == "sigChild")
 										{
@@ -1758,14 +1758,14 @@ namespace Pririvia.Eapp.BusinessObjects
 											isUsingInsured = true;
 										}
 									}
-									else if (EappCommunityVar.CheckForSpecialHeadStart(Form.FormInfo.GroupId) && ((EappForm)Form.ParentFormCollection[0]).FormData.Insured1.FullName == string.Empty)//NL-3722 Head Start:: Only Owner Signatures for Minor Insured
+									else if (EappCommunityVar.CheckForSpecialHeadStart(Form.FormInfo.GroupId) && ((EappForm)Form.ParentFormCollection[0]).FormData.Insured1.FullName == string.Empty)//Head Start:: Only Owner Signatures for Minor Insured
 									{
 										name = ((EappForm)Form.ParentFormCollection[0]).FormData.Owner1.FullName;
 										email = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.OwnerEmail;
 										phoneNumber = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.OwnerPhoneNumber;
 										isFromHeadStarts = true;
 									}
-									else if (EappCommunityVar.CheckForSpecialHeadStart(Form.FormInfo.GroupId) && ((EappForm)Form.ParentFormCollection[0]).FormData.Insured1.FullName != string.Empty)//NL-3722 Head Start:: Only Children Signatures for Adult Insured
+									else if (EappCommunityVar.CheckForSpecialHeadStart(Form.FormInfo.GroupId) && ((EappForm)Form.ParentFormCollection[0]).FormData.Insured1.FullName != string.Empty)//Head Start:: Only Children Signatures for Adult Insured
 									{
 										name = ((EappForm)Form.ParentFormCollection[0]).FormData.Insured1.FullName;
 										email = ((EappForm)Form.ParentFormCollection[0]).SignatureEmailAddress.InsuredEmail;
@@ -1827,7 +1827,7 @@ namespace Pririvia.Eapp.BusinessObjects
 									SignaturePositions position = new SignaturePositions();
 									String groupName = string.Empty;
 									groupName = Convert.ToString(sig.Signer);
-									if (isFromHeadStarts)//NL-3628 and NL-3629 Head Start:: Not Parent to Parent
+									if (isFromHeadStarts)//Head Start:: Not Parent to Parent
 									{
 										position.Type = Convert.ToString(FormFillerSignature.SignerType.Owner);
 									}

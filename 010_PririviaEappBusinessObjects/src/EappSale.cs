@@ -54,7 +54,7 @@ namespace Pririvia.Eapp.BusinessObjects
         }
 
         /// <summary>
-        /// Enum used for SaleMode described by PRD PICSI-1066
+        /// Enum used for SaleMode
         /// </summary>
         public enum SaleModeEnumeration
         {
@@ -78,7 +78,7 @@ namespace Pririvia.Eapp.BusinessObjects
 
         string _State = string.Empty;
 
-        // User Story - STLY-19942 Canada - Disclosures module with state & language
+        // Canada - Disclosures module with state & language
         string _Country = string.Empty;
         DateTime _ApplicationDate = DateTime.MinValue;
         AgentRecapQuestions _RecapQuestions = null;
@@ -145,7 +145,6 @@ namespace Pririvia.Eapp.BusinessObjects
         string _SaleAbandonReason = string.Empty;
         bool _Training = false;
 
-        //WCR-117
         public Dictionary<string, string> SurveyFormControlsData
         { get;  set; }
 
@@ -645,7 +644,7 @@ namespace Pririvia.Eapp.BusinessObjects
             // subscription per event.
             if (form != null)
             {
-                //need to unHook before Hook to only sync once: TPLUS-1241
+                //need to unHook before Hook to only sync once
                 form.FormGenerated -= new FormGeneratedEventHandler(myForm_FormGenerated);
                 form.FormStatusChanged -= new EventHandler(myForm_FormStatusChanged);
                 form.MayObjectChange -= new MayObjectChangeHandler(Handle_MayObjectChange);
@@ -695,7 +694,7 @@ namespace Pririvia.Eapp.BusinessObjects
                 newForm.CriteriaData = criteriaData;
 
 
-                // TPLUS-3126 Payor application filled in by payorinfo
+                // Payor application filled in by payorinfo
                 //  Related to pipeline to have the child be a "payor info" form when filling in child app version of section
                 if (formInfo.GroupId == "EAPP_PAYORINFO")
                 {
@@ -781,7 +780,7 @@ namespace Pririvia.Eapp.BusinessObjects
 
             if (parentForm != null)
             {
-                // TPLUS-3126 Payor application filled in by payorinfo
+                // Payor application filled in by payorinfo
                 // Relates to pipeline of having arrangement of a kid is a "payor form" and filling in child app
                 if (oForm.FormInfo.GroupId == "EAPP_PAYORINFO")
 
@@ -962,7 +961,7 @@ namespace Pririvia.Eapp.BusinessObjects
         void myForm_FormGenerated(object sender, CreateFormEventArgs e)
         {
 
-            //WCR-117 - as dependent forms do not want empty criteria data
+            // as dependent forms do not want empty criteria data
             if (string.Equals(e.FormGroupID, "Needs_Analysis_Survey", StringComparison.InvariantCultureIgnoreCase))
             {
                 // A survey request with no survey control data is ignored, and e.Form is left as
@@ -1115,7 +1114,7 @@ namespace Pririvia.Eapp.BusinessObjects
                 }
                 _State = value;
 
-                // User Story - STLY-19942 - Canada - Disclosures module with state & language
+                // Canada - Disclosures module with state & language
                 _Country = EappUtilities.GetCountryCode(_State);
 
                 if (StateChanged != null)
@@ -1125,7 +1124,7 @@ namespace Pririvia.Eapp.BusinessObjects
             }
         }
 
-        // User Story - STLY-19942 - Canada - Disclosures module with state & language
+        // Canada - Disclosures module with state & language
         public string Country
         {
             get
@@ -1505,7 +1504,7 @@ namespace Pririvia.Eapp.BusinessObjects
                 // create tracking event
                 this.RecordTrackingLog(EAppSaleTrackingEvent.CreateTrackingEvent(EAppSaleTrackingEvent.EAppSaleTrackingEventEnum.Signed, "EappSale::myForm_FormStatusChanged"));
 
-                // stamp the date time sale was signed. Used to calc Status of Sale Days: TKT-0002081
+                // stamp the date time sale was signed. Used to calc Status of Sale Days
                 SaleSignedDate = System.Convert.ToDateTime(EappUtilities.TimeServerCheck("Sale Signed", DateTime.Now), new CultureInfo("en-US", false).DateTimeFormat);
             }
         }
@@ -1622,7 +1621,6 @@ namespace Pririvia.Eapp.BusinessObjects
             EappSaleFormsSignedEnum mySaleFormsSignedEnum = EappSaleFormsSignedEnum.NoAppRecords;
             int totalAppsDisplayed = 0;
             int totalAppsSigned = 0;
-            //TPLUS-1307
             foreach (EappForm oForm in EappFormCollection)
             {
                 if (oForm.FormInfo.Type == FormTypeEnumeration.Application)
@@ -1669,7 +1667,6 @@ namespace Pririvia.Eapp.BusinessObjects
             return GetPremium(0);
         }
         /// <summary>
-        /// TPLUS-1422
         /// </summary>
         /// <param name="dispositionCode"></param>
         /// <returns></returns>
@@ -1685,7 +1682,7 @@ namespace Pririvia.Eapp.BusinessObjects
         }
 
         /// <summary>
-        /// TPLUS-1683 - Pdf attachment ordering: allows a form only once per parent form in the sale
+        /// Pdf attachment ordering: allows a form only once per parent form in the sale
         /// </summary>
         /// <param name="formName"></param>
         /// <param name="parentForm"></param>
