@@ -104,10 +104,10 @@ namespace Pririvia.Eapp.BusinessObjects
                 // is no date of birth, so that case also gets a fresh object.
                 if (_Smoker == null) _Smoker = new CSmoker();
 
-                CSmoker t = _Smoker;
-                if (Age <= 14) t = new CSmoker();
+                CSmoker smoker = _Smoker;
+                if (Age <= 14) smoker = new CSmoker();
 
-                return t;
+                return smoker;
             }
             set
             {

@@ -223,9 +223,9 @@ namespace Pririvia.Eapp.BusinessObjects
                     var checkInPerson = frm.Controls.Find("chkInPerson", true)[0] as System.Windows.Forms.CheckBox;
                     if (checkInPerson != null && panel != null)
                     {
-                        var pp = panel.Location;
-                        var p2 = new Point(pp.X + startPoint.X, pp.Y + startPoint.Y);
-                        return new Point(p2.X + checkInPerson.Location.X + 30, p2.Y + panel.Height + 20);
+                        var panelLocation = panel.Location;
+                        var panelOnScreen = new Point(panelLocation.X + startPoint.X, panelLocation.Y + startPoint.Y);
+                        return new Point(panelOnScreen.X + checkInPerson.Location.X + 30, panelOnScreen.Y + panel.Height + 20);
                     }
                 }
                 return new Point(); // Cannot find location
