@@ -380,9 +380,9 @@ namespace Pririvia.FormFillerControls
 				if(i != null)
 				{
 					Size Paper = GetPaperSize(this.PaperSize);
-					// GetThumbnailImage requires an abort delegate, and catchme always returns
+					// GetThumbnailImage requires an abort delegate, and ThumbnailAbort always returns
 					// false.
-					tp.BackgroundImage = i.GetThumbnailImage(Paper.Width, Paper.Height, new Image.GetThumbnailImageAbort(catchme), IntPtr.Zero);
+					tp.BackgroundImage = i.GetThumbnailImage(Paper.Width, Paper.Height, new Image.GetThumbnailImageAbort(ThumbnailAbort), IntPtr.Zero);
 					i.Dispose();
 				}
 			}
@@ -527,7 +527,7 @@ namespace Pririvia.FormFillerControls
 
 		
 		// dummy function
-		private bool catchme()
+		private bool ThumbnailAbort()
 		{
 			return false;
 		}
