@@ -81,17 +81,6 @@ namespace Pririvia.Eapp.BusinessObjects
 				bool bExists = false;
 				foreach(EappData o in _EappDataCollection)
 				{
-					if(o.Instance == Instance && o.KeyObject == KeyObject && o.KeyField == KeyField)
-					{
-						//If this is not blank
-						if(Instance != "" && Instance != null)
-						{
-							o.Value = Value;
-							bExists = true;
-							break;
-						}
-					}
-
 					//If the keyObject, KeyField and instance key are the same, it is the same object
 					if(o.KeyObject == KeyObject && o.Instance == Instance)
 						if(o.KeyField == KeyField)
