@@ -156,15 +156,12 @@ namespace Pririvia.Eapp.BusinessObjects
 
         public void Remove(string key)
         {
-            if (this.BaseGet(key) != null)
+            if (this.BaseGet(key) is ObjectContainer container)
             {
-                if (this.BaseGet(key) is ObjectContainer container)
-                {
-                    // Detach before removing so the removed container stops notifying this list;
-                    // removing an absent key does nothing.
-                    container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
-                    container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
-                }
+                // Detach before removing so the removed container stops notifying this list;
+                // removing an absent key does nothing.
+                container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+                container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
             }
             this.BaseRemove(key);
         }
