@@ -257,9 +257,9 @@ namespace Pririvia.Eapp.Pdf
 						(planState.EndDate >= criteria.CalculationDate || planState.EndDate < planState.StartDate))
 					{
 						psd = planState;					
-						// This overwrites IssueRange on the stored row itself with the 0–99 range,
-						// replacing the one built from AgeLow/AgeHigh.
-						psd.IssueRange = iss;
+						// This sets IssueRange on the stored row itself to a range built from its
+						// AgeLow/AgeHigh and the calculation date.
+						psd.IssueRange = new AgeRange(planState.AgeLow, planState.AgeHigh, planState.AgeCalculationRule, criteria.CalculationDate);
 						break;
 					}
 				}
@@ -288,8 +288,7 @@ namespace Pririvia.Eapp.Pdf
 		{
 			// Call only when IsAvailable is true. Otherwise psd is null and this throws.
 			PlanStateData psd = GetPlanStateData(criteria);
-			AgeRange issRange = psd.IssueRange;
-			return issRange;
+			return psd.IssueRange;
 		}
 	}
 

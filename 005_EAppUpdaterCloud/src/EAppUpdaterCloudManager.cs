@@ -76,8 +76,8 @@ namespace EAppUpdaterCloud
             bool hasGetData = CallStepFuntion();
 
             // If all three attempts end in Gateway Timeout, CallStepFuntion still returns true
-            // without setting _eAppLoginResponse. On a fresh instance, this null check turns that
-            // case into a null result.
+            // without setting _eAppLoginResponse. It clears that field first, so this null check
+            // turns that case into a null result.
             bool isValidCloudReturnData = hasGetData && _eAppLoginResponse != null;
             if (!isValidCloudReturnData)
             {
@@ -179,8 +179,7 @@ namespace EAppUpdaterCloud
             User user = null;
 
             // The name and password come from the sign-in input, not from the cloud user.
-            int userId = cloudUser.Id;
-            user = new User(userId, _userName, _password);
+            user = new User(cloudUser.Id, _userName, _password);
             user.FullName = cloudUser.FullName;
             user.Email = cloudUser.Email;
             user.TaxId = cloudUser.TaxId;
@@ -364,6 +363,7 @@ namespace EAppUpdaterCloud
         {
             Logger.Info("EAppUpdaterCloud Manager::CallStepFuntion Started.");
             string downloadDataResponse = string.Empty;
+            _eAppLoginResponse = null;
 
             using (HttpClient client = new HttpClient())
             {

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing.Design;
-using StringFormatIP = System.Drawing.StringFormat;
-using ControlIP = System.Windows.Forms.Control;
 using Microsoft.Ink;
 using System.Diagnostics;
 using System.Collections;
@@ -411,7 +409,7 @@ namespace Pririvia.FormFillerControls
         {
             if( ( DrawText ) && ( !String.IsNullOrEmpty( this.Text ) ) && ( IsUsedInInherited ) )
             {
-                StringFormatIP _Format = new StringFormatIP();
+                StringFormat _Format = new StringFormat();
                 _Format.LineAlignment = StringAlignment.Near;
                 _Format.FormatFlags = StringFormatFlags.FitBlackBox;                
 
@@ -616,7 +614,7 @@ namespace Pririvia.FormFillerControls
 
         protected override void OnLeave( EventArgs e )
         {
-            bool IsTempChildOwnerName = true;
+            bool isNotChildOwnerName = true;
             // For these child owner names the text still goes into AutoCompleteList, but
             // BoundAutoCompleteLeave is not raised.
             if (this.Name.ToUpper().Equals("TxtChild1OwnerName".ToUpper()) || this.Name.ToUpper().Equals("TxtChild2OwnerName".ToUpper())
@@ -624,7 +622,7 @@ namespace Pririvia.FormFillerControls
             || this.Name.ToUpper().Equals("TxtChild5OwnerName".ToUpper()) || this.Name.ToUpper().Equals("TxtChild6OwnerName".ToUpper())
             || this.Name.ToUpper().Equals("TxtChild7OwnerName".ToUpper()) || this.Name.ToUpper().Equals("TxtChild8OwnerName".ToUpper()))
             {
-                IsTempChildOwnerName = false;
+                isNotChildOwnerName = false;
             }
 
             if (this.Name.ToUpper().Equals("TxtItinNumber".ToUpper()) || this.Name.ToUpper().Equals("TxtOtherCountry1Tin".ToUpper())
@@ -664,9 +662,8 @@ namespace Pririvia.FormFillerControls
 
                 if( !String.IsNullOrEmpty( BoundPropertyName ) && _UsesAutoCompleteList )
                 {
-                    if (IsTempChildOwnerName) { 
-                        BoundAutoCompleteArgs e2 = new BoundAutoCompleteArgs( this, Text );
-                        OnBoundAutoCompleteLeave( e2 );
+                    if (isNotChildOwnerName) { 
+                        OnBoundAutoCompleteLeave( new BoundAutoCompleteArgs( this, Text ) );
                     }
                 }
             }
@@ -750,7 +747,7 @@ namespace Pririvia.FormFillerControls
                                 if( _Size.Width > this.Width )
                                 {
                                     lastspace = -1;
-                                    lastspace = (int)TestLine.LastIndexOf( " " );
+                                    lastspace = TestLine.LastIndexOf( " " );
 
                                     if( lastspace == -1 )
                                     {
@@ -932,8 +929,7 @@ namespace Pririvia.FormFillerControls
                     backUpButton.BringToFront();
                     backUpButton.Click += new EventHandler( Back_Click );
                     backUpButton.Text = "w";
-                    Font _Font = new Font( "Marlett", 8 );
-                    backUpButton.Font = _Font;
+                    backUpButton.Font = new Font( "Marlett", 8 );
 
                     Button closeButton = new Button();
                     IE.Controls.Add( closeButton );
@@ -946,8 +942,7 @@ namespace Pririvia.FormFillerControls
                     closeButton.BringToFront();
                     closeButton.Click += new EventHandler( Close_Click );
                     closeButton.Text = "a";
-                    Font _Font2 = new Font( "Marlett", 10 );
-                    closeButton.Font = _Font2;
+                    closeButton.Font = new Font( "Marlett", 10 );
                 }
             }
         }

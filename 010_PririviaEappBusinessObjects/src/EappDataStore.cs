@@ -81,20 +81,8 @@ namespace Pririvia.Eapp.BusinessObjects
 				bool bExists = false;
 				foreach(EappData o in _EappDataCollection)
 				{
-					if(o.Instance == Instance)
-					{
-						//If this is not blank
-						if(Instance != "" && Instance != null)
-						{
-							o.Value = Value;
-							bExists = true;
-							break;
-						}
-					}
-
-					//If the keyObject, and KeyField are the same, it is the same object, 
-					//except for the instance key
-					if(o.KeyObject == KeyObject)
+					//If the keyObject, KeyField and instance key are the same, it is the same object
+					if(o.KeyObject == KeyObject && o.Instance == Instance)
 						if(o.KeyField == KeyField)
 						{
 							o.Value = Value;

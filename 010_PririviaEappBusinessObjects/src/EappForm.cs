@@ -274,8 +274,6 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             if (SectionList != null)
             {
-                ObjectChangedArgs ocArgs;
-
                 if (!string.IsNullOrEmpty(secName) && SectionList.Contains(secName))
                 {
                     int sizes = int.Parse(SectionList[secName].ToString());
@@ -286,8 +284,7 @@ namespace Pririvia.Eapp.BusinessObjects
                 else
                     SectionList.Add(secName, "1");
 
-                ocArgs = new ObjectChangedArgs(SectionList, "Section");
-                Handle_ObjectChanged(this, ocArgs);
+                Handle_ObjectChanged(this, new ObjectChangedArgs(SectionList, "Section"));
             }
         }
         /// <summary>
@@ -307,8 +304,7 @@ namespace Pririvia.Eapp.BusinessObjects
                         sizes = 0;
                     else
                         SectionList.Add(secName, sizes.ToString());
-                    ObjectChangedArgs ocArgs = new ObjectChangedArgs(SectionList, "Section");
-                    Handle_ObjectChanged(this, ocArgs);
+                    Handle_ObjectChanged(this, new ObjectChangedArgs(SectionList, "Section"));
                 }
             }
         }
@@ -383,10 +379,10 @@ namespace Pririvia.Eapp.BusinessObjects
 		public void LoadData()
 		{
 			LogMethod( "EappForm::LoadData(1) - Begin" );
-            string applicationDate = FormData.ApplicationDate.ToString();
-            applicationDate = FormData.FormDataStore.Get( "Form", "TrackID" ).Value.ToString();
+            string trackId = FormData.ApplicationDate.ToString();
+            trackId = FormData.FormDataStore.Get( "Form", "TrackID" ).Value.ToString();
             // TrackID is seeded with ObjectID only when it is empty, so an existing id is kept.
-            if ( applicationDate == "" )
+            if ( trackId == "" )
             {
                 FormData.FormDataStore.Set( "Form", "TrackID", "", "", ObjectID.ToString() );
             }

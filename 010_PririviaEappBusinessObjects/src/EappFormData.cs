@@ -68,33 +68,33 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             get
             {
-                ArrayList ac = new System.Collections.ArrayList();
+                ArrayList coverages = new System.Collections.ArrayList();
 
-                AddCoverage(ac, LifeCoverage);
-                AddCoverage(ac, LifeSpouseCoverage);
-                AddCoverage(ac, LifeChild1Coverage);
-                AddCoverage(ac, LifeChild2Coverage);
-                AddCoverage(ac, LifeChild3Coverage);
-                AddCoverage(ac, LifeChild4Coverage);
-                AddCoverage(ac, LifeChild5Coverage);
-                AddCoverage(ac, LifeChild6Coverage);
-                AddCoverage(ac, LifeChild7Coverage);
-                AddCoverage(ac, LifeChild8Coverage);
-                AddCoverage(ac, LifeChild9Coverage);
-                AddCoverage(ac, AccidentCoverage);
-                AddCoverage(ac, HospitalCoverage);
-                AddCoverage(ac, CriticalIllnessCoverage);
-                AddCoverage(ac, CancerCoverage);
-                AddCoverage(ac, Cancer2Coverage);                
+                AddCoverage(coverages, LifeCoverage);
+                AddCoverage(coverages, LifeSpouseCoverage);
+                AddCoverage(coverages, LifeChild1Coverage);
+                AddCoverage(coverages, LifeChild2Coverage);
+                AddCoverage(coverages, LifeChild3Coverage);
+                AddCoverage(coverages, LifeChild4Coverage);
+                AddCoverage(coverages, LifeChild5Coverage);
+                AddCoverage(coverages, LifeChild6Coverage);
+                AddCoverage(coverages, LifeChild7Coverage);
+                AddCoverage(coverages, LifeChild8Coverage);
+                AddCoverage(coverages, LifeChild9Coverage);
+                AddCoverage(coverages, AccidentCoverage);
+                AddCoverage(coverages, HospitalCoverage);
+                AddCoverage(coverages, CriticalIllnessCoverage);
+                AddCoverage(coverages, CancerCoverage);
+                AddCoverage(coverages, Cancer2Coverage);                
 
-                return ac;
+                return coverages;
             }
         }
 
-        private void AddCoverage(ArrayList coverage, ApplicationCoverage ac)
+        private void AddCoverage(ArrayList coverages, ApplicationCoverage coverage)
         {
-            if (ac != null)
-                coverage.Add(ac);
+            if (coverage != null)
+                coverages.Add(coverage);
         }
 		
 		public ObjectContainerList ObjectContainerCollection
@@ -520,7 +520,7 @@ namespace Pririvia.Eapp.BusinessObjects
 				}
 				else 
 				{
-					dt = Convert.ToDateTime(s);
+					dt = Convert.ToDateTime(s, new System.Globalization.CultureInfo("en-US", false).DateTimeFormat);
 				}
 				return dt;
 			}
@@ -639,11 +639,11 @@ namespace Pririvia.Eapp.BusinessObjects
 
 			foreach (object o in ObjectCollection.Values) 
 			{
-				EappBase eposForm = o as EappBase;
+				EappBase businessObject = o as EappBase;
 
-				if ( eposForm != null )
+				if ( businessObject != null )
 				{
-					eposForm.Unlock(formId);								
+					businessObject.Unlock(formId);								
 				}
 			}
 		}
@@ -711,8 +711,9 @@ namespace Pririvia.Eapp.BusinessObjects
 				else 
 				{
 					// The value is stored first so that the handler, which reads coverages and
-					// people through the collection, sees the new value.
-					SetObject(key, newValue);
+					// people through the collection, sees the new value. A Money value is stored
+					// by the handler itself, after it compares the bill types.
+					if (key != "Money" || !(newValue is EappMoney)) SetObject(key, newValue);
 					// Cause the changed to be called manually.
 					Handle_ObjectChanged(this, new ObjectChangedArgs(newValue, key));
 				}
@@ -772,7 +773,7 @@ namespace Pririvia.Eapp.BusinessObjects
 				retVal = true;
 			}
 
-			// Also true when base life names a spouse and any rider reports IsCovered(2). Every
+			// Also true when base life names a spouse and any rider covers the spouse. Every
 			// entry in Riders must be a Rider, or the cast throws.
 			if(!retVal)
 			{
@@ -781,7 +782,7 @@ namespace Pririvia.Eapp.BusinessObjects
 					foreach (IPlan ip in LifeCoverage.Riders)
 					{
 						Rider r = (Rider) ip;
-						if(r.InsuredsCovered.IsCovered(2))
+						if(r.InsuredsCovered.IsCovered(Pririvia.Eapp.Pdf.CInsureds.Spouse))
 							retVal = true;
 					}
 				}
@@ -823,15 +824,15 @@ namespace Pririvia.Eapp.BusinessObjects
 						|| CancerCoverage != null && CancerCoverage.Criteria.Child != null 
 						|| Cancer2Coverage != null && Cancer2Coverage.Criteria.Child != null
 						|| HospitalCoverage != null && HospitalCoverage.Criteria.Child != null 
-						|| ( LifeCoverage != null && LifeCoverage.Criteria.Child != null && WhoIsCovered(LifeCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child))) 
+						|| ( LifeCoverage != null && LifeCoverage.Criteria.Child != null && WhoIsCovered(LifeCoverage, Pririvia.Eapp.Pdf.CInsureds.Child))) 
 					 retVal = true;		
 					break;
 				case 19:
-					if((AccidentCoverage != null && AccidentCoverage.Criteria.Child != null)|| ( LifeCoverage != null && LifeCoverage.Criteria.Child != null && WhoIsCovered(LifeCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child))) 
+					if((AccidentCoverage != null && AccidentCoverage.Criteria.Child != null)|| ( LifeCoverage != null && LifeCoverage.Criteria.Child != null && WhoIsCovered(LifeCoverage, Pririvia.Eapp.Pdf.CInsureds.Child))) 
 					 retVal = true;		
 					break;
 				case 20:
-					if(LifeCoverage != null && LifeCoverage.Criteria.Child != null && WhoIsCovered(LifeCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child))
+					if(LifeCoverage != null && LifeCoverage.Criteria.Child != null && WhoIsCovered(LifeCoverage, Pririvia.Eapp.Pdf.CInsureds.Child))
 						 retVal = true;		
 					break;
 				default:
@@ -846,7 +847,7 @@ namespace Pririvia.Eapp.BusinessObjects
 			bool retVal = false;
 
 
-			// True for any child life slot, or for a base life rider reporting IsCovered(4) when
+			// True for any child life slot, or for a base life rider covering a child when
 			// base life names a child.
 			if(!(LifeChild1Coverage == null && LifeChild2Coverage == null && LifeChild3Coverage == null && LifeChild4Coverage == null && LifeChild5Coverage == null && LifeChild6Coverage == null
 				&& LifeChild7Coverage == null && LifeChild8Coverage == null && LifeChild9Coverage == null))
@@ -861,7 +862,7 @@ namespace Pririvia.Eapp.BusinessObjects
 					foreach (IPlan ip in LifeCoverage.Riders)
 					{
 						Rider r = (Rider) ip;
-						if(r.InsuredsCovered.IsCovered(4))
+						if(r.InsuredsCovered.IsCovered(Pririvia.Eapp.Pdf.CInsureds.Child))
 							retVal = true;
 					}
 				}
@@ -875,7 +876,7 @@ namespace Pririvia.Eapp.BusinessObjects
 			bool retVal = false;
 
 			// True for the union of child life slots, child criteria on the other plans, and base
-			// life riders reporting IsCovered(4).
+			// life riders covering a child.
 			if(!(LifeChild1Coverage == null && (AccidentCoverage == null || AccidentCoverage.Criteria.Child == null)
 				&& (CancerCoverage == null || CancerCoverage.Criteria.Child == null)
 				&& (Cancer2Coverage == null || Cancer2Coverage.Criteria.Child == null)
@@ -894,7 +895,7 @@ namespace Pririvia.Eapp.BusinessObjects
 					foreach (IPlan ip in LifeCoverage.Riders)
 					{
 						Rider r = (Rider) ip;
-						if(r.InsuredsCovered.IsCovered(4))
+						if(r.InsuredsCovered.IsCovered(Pririvia.Eapp.Pdf.CInsureds.Child))
 							retVal = true;
 					}
 				}
@@ -1765,42 +1766,42 @@ namespace Pririvia.Eapp.BusinessObjects
 			EappDataStore eds = FormDataStore;
 			
 			//Now Save off some information from the collection
-			eds.Set("Life", "Primary", String.Empty, String.Empty, this.WhoIsCovered(LifeCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
-			eds.Set("Life", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(LifeCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
-			eds.Set("Life", "Child", String.Empty, String.Empty, this.WhoIsCovered(LifeCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
+			eds.Set("Life", "Primary", String.Empty, String.Empty, this.WhoIsCovered(LifeCoverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+			eds.Set("Life", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(LifeCoverage, Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
+			eds.Set("Life", "Child", String.Empty, String.Empty, this.WhoIsCovered(LifeCoverage, Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
 
-			eds.Set("LifeSpouseSpouse", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(LifeSpouseCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+			eds.Set("LifeSpouseSpouse", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(LifeSpouseCoverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
 			
-			eds.Set("LifeChildChild", "Child1", String.Empty, String.Empty, this.WhoIsCovered(LifeChild1Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
-			eds.Set("LifeChildChild", "Child2", String.Empty, String.Empty, this.WhoIsCovered(LifeChild2Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child3", String.Empty, String.Empty, this.WhoIsCovered(LifeChild3Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child4", String.Empty, String.Empty, this.WhoIsCovered(LifeChild4Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child5", String.Empty, String.Empty, this.WhoIsCovered(LifeChild5Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child6", String.Empty, String.Empty, this.WhoIsCovered(LifeChild6Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child7", String.Empty, String.Empty, this.WhoIsCovered(LifeChild7Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child8", String.Empty, String.Empty, this.WhoIsCovered(LifeChild8Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
-			eds.Set("LifeChildChild", "Child9", String.Empty, String.Empty, this.WhoIsCovered(LifeChild9Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child1", String.Empty, String.Empty, this.WhoIsCovered(LifeChild1Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+			eds.Set("LifeChildChild", "Child2", String.Empty, String.Empty, this.WhoIsCovered(LifeChild2Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child3", String.Empty, String.Empty, this.WhoIsCovered(LifeChild3Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child4", String.Empty, String.Empty, this.WhoIsCovered(LifeChild4Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child5", String.Empty, String.Empty, this.WhoIsCovered(LifeChild5Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child6", String.Empty, String.Empty, this.WhoIsCovered(LifeChild6Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child7", String.Empty, String.Empty, this.WhoIsCovered(LifeChild7Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child8", String.Empty, String.Empty, this.WhoIsCovered(LifeChild8Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
+			eds.Set("LifeChildChild", "Child9", String.Empty, String.Empty, this.WhoIsCovered(LifeChild9Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());	
 
-			eds.Set("Accident", "Primary", string.Empty, string.Empty, this.WhoIsCovered(AccidentCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary, 1).ToString());
-			eds.Set("Accident", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(AccidentCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Spouse, 2).ToString());
-			eds.Set("Accident", "Child", String.Empty, String.Empty, this.WhoIsCovered(AccidentCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child, 3).ToString());
+			eds.Set("Accident", "Primary", string.Empty, string.Empty, this.WhoIsCovered(AccidentCoverage, Pririvia.Eapp.Pdf.CInsureds.Primary, 1).ToString());
+			eds.Set("Accident", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(AccidentCoverage, Pririvia.Eapp.Pdf.CInsureds.Spouse, 2).ToString());
+			eds.Set("Accident", "Child", String.Empty, String.Empty, this.WhoIsCovered(AccidentCoverage, Pririvia.Eapp.Pdf.CInsureds.Child, 3).ToString());
 
 
-			eds.Set("Cancer", "Primary", string.Empty, string.Empty, this.WhoIsCovered(CancerCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
-			eds.Set("Cancer", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(CancerCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
-			eds.Set("Cancer", "Child", String.Empty, String.Empty, this.WhoIsCovered(CancerCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
+			eds.Set("Cancer", "Primary", string.Empty, string.Empty, this.WhoIsCovered(CancerCoverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+			eds.Set("Cancer", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(CancerCoverage, Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
+			eds.Set("Cancer", "Child", String.Empty, String.Empty, this.WhoIsCovered(CancerCoverage, Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
 			
 
-            eds.Set("Cancer2", "Primary", string.Empty, string.Empty, WhoIsCovered(Cancer2Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
-            eds.Set("Cancer2", "Spouse", String.Empty, String.Empty, WhoIsCovered(Cancer2Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
-            eds.Set("Cancer2", "Child", String.Empty, String.Empty, WhoIsCovered(Cancer2Coverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
+            eds.Set("Cancer2", "Primary", string.Empty, string.Empty, WhoIsCovered(Cancer2Coverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+            eds.Set("Cancer2", "Spouse", String.Empty, String.Empty, WhoIsCovered(Cancer2Coverage, Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
+            eds.Set("Cancer2", "Child", String.Empty, String.Empty, WhoIsCovered(Cancer2Coverage, Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
 
-			eds.Set("Hospital", "Primary", string.Empty, string.Empty, WhoIsCovered(HospitalCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
-			eds.Set("Hospital", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(HospitalCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
-			eds.Set("Hospital", "Child", String.Empty, String.Empty, this.WhoIsCovered(HospitalCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
+			eds.Set("Hospital", "Primary", string.Empty, string.Empty, WhoIsCovered(HospitalCoverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+			eds.Set("Hospital", "Spouse", String.Empty, String.Empty, this.WhoIsCovered(HospitalCoverage, Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
+			eds.Set("Hospital", "Child", String.Empty, String.Empty, this.WhoIsCovered(HospitalCoverage, Pririvia.Eapp.Pdf.CInsureds.Child).ToString());
 
-			eds.Set("CriticalIllness", "Primary", string.Empty, string.Empty, WhoIsCovered(CriticalIllnessCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
-			eds.Set("CriticalIllness", "Spouse", String.Empty, String.Empty,  WhoIsCovered(CriticalIllnessCoverage, (int)Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
+			eds.Set("CriticalIllness", "Primary", string.Empty, string.Empty, WhoIsCovered(CriticalIllnessCoverage, Pririvia.Eapp.Pdf.CInsureds.Primary).ToString());
+			eds.Set("CriticalIllness", "Spouse", String.Empty, String.Empty,  WhoIsCovered(CriticalIllnessCoverage, Pririvia.Eapp.Pdf.CInsureds.Spouse).ToString());
 			
 		
 		}

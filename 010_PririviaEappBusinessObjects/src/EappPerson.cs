@@ -104,10 +104,10 @@ namespace Pririvia.Eapp.BusinessObjects
                 // is no date of birth, so that case also gets a fresh object.
                 if (_Smoker == null) _Smoker = new CSmoker();
 
-                CSmoker t = _Smoker;
-                if (Age <= 14) t = new CSmoker();
+                CSmoker smoker = _Smoker;
+                if (Age <= 14) smoker = new CSmoker();
 
-                return t;
+                return smoker;
             }
             set
             {
@@ -256,16 +256,16 @@ namespace Pririvia.Eapp.BusinessObjects
             set
             {
                 string strCurrentSex = BoundSex;
-                CSex curSex = null;
+                CSex newSex = null;
 
                 // "" clears the sex to null. The first value is taken without IsAllowedToChange,
                 // and later values are compared as character code strings.
                 if (value != "")
-                    curSex = new CSex(value);
+                    newSex = new CSex(value);
 
-                if (string.IsNullOrEmpty(strCurrentSex) || (strCurrentSex != value && IsAllowedToChange("Sex", _Sex, curSex, "Sex")))
+                if (string.IsNullOrEmpty(strCurrentSex) || (strCurrentSex != value && IsAllowedToChange("Sex", _Sex, newSex, "Sex")))
                 {
-                    _Sex = curSex;
+                    _Sex = newSex;
                     OnObjectChanged(new ObjectChangedArgs(this, "Sex"));
                 }
             }
@@ -481,7 +481,10 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             // Each assignment goes through its property setter, so change checks, logging and
             // notices apply as for user input.
-            this.FullName = "";
+            CheckName();
+            this.FirstName = "";
+            this.LastName = "";
+            OnObjectDescriptionChanged();
             this.BoundSex = "";
             this.DateOfBirth = "";
             this.Disclosure = "";

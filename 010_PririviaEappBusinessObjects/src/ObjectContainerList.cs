@@ -36,13 +36,15 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             // Re-hooks each container to this list and each container to its held object, one
             // subscription apiece.
-            foreach (ObjectContainer baseGetAllValue in this.BaseGetAllValues())
+            foreach (ObjectContainer container in this.BaseGetAllValues())
             {
-                baseGetAllValue.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
-                baseGetAllValue.ObjectChanged += new ObjectChangedHandler(this.Handle_ObjectChanged);
-                baseGetAllValue.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
-                baseGetAllValue.MayObjectChange += new MayObjectChangeHandler(this.Handle_MayObjectChange);
-                baseGetAllValue.WireUpEvents();
+                if (container == null)
+                    continue;
+                container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+                container.ObjectChanged += new ObjectChangedHandler(this.Handle_ObjectChanged);
+                container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
+                container.MayObjectChange += new MayObjectChangeHandler(this.Handle_MayObjectChange);
+                container.WireUpEvents();
             }
         }
 
@@ -64,12 +66,12 @@ namespace Pririvia.Eapp.BusinessObjects
             {
                 // Detach the replaced container first so it no longer forwards into this list.
                 // BaseSet adds the key if absent.
-                if (this.ContainsKey(key) && this.BaseGet(key) is ObjectContainer baseGet)
+                if (this.BaseGet(key) is ObjectContainer container)
                 {
-                    baseGet.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
-                    baseGet.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
+                    container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+                    container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
                 }
-                this.BaseSet(key, (object)value);
+                this.BaseSet(key, value);
                 // A null container is stored but never wired. Unlike Add, setting through the
                 // indexer raises no ObjectChanged.
                 if (value == null)
@@ -101,7 +103,7 @@ namespace Pririvia.Eapp.BusinessObjects
         {
             get
             {
-                return (string[])this.BaseGetAllValues(Type.GetType("System.String"));
+                return Array.ConvertAll(this.BaseGetAllValues(), value => value == null ? null : value.ToString());
             }
         }
 
@@ -115,18 +117,18 @@ namespace Pririvia.Eapp.BusinessObjects
 
         public bool ContainsKey(string key)
         {
-            bool flag = false;
-            foreach (string str in this.BaseGetAllKeys())
+            bool found = false;
+            foreach (string existingKey in this.BaseGetAllKeys())
             {
                 // Compares with string equality by scanning every key, so the cost grows with the
                 // count.
-                if (key == str)
+                if (key == existingKey)
                 {
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
 
         public void Add(ObjectContainer value)
@@ -141,7 +143,7 @@ namespace Pririvia.Eapp.BusinessObjects
             // raised.
             if (this.ContainsKey(key))
                 return;
-            this.BaseAdd(key, (object)value);
+            this.BaseAdd(key, value);
             if (value == null)
                 return;
             value.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
@@ -149,20 +151,17 @@ namespace Pririvia.Eapp.BusinessObjects
             value.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
             value.MayObjectChange += new MayObjectChangeHandler(this.Handle_MayObjectChange);
             // Announces the new entry with this list as sender and the container's key.
-            this.Handle_ObjectChanged((object)this, new ObjectChangedArgs(value.ObjectHeld, value.Key));
+            this.Handle_ObjectChanged(this, new ObjectChangedArgs(value.ObjectHeld, value.Key));
         }
 
         public void Remove(string key)
         {
-            if (this.ContainsKey(key))
+            if (this.BaseGet(key) is ObjectContainer container)
             {
-                if (this.BaseGet(key) is ObjectContainer baseGet)
-                {
-                    // Detach before removing so the removed container stops notifying this list;
-                    // removing an absent key does nothing.
-                    baseGet.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
-                    baseGet.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
-                }
+                // Detach before removing so the removed container stops notifying this list;
+                // removing an absent key does nothing.
+                container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+                container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
             }
             this.BaseRemove(key);
         }
@@ -170,20 +169,22 @@ namespace Pririvia.Eapp.BusinessObjects
         public void Remove(int index)
         {
             // An index outside the collection makes BaseGet throw before anything is removed.
-            if (this.BaseGet(index) is ObjectContainer baseGet)
+            if (this.BaseGet(index) is ObjectContainer container)
             {
-                baseGet.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
-                baseGet.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
+                container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+                container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
             }
             this.BaseRemoveAt(index);
         }
 
         public void Clear()
         {
-            foreach (ObjectContainer baseGetAllValue in this.BaseGetAllValues())
+            foreach (ObjectContainer container in this.BaseGetAllValues())
             {
-                baseGetAllValue.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
-                baseGetAllValue.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
+                if (container == null)
+                    continue;
+                container.ObjectChanged -= new ObjectChangedHandler(this.Handle_ObjectChanged);
+                container.MayObjectChange -= new MayObjectChangeHandler(this.Handle_MayObjectChange);
             }
             this.BaseClear();
         }

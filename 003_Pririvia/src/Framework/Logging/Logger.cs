@@ -14,7 +14,7 @@ namespace Pririvia.Framework.Logging
         private string _logFile;
         private PriorityEnumeration _logLevel;
         private int _MaxLogGenerations = 5;
-        private int _GenerationFileSize = (int)(1 * 1048576);
+        private int _GenerationFileSize = 1 * 1048576;
 
         public string LogFile
         {
@@ -67,8 +67,7 @@ namespace Pririvia.Framework.Logging
         public static PriorityEnumeration ParsePriority(string priority)
         {
           PriorityEnumeration level = Pririvia.Framework.Logging.PriorityEnumeration.INFO;
-          string s = priority.ToUpper();
-          switch (s)
+          switch (priority.ToUpper())
           {
             case("DEBUG"):
               level = Framework.Logging.PriorityEnumeration.DEBUG;
@@ -98,6 +97,7 @@ namespace Pririvia.Framework.Logging
 		{
 			this.LogFile = Pririvia.Framework.Settings.ROSettings.Get_Value("Application","Logging", "LogFile", "logFile.log");
 			string level = Pririvia.Framework.Settings.ROSettings.Get_Value("Application","Logging", "Level", "OFF");
+			this._logLevel = ParsePriority(level);
 		}
 
         public Logger(string file)
@@ -140,13 +140,13 @@ namespace Pririvia.Framework.Logging
 
                 try
                 {
-                    this.sw = File.AppendText(this._logFile);
-                    lock (this.sw)
+                    lock (this)
                     {
+                        this.sw = File.AppendText(this._logFile);
                         sw.WriteLine("{0} : {4} : {3} :{1}: {2}", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss:fff"), priority.ToString().PadRight(10), logMessage, sender.GetType().ToString().PadRight(30), _sessionId);
                         sw.Flush();
+                        sw.Close();
                     }
-                    sw.Close();
                 }
                 catch { }
             }

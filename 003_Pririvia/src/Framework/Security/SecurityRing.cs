@@ -59,22 +59,22 @@ namespace Pririvia.Framework.Security {
 		/// token throws.
 		/// </summary>
 		public virtual bool Contains(ISecurityToken token) {
-			bool flag = false;
+			bool found = false;
 			foreach (ISecurityToken item in _Tokens) {
 				if (token.Equals(item)) {
-					flag = true;
+					found = true;
 					break;
 				}
 			}
-			if (!flag) {
+			if (!found) {
 				foreach (ISecurityRing item in _Rings) {
 					if (item.Contains(token)) {
-						flag = true;
+						found = true;
 						break;
 					}
 				}
 			}
-			return flag;
+			return found;
 		}
 
 		/// <summary>
@@ -92,14 +92,14 @@ namespace Pririvia.Framework.Security {
 		}
 
 		public virtual bool ContainsRing(ISecurityRing ring) {
-			bool flag = false;
+			bool found = false;
 			foreach (ISecurityRing item in _Rings) {
 				if ((item.Id == ring.Id) && (item.IsUserDefined == ring.IsUserDefined)) {
-					flag = true;
+					found = true;
 					break;
 				}
 			}
-			return flag;
+			return found;
 		}
 	    
 		/// <summary>
@@ -110,9 +110,7 @@ namespace Pririvia.Framework.Security {
 			int index = -1;
 			for (int i = 0; i < _Tokens.Count; i++) {
 				ISecurityToken item = (ISecurityToken) _Tokens[i];
-				int item_id = item.Id;
-				int token_id = token.Id;
-				if (item_id == token_id) {
+				if (item.Id == token.Id) {
 					index = i;
 					break;
 				}

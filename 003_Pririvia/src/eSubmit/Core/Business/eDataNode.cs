@@ -641,31 +641,31 @@ namespace Pririvia.eSubmit.Core.Business
 
         public override void HookUpHandler(IPririviaBase o)
         {
-            eDataNode ailbase = o as eDataNode;
-            if (ailbase != null)
+            eDataNode node = o as eDataNode;
+            if (node != null)
             {
-                ailbase.DataChanged -= new DataChangingEventHandler(HandleDataChanged);
-                ailbase.DataChanging -= new DataChangingEventHandler(HandleDataChanging);
-                ailbase.LockChanged -= new DataChangingEventHandler(HandleLockChanged);
-                ailbase.RequestNode -= new RequestNodeEventHandler(HandleRequestNode);
+                node.DataChanged -= new DataChangingEventHandler(HandleDataChanged);
+                node.DataChanging -= new DataChangingEventHandler(HandleDataChanging);
+                node.LockChanged -= new DataChangingEventHandler(HandleLockChanged);
+                node.RequestNode -= new RequestNodeEventHandler(HandleRequestNode);
 
-                ailbase.DataChanged += new DataChangingEventHandler(HandleDataChanged);
-                ailbase.DataChanging += new DataChangingEventHandler(HandleDataChanging);
-                ailbase.LockChanged += new DataChangingEventHandler(HandleLockChanged);
-                ailbase.RequestNode += new RequestNodeEventHandler(HandleRequestNode);
+                node.DataChanged += new DataChangingEventHandler(HandleDataChanged);
+                node.DataChanging += new DataChangingEventHandler(HandleDataChanging);
+                node.LockChanged += new DataChangingEventHandler(HandleLockChanged);
+                node.RequestNode += new RequestNodeEventHandler(HandleRequestNode);
             }
             base.HookUpHandler(o);
         }
 
         public override void UnhookHandler(IPririviaBase o)
         {
-            eDataNode ailbase = o as eDataNode;
-            if (ailbase != null)
+            eDataNode node = o as eDataNode;
+            if (node != null)
             {
-                ailbase.DataChanged -= new DataChangingEventHandler(HandleDataChanged);
-                ailbase.DataChanging -= new DataChangingEventHandler(HandleDataChanging);
-                ailbase.LockChanged -= new DataChangingEventHandler(HandleLockChanged);
-                ailbase.RequestNode -= new RequestNodeEventHandler(HandleRequestNode);
+                node.DataChanged -= new DataChangingEventHandler(HandleDataChanged);
+                node.DataChanging -= new DataChangingEventHandler(HandleDataChanging);
+                node.LockChanged -= new DataChangingEventHandler(HandleLockChanged);
+                node.RequestNode -= new RequestNodeEventHandler(HandleRequestNode);
             }
             base.UnhookHandler(o);
         }
@@ -702,6 +702,7 @@ namespace Pririvia.eSubmit.Core.Business
                 {
                     if (reader.LocalName == "eDataNode")
                     {
+                        ReadXml10(reader);
                         return;
                     }
                 }
@@ -720,7 +721,7 @@ namespace Pririvia.eSubmit.Core.Business
 
         public virtual void ReadXml10(XmlReader reader)
         {
-            if (!reader.IsEmptyElement && reader.NodeType == XmlNodeType.Element)
+            if (reader.NodeType == XmlNodeType.Element && (!reader.IsEmptyElement || reader.LocalName == "eDataNode"))
             {
                 switch (reader.LocalName)
                 {

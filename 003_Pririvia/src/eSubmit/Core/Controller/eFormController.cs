@@ -137,10 +137,10 @@ namespace Pririvia.eSubmit.Core.Controller
 
 		protected virtual void HandleLockChanged(object sender,DataChangingEventArgs e)
 		{
-			List<string> al=e.NewValue as List<string>;
-			if (al!=null)
+			List<string> lockIds=e.NewValue as List<string>;
+			if (lockIds!=null)
 			{
-				if (al.Count>0)
+				if (lockIds.Count>0)
 				{
 					_View.Lock(e.Context);
 				}
@@ -261,13 +261,13 @@ namespace Pririvia.eSubmit.Core.Controller
 			StringBuilder sb=new StringBuilder();
 
 			StringWriter sw=new StringWriter(sb);
-			XmlTextWriter xtr=new XmlTextWriter((TextWriter)sw);
+			XmlTextWriter xtr=new XmlTextWriter(sw);
 			this._Model.WriteXml(xtr);
 
-				StreamWriter sww=new StreamWriter(filename,false);
-				sww.Write(sb.ToString());
-				sww.Flush();
-				sww.Close();
+				StreamWriter fileWriter=new StreamWriter(filename,false);
+				fileWriter.Write(sb.ToString());
+				fileWriter.Flush();
+				fileWriter.Close();
 		}
 
 

@@ -271,9 +271,9 @@ namespace Pririvia.eSubmit.Core.UI
 				{
 					// This strips the parent path from this control's path. For example, parent
 					// "A.B" and DataContext "A.B.C.D" give ".C.D", which ParseKeys trims to "C.D".
-					eDataContext keySubtract = context.Key - DataContext;
+					eDataContext relativeContext = context.Key - DataContext;
 
-					eDataNode tempNewValue = valueToSet.Get(keySubtract);
+					eDataNode tempNewValue = valueToSet.Get(relativeContext);
 
 					if (tempNewValue != null)
 					{
@@ -296,7 +296,7 @@ namespace Pririvia.eSubmit.Core.UI
 
 		#endregion
 
-		#region eveneto handlers
+		#region event handlers
 
 		protected void HandleTxtBox_KeyUp(object sender, KeyEventArgs e)
 		{
@@ -304,12 +304,12 @@ namespace Pririvia.eSubmit.Core.UI
 			{
 				// Right moves to the next control and Left to the previous one. GetNextControl is
 				// asked of the parent so that focus can leave past the first or last box.
-				bool Boo = e.KeyCode == Keys.Right;
+				bool forward = e.KeyCode == Keys.Right;
 				e.Handled = true;
 
 				TextBox box = sender as TextBox;
 	
-				Control NextControl = this.Parent.GetNextControl(box, Boo);
+				Control NextControl = this.Parent.GetNextControl(box, forward);
 
 				if (NextControl != null)
 				{
@@ -532,10 +532,10 @@ namespace Pririvia.eSubmit.Core.UI
 				nFormat.FormatFlags = StringFormatFlags.FitBlackBox;
 				nFormat.Alignment = StringAlignment.Center;
 
-				Font nFont = new Font(txtBox.Font.FontFamily, (float)(txtBox.Font.Size * XScale), FontStyle.Italic);
+				Font nFont = new Font(txtBox.Font.FontFamily, txtBox.Font.Size * XScale, FontStyle.Italic);
 				// Bounds are scaled and rounded to Int16, and values beyond its range throw.
 				RectangleF recF = new RectangleF(Convert.ToInt16((Bounds.Left + LeftOffSet) * XScale), Convert.ToInt16((this.Bounds.Top + TopOffSet) * YScale),
-					 Convert.ToInt16(this.Bounds.Width * XScale), (float)Convert.ToInt16(this.Bounds.Height * YScale));
+					 Convert.ToInt16(this.Bounds.Width * XScale), Convert.ToInt16(this.Bounds.Height * YScale));
 
 				g.DrawString(GetText(), nFont, Brushes.Black, recF, nFormat);
 
@@ -551,8 +551,8 @@ namespace Pririvia.eSubmit.Core.UI
 
 				// A filled box moves focus forward and a cleared box moves it back. This happens
 				// only for user edits, because programmatic updates set _IsWorking.
-				bool Boo = !String.IsNullOrEmpty(box.Text);
-				Control NextControl = this.Parent.GetNextControl(box, Boo);
+				bool forward = !String.IsNullOrEmpty(box.Text);
+				Control NextControl = this.Parent.GetNextControl(box, forward);
 				if (NextControl != null)
 				{
 					NextControl.Focus();

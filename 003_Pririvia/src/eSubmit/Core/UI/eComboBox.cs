@@ -125,6 +125,7 @@ namespace Pririvia.eSubmit.Core.UI
             set
             {
                 _Sorted = value;
+                cboBox.Sorted = value;
             }
         }
 
@@ -323,8 +324,8 @@ namespace Pririvia.eSubmit.Core.UI
                         {
                             // For a parent context, the path to this control's entry inside the
                             // parent node is formed from context.Key and DataContext.
-                            eDataContext TempCoontext = context.Key - DataContext;
-                            eDataNode tmpNode = node.Get(TempCoontext);
+                            eDataContext relativeContext = context.Key - DataContext;
+                            eDataNode tmpNode = node.Get(relativeContext);
                             if (tmpNode != null)
                             {
                                 SetBoundValue(tmpNode.Data);
@@ -428,8 +429,7 @@ namespace Pririvia.eSubmit.Core.UI
             OnBoundValueChanging(xe);
             if (xe.Cancel)
             {
-                string xeVal = _Value as string;
-                txtBox.Text = xeVal;
+                txtBox.Text = _Value as string;
             }
             if (HasError)
             {
@@ -516,7 +516,7 @@ namespace Pririvia.eSubmit.Core.UI
 
                 // The font size scales with XScale only, so a non-uniform scale keeps the text
                 // height tied to the horizontal scale.
-                Font textFont = new Font(txtBox.Font.FontFamily, (float)(txtBox.Font.Size * XScale), FontStyle.Italic);
+                Font textFont = new Font(txtBox.Font.FontFamily, txtBox.Font.Size * XScale, FontStyle.Italic);
 
                 // Offsets are added before scaling. For example, with Left 10, LeftOffSet 5 and
                 // XScale 2, x = 30. Convert.ToInt16 throws OverflowException above 32767.

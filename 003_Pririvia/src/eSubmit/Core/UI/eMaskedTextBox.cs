@@ -248,7 +248,7 @@ namespace Pririvia.eSubmit.Core.UI
 						break;
 				}
 
-				Font font = new Font(this.txtBox.Font.FontFamily, (float)(this.txtBox.Font.Size * XScale), FontStyle.Italic);
+				Font font = new Font(this.txtBox.Font.FontFamily, this.txtBox.Font.Size * XScale, FontStyle.Italic);
 				// Convert.ToInt16 rounds to nearest and throws OverflowException past 32767. For
 				// example, Left 100, LeftOffSet 20 and XScale 1.5 give x 180.
 				RectangleF rect = new RectangleF(Convert.ToInt16((this.Bounds.Left + LeftOffSet) * XScale),
@@ -403,7 +403,7 @@ namespace Pririvia.eSubmit.Core.UI
 			}
 			else
 			{
-				if (_LastKeyEventArg.KeyCode != Keys.Back &&
+				if (_LastKeyEventArg == null || (_LastKeyEventArg.KeyCode != Keys.Back &&
 					_LastKeyEventArg.KeyCode != Keys.Delete &&
 					_LastKeyEventArg.KeyCode != Keys.Down &&
 					_LastKeyEventArg.KeyCode != Keys.Up &&
@@ -411,7 +411,7 @@ namespace Pririvia.eSubmit.Core.UI
 					_LastKeyEventArg.KeyCode != Keys.Right &&
 					!(_LastKeyEventArg.KeyCode == Keys.C && _LastKeyEventArg.Control) &&
 					!(_LastKeyEventArg.KeyCode == Keys.X && _LastKeyEventArg.Control) &&
-					!(_LastKeyEventArg.KeyCode == Keys.V && _LastKeyEventArg.Control))
+					!(_LastKeyEventArg.KeyCode == Keys.V && _LastKeyEventArg.Control)))
 				{
 					String newString = txtBox.Text + e.KeyChar.ToString();
 					if (newString.Length > _MaxTextLength && _MaxTextLength > 0)
