@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Pririvia.eSubmit.Core.Business;
+using Pririvia.eSubmit.Core.UI;
 using Pririvia.Examples.eSubmitForm;
 using Xunit;
 
@@ -94,6 +95,28 @@ namespace Eapp.Tests
 			Assert.Equal("Ann", Value("Insured.Name"));
 			Assert.Equal("Ann", _Window.View.InsuredName.BoundValue);
 			Assert.Equal("A name has no digits.", message);
+		}
+
+		[Fact]
+		public void CombBoxLeftUneditedKeepsItsValueRefusedGoesBlankAndReadOnlyTakesNoKeys()
+		{
+			eCombBox state = _Window.View.State;
+			_Window.Model.SetData(Path_("Insured.State"), "T");
+			_Window.ActiveControl = state.Controls.OfType<TextBox>().First();
+			_Window.ActiveControl = _Window.View.BirthDate;
+			Application.DoEvents();
+			Assert.Equal("T", Value("Insured.State"));
+
+			_Window.Model.SetData(Path_("Insured.State"), null);
+			_Window.Rules.Add(new eRule(Path_("Insured.State"), delegate(RuleEventArgs args) { args.Cancel = true; }));
+			Type(state, "X");
+			Assert.Equal("  ", state.BoundValue);
+
+			state.ReadOnly = true;
+			TextBox box = state.Controls.OfType<TextBox>().First();
+			box.SelectAll();
+			FormFillerTests.Press(box, Keys.A, 'A');
+			Assert.Equal(" ", box.Text);
 		}
 
 		[Fact]

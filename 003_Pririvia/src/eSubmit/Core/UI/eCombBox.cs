@@ -75,6 +75,10 @@ namespace Pririvia.eSubmit.Core.UI
 			set
 			{
 				txtBox.ReadOnly = value;
+				foreach (TextBox box in _Boxes)
+				{
+					box.ReadOnly = value;
+				}
 				if (txtBox.ReadOnly)
 				{
 					txtBox.Cursor = System.Windows.Forms.Cursors.Arrow;
@@ -171,6 +175,7 @@ namespace Pririvia.eSubmit.Core.UI
 			// A box holds one character, so each keystroke fills it and TextChanged moves focus
 			// on.
 			box.MaxLength = 1;
+			box.ReadOnly = txtBox.ReadOnly;
 			box.TextAlign = HorizontalAlignment.Center;
 			box.TextChanged += new EventHandler(TxtBoxTextChanged);
 			box.Enter += new EventHandler(TxtBoxEnter);
@@ -386,17 +391,12 @@ namespace Pririvia.eSubmit.Core.UI
 		{
 			// Values that are not strings become null here and are displayed blank.
 			string value = newValue as string;
-			_Value = value;
 			// With MatchValues set, only a listed value is displayed and anything else shows
 			// blank. With NegateMatch and a non-empty value, this flips. For example, with
 			// MatchValues {"Y"}, "Y" shows normally and is blank when negated, while "B" is blank
 			// normally and shows when negated.
 			if (_MatchValues.Length > 0)
 			{
-				// _Value keeps the raw incoming object rather than the filtered text. That raw
-				// value becomes the change baseline on entering a box.
-				_Value = newValue;
-
 				bool match = false;
 				string matchValue = "";
 				foreach (string mv in _MatchValues)
@@ -430,6 +430,9 @@ namespace Pririvia.eSubmit.Core.UI
 			}
 
 			SetText(value);
+			// The text shown, padded or filtered, becomes the change baseline on entering a box,
+			// so leaving without an edit raises no change.
+			_Value = GetText();
 		}
 		private void SetText(string newText)
 		{
