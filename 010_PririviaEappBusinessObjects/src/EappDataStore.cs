@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
 using Pririvia.Eapp.Pdf;
@@ -209,13 +210,17 @@ namespace Pririvia.Eapp.BusinessObjects
 		public void GenerateXML(string FileName)
 		{
 			XmlSerializer Serializer = new XmlSerializer(typeof(EappData));
-			TextWriter TW = new StreamWriter(FileName);	
+			// One root holds every entry, so the file is one document that an EappData[]
+			// serializer reads back.
+			XmlWriter TW = XmlWriter.Create(FileName, new XmlWriterSettings { Indent = true });
+			TW.WriteStartElement("ArrayOfEappData");
 
 			foreach(EappData d in _EappDataCollection)
 			{
 				Serializer.Serialize(TW, d);
 			}
 
+			TW.WriteEndElement();
 			TW.Close();
 		}
 

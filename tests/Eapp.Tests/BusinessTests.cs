@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Xml.Serialization;
 using Pririvia.Business;
 using Pririvia.Eapp.BusinessObjects;
 using Pririvia.Eapp.Pdf;
@@ -43,6 +44,11 @@ namespace Eapp.Tests
 			store.Set("Beneficiary", "Name", "B2", "", "JIM");
 			Assert.Equal(4, store.EappDataCollection.Count);
 			Assert.Equal("JANE", ((EappData)store.EappDataCollection[1]).Value);
+
+			string file = Path.Combine(_Dir, "store.xml");
+			store.GenerateXML(file);
+			using (StreamReader reader = new StreamReader(file))
+				Assert.Equal("JANE", ((EappData[])new XmlSerializer(typeof(EappData[])).Deserialize(reader))[1].Value);
 
 			store.DeleteKey("Beneficiary");
 			Assert.Single(store.EappDataCollection);
