@@ -1343,8 +1343,7 @@ namespace Pririvia.Eapp.BusinessObjects
                     // A form with several parents maps to the first parent that is a
                     // MainApplication whose FormName contains "2549", or to "" when none is. A
                     // form with one parent maps to that parent if it is a MainApplication, else to
-                    // "". A non-main form reaching the single-parent branch must have at least one
-                    // parent.
+                    // "". A form with no parents maps to itself.
                     if (form.ParentFormCollection.Count > 1)
                     {
                         foreach (EappForm parentForm in form.ParentFormCollection)
@@ -1360,7 +1359,7 @@ namespace Pririvia.Eapp.BusinessObjects
                             myAppFormID = "";
                         }
                     }
-                    else
+                    else if (form.ParentFormCollection.Count == 1)
                     {
                         //mayBeParent was problematic for some forms, hence cast explicitly
                         if (((EappForm)form.ParentFormCollection[0]).FormInfo.Type == FormTypeEnumeration.Application)

@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using Pririvia.Business;
 using Pririvia.Eapp.BusinessObjects;
 using Pririvia.Eapp.Pdf;
+using Pririvia.FormFillerControls;
 using Pririvia.Utilities;
 using Xunit;
 
@@ -126,6 +127,22 @@ namespace Eapp.Tests
 			Assert.True(license.CheckStateName("CA"));
 			Assert.True(license.CheckLicenseNumber("A1234567", "123456789"));
 			Assert.False(license.CheckLicenseNumber("12345678", "123456789"));
+		}
+
+		[Fact]
+		public void SignatureOnAFormWithoutParentsIsCachedUnderThatForm()
+		{
+			EappSale sale = new EappSale();
+			FormInformationData info = new FormInformationData();
+			info.ClassName = "AG_INFO";
+			info.Type = FormTypeEnumeration.Informational;
+			EappForm form = sale.AddForm(info, null, EappForm.EappFormCreator.Electronic, new EappFormData(), new ArrayList(), new ArrayList());
+
+			SignatureChangedEventArgs args = new SignatureChangedEventArgs { Signer = FormFillerSignature.SignerType.Insured, SignatureText = "John Doe", FormObjectID = form.ObjectID };
+			sale.SignatureCacheChanged += delegate { };
+			sale.OnSignatureChanged(this, args);
+			Assert.Equal("John Doe", sale.GetSignatureCache(form.ObjectID)["Insured"]);
+			Assert.Equal(form.ObjectID, Assert.Single(args.ParentChildFormIDs));
 		}
 
 		[Fact]
