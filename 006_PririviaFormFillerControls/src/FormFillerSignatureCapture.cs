@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace Pririvia.FormFillerControls
@@ -67,10 +68,8 @@ namespace Pririvia.FormFillerControls
         private void btnSign_Click(object sender, System.EventArgs e)
         {
             this._signatureText = this.txtSignature.Text;
-            // In a custom format, "/" and ":" stand for the current culture's separators, so the
-            // string follows the user's culture. SetDateBox parses it back with the current
-            // culture.
-            this._signatureTime = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss");
+            // Written in the invariant culture, whatever the user's, as SetDateBox parses it back.
+            this._signatureTime = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             this.Close();
         }
 
@@ -78,7 +77,7 @@ namespace Pririvia.FormFillerControls
         {
             // Applies the cached text verbatim. The caller skips its name check for this case.
             this._signatureText = this.SignatureCache;
-            this._signatureTime = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss");
+            this._signatureTime = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             this.Close();
         }
 
@@ -166,7 +165,7 @@ namespace Pririvia.FormFillerControls
                     {
                         this._signatureText = txtSignature.Text;
                     }
-                    _signatureTime = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss");
+                    _signatureTime = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
 
                     this.Close();
                     break;

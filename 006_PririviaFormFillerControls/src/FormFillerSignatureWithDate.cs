@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 
 namespace Pririvia.FormFillerControls
 {
@@ -112,8 +113,9 @@ namespace Pririvia.FormFillerControls
         }
 
         /// <summary>
-        /// Writes parts of SignatureTimeStamp parsed with the current culture. When parsing fails,
-        /// that box keeps its old text. A null name skips its box.
+        /// Writes parts of SignatureTimeStamp parsed in the invariant culture, the one the capture
+        /// dialog writes it in. When parsing fails, that box keeps its old text. A null name skips
+        /// its box.
         /// </summary>
         protected virtual void SetDateBox()
         {
@@ -131,7 +133,7 @@ namespace Pririvia.FormFillerControls
                     if (ffdtb != null)
                     {
                         DateTime dt;
-                        if (DateTime.TryParse(base.SignatureTimeStamp.ToString(), out dt))
+                        if (DateTime.TryParse(base.SignatureTimeStamp.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
                         {
                             // Short date in the current culture's format.
                             ffdtb.Text = dt.Date.ToShortDateString(); 
@@ -147,7 +149,7 @@ namespace Pririvia.FormFillerControls
                     if (ffdtbd != null)
                     {
                         DateTime dt;
-                        if (DateTime.TryParse(base.SignatureTimeStamp.ToString(), out dt))
+                        if (DateTime.TryParse(base.SignatureTimeStamp.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
                         {
                             // Day, month and year are written without leading zeros, so day 5 is
                             // "5". The month-year box gets the month, a slash and the year.
@@ -162,7 +164,7 @@ namespace Pririvia.FormFillerControls
                     if (ffdtbm != null)
                     {
                         DateTime dt;
-                        if (DateTime.TryParse(base.SignatureTimeStamp.ToString(), out dt))
+                        if (DateTime.TryParse(base.SignatureTimeStamp.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
                         {
                             ffdtbm.Text = dt.Date.Month.ToString();
                         }
@@ -175,7 +177,7 @@ namespace Pririvia.FormFillerControls
                     if (ffdtby != null)
                     {
                         DateTime dt;
-                        if (DateTime.TryParse(base.SignatureTimeStamp.ToString(), out dt))
+                        if (DateTime.TryParse(base.SignatureTimeStamp.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
                         {
                             ffdtby.Text = dt.Date.Year.ToString();
                         }
@@ -188,7 +190,7 @@ namespace Pririvia.FormFillerControls
                     if (ffdtbmy != null)
                     {
                         DateTime dt;
-                        if (DateTime.TryParse(base.SignatureTimeStamp.ToString(), out dt))
+                        if (DateTime.TryParse(base.SignatureTimeStamp.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
                         {
                             ffdtbmy.Text = dt.Date.Month.ToString() + "/" + dt.Date.Year.ToString();
                         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -285,6 +286,16 @@ namespace Eapp.Tests
 
 			Sign(sig, "jane doe");
 			Assert.Equal("Jane Doe", sig.SignatureText);
+
+			// Signed where the day comes first, the date box still gets the day of the signature.
+			FormFillerSignatureWithDate dated = Add(_Form, new FormFillerSignatureWithDate { DateBoxNameDay = "day" }, 10, 70, 300, 50);
+			FormFillerTextBox day = Add(_Form, new FormFillerTextBox { Name = "day" }, 320, 70, 40, 20);
+			dated.Enabled = true;
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+			try { Sign(dated, "jane doe"); }
+			finally { CultureInfo.CurrentCulture = culture; }
+			Assert.Equal(DateTime.Now.Day.ToString(), day.Text);
 		}
 
 		/// <summary>
