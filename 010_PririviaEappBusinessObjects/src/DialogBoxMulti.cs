@@ -109,8 +109,8 @@ namespace Pririvia.Eapp.BusinessObjects
             // state: visible, with no caption.
             switch (buttonSelection)
             {
-                // Captions change but results do not. btn1 always closes with DialogResult.Yes and
-                // btn2 with DialogResult.No, so a "Cancel" or "No" on btn1 still reports Yes.
+                // btn1 closes with DialogResult.Yes and btn2 with DialogResult.No, unless the case
+                // gives a No, Cancel or second-button OK the result its caption names.
                 case 1:
                     btn1.Text = "Yes";
                     btn1.Visible = true;
@@ -119,6 +119,7 @@ namespace Pririvia.Eapp.BusinessObjects
                     break;
                 case 2:
                     btn1.Text = "No";
+                    btn1.DialogResult = DialogResult.No;
                     btn1.Visible = true;
                     btn2.Text = "";
                     btn2.Visible = false;
@@ -139,16 +140,20 @@ namespace Pririvia.Eapp.BusinessObjects
                     btn1.Text = "Yes";
                     btn1.Visible = true;
                     btn2.Text = "OK";
+                    btn2.DialogResult = DialogResult.OK;
                     btn2.Visible = true;
                     break;
                 case 6:
                     btn1.Text = "No";
+                    btn1.DialogResult = DialogResult.No;
                     btn1.Visible = true;
                     btn2.Text = "OK";
+                    btn2.DialogResult = DialogResult.OK;
                     btn2.Visible = true;
                     break;
                 case 8:
                     btn1.Text = "Cancel";
+                    btn1.DialogResult = DialogResult.Cancel;
                     btn1.Visible = true;
                     btn2.Text = "";
                     btn2.Visible = false;
@@ -157,12 +162,15 @@ namespace Pririvia.Eapp.BusinessObjects
                     btn1.Text = "Yes";
                     btn1.Visible = true;
                     btn2.Text = "Cancel";
+                    btn2.DialogResult = DialogResult.Cancel;
                     btn2.Visible = true;
                     break;
                 case 10:
                     btn1.Text = "No";
+                    btn1.DialogResult = DialogResult.No;
                     btn1.Visible = true;
                     btn2.Text = "Cancel";
+                    btn2.DialogResult = DialogResult.Cancel;
                     btn2.Visible = true;
                     break;
             }
@@ -196,7 +204,7 @@ namespace Pririvia.Eapp.BusinessObjects
         }
 
         /// <summary>
-        /// Enter triggers btn1 (Yes) and Escape triggers btn2 (No). ControlBox is off, so the
+        /// Enter triggers btn1 and Escape triggers btn2. ControlBox is off, so the
         /// dialog is closed through these buttons.
         /// </summary>
         private void InitializeComponent()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Windows.Forms;
 using System.Xml.Serialization;
 using Pririvia.Business;
 using Pririvia.Eapp.BusinessObjects;
@@ -127,6 +128,20 @@ namespace Eapp.Tests
 			Assert.True(license.CheckStateName("CA"));
 			Assert.True(license.CheckLicenseNumber("A1234567", "123456789"));
 			Assert.False(license.CheckLicenseNumber("12345678", "123456789"));
+		}
+
+		[Theory]
+		[InlineData(10, "btn1", DialogResult.No)]
+		[InlineData(8, "btn1", DialogResult.Cancel)]
+		[InlineData(6, "btn2", DialogResult.OK)]
+		public void DialogButtonClosesWithTheResultItsCaptionNames(int buttons, string button, DialogResult result)
+		{
+			using (DialogBoxMulti dialog = new DialogBoxMulti(buttons, "Go on?", "", "", "", "", "", ""))
+			{
+				dialog.Show();
+				((Button)dialog.Controls[button]).PerformClick();
+				Assert.Equal(result, dialog.DialogResult);
+			}
 		}
 
 		[Fact]
