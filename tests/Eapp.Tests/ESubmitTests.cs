@@ -135,6 +135,7 @@ namespace Eapp.Tests
 			_Window.Model.SetData(Path_("Insured.Name"), "Ann");
 			_Window.Model.SetData(Path_("Owner.Name"), "Bob");
 			_Window.Model.SetData(Path_("Plan.Life"), "Y");
+			_Window.Model.SetData(Path_("Insured.Mark"), new Point(3, 4));
 			_Window.Controller.SaveData(_File);
 
 			using (MainWindow other = new MainWindow())

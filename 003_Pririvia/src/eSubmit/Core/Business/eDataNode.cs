@@ -787,7 +787,8 @@ namespace Pririvia.eSubmit.Core.Business
                 if (_Data != null)
                 {
                     writer.WriteStartElement("Data");
-                    writer.WriteAttributeString("Type", _Data.GetType().ToString());
+                    // Assembly-qualified, so Type.GetType finds a type of any assembly on load.
+                    writer.WriteAttributeString("Type", _Data.GetType().AssemblyQualifiedName);
                     XmlSerializer valueSerializer = new XmlSerializer(_Data.GetType());
                     valueSerializer.Serialize(writer, _Data);
                     writer.WriteEndElement();
