@@ -870,7 +870,7 @@ namespace Pririvia.Data.Services
 				par.Value = name;
 
 				// define command parameters: ring xml
-				par = cmm.Parameters.Add("@ring_xml", SqlDbType.VarChar, 4000); 
+				par = cmm.Parameters.Add("@ring_xml", SqlDbType.VarChar, 6000); 
 				par.Value = ringXml;		
 			
 				// create data adapter 
