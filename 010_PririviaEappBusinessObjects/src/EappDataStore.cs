@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Xml;
 using System.Xml.Serialization;
-using System.IO;
 using Pririvia.Eapp.Pdf;
 
 #region EappDataStore
